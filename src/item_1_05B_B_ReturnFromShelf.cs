@@ -1,0 +1,29 @@
+using UnityEngine;
+using System.Collections;
+
+public class item_1_05B_B_ReturnFromShelf : AItem {
+	#region Events
+	public void OnClick() {
+		// The cursor is managed while the return runs.
+		Globals.StartCoroutineWithCursorManagement(this, OnClickSequenceCoroutine());
+	}
+	#endregion
+	
+	#region Scene Action Sequences
+	IEnumerator OnClickSequenceCoroutine() {
+		// Back to the main kitchen view.
+		GameSceneManager.StartSceneWithName("Subroom_Main", string.Empty);
+		yield return null;
+	}
+	#endregion
+	
+	#region Base Methods
+	public override void AwakeItem() {
+		
+	}
+	
+	public override void RegisterItem() {
+		onClick += OnClick;
+	}
+	#endregion
+}

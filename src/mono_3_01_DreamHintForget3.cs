@@ -1,0 +1,18 @@
+using UnityEngine;
+
+/// <summary>
+/// Dismisses the "jump" hint once the hero comes within 1 unit.
+/// </summary>
+public class mono_3_01_DreamHintForget3 : MonoBehaviour 
+{
+	private bool once;
+	
+	private void Update () 
+	{
+		if(!once && Globals.Vector3DistanceXY (this.transform.position, Globals.bulbBoy.transform.position) < 1.0f)
+		{
+			once = true;
+			Globals.bulbBoy.dreamHints.ForgetDream ("image_3_01_hint04_jump");
+		}
+	}
+}

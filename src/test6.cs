@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class test6 : MonoBehaviour
+{
+    void Start()
+    {
+
+    }
+
+    void Update()
+    {
+
+    }
+}
