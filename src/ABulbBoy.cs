@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using UnityEngine.SceneManagement;
 
 public abstract class ABulbBoy : MonoBehaviour {
 
@@ -208,7 +207,7 @@ public abstract class ABulbBoy : MonoBehaviour {
 		effort = false;
 	}
 	
-	public IEnumerator StartEffortSequenceCoroutine(string anim, float startLevel, float _clickStrength, float _fraction, int startStage, int stages, Action Successful, Action Failure, float timeLimit, int clickMin, bool timeLimitPositive = true, bool startPose = false)
+	public IEnumerator StartEffortSequenceCoroutine(string anim, float startLevel, float _clickStrength, float _fraction, int startStage, int stages, Action Successful, Action Failure, float timeLimit = -1, int clickMin = 10, bool timeLimitPositive = true, bool startPose = false)
 	{
 		if(UserInterfaceManager.playerUsingPad)
 		{

@@ -161,7 +161,7 @@ public abstract class AMoveComponent
 		actMoveManualSound = name;
 	}
 	// Pomocnicze ======================
-	public void ChangeMovingMode(string animationName, string idleAnimationName = "", float speed = -1)
+	public void ChangeMovingMode(string animationName = "walk", string idleAnimationName = "", float speed = -1)
 	{
 		currentMovingAnimationName = animationName;
 		this.idleAnimationName = idleAnimationName;

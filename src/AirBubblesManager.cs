@@ -63,7 +63,7 @@ public class AirBubblesManager : MonoBehaviour {
 				animations = Globals.bulbBoy.animations;
 				if (animations != null)
 				{
-					animations.LookForSkeletonAnimation(null);
+					animations.LookForSkeletonAnimation();
 				}
 			}
 

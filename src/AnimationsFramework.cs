@@ -6,6 +6,11 @@ using Spine;
 [DoNotSerializePublic]
 public class AnimationsFramework : MonoBehaviour
 {
+	public const int TrackIndexLower = 0;
+	public const int TrackIndexSound = 1;
+	public const int TrackIndexSkin = 2;
+	public const int TrackIndexBulbBoy = 3;
+	public enum AnimationLayer { Base }
 	private        AnimationFollower registeredFollower; 
     public string lastStartedAnimationName;
 
@@ -181,7 +186,7 @@ public class AnimationsFramework : MonoBehaviour
         }
     }
 
-	public void StartAnimation(string name, bool loop, int track=0, bool startInFollower=true)
+	public void StartAnimation(string name, bool loop=false, int track=0, bool startInFollower=true)
 	{
         // Set before any check so that Start does not replay the default animation even if this
         // call fails.

@@ -112,7 +112,7 @@ public class BulbBoy : ABulbBoy {
 	}
 	// ------------------
 	public bool betterNotInProgress = false;
-	public bool BetterNot(AItem targetItem, string otherAnimation = "", string nextAnim = "")
+	public bool BetterNot(AItem targetItem = null, string otherAnimation = "", string nextAnim = "")
 	{
 		Globals.StartCoroutineWithCursorManagement(this,BetterNotItSequnceCoroutine(targetItem, otherAnimation, nextAnim));
 		return true;
@@ -263,7 +263,7 @@ public class BulbBoy : ABulbBoy {
 	{
 		if (dead)
 			return true;
-		if (SubSceneManager.actualSubScene is scene_3_04B_Main && npc_3_04B_Eelpout.electrocuteInProgress)
+		if (GameSceneManager.actualSubScene is scene_3_04B_Main && npc_3_04B_Eelpout.electrocuteInProgress)
 			return true;
 		if (!CursorManager.showCursor)
 			return false;

@@ -59,7 +59,7 @@ public class CursorManager : MonoBehaviour
         
 	}
 
-    public static void SetPinnedItem(InventoryItemData iid, bool _autoPinned = false)
+    public static void SetPinnedItem(InventoryItemData iid = null, bool _autoPinned = false)
     {
         pinnedItem = iid;
         autoPinned = _autoPinned;

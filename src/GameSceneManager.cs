@@ -158,7 +158,7 @@ public class GameSceneManager : MonoBehaviour {
 	/// The first scene has nothing to fade out, so the screen is blacked out at once and it goes
 	/// straight to the fade-in path.
 	/// </summary>
-	public static void StartScene(SubGameScene subscene, string bbReverseAnim) {
+	public static void StartScene(SubGameScene subscene, string bbReverseAnim = "") {
 
 		if(actualSubScene != subscene) {
 			if(actualSubScene == null) {

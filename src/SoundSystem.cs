@@ -144,7 +144,7 @@ public class SoundSystem : MonoBehaviour{
 		return false;
 	}
 
-	public void StopEnviroments( float time ){  
+	public void StopEnviroments( float time = 0 ){  
 
 		if( soundsXML != null ){
 			for( int q = 0; q < soundsXML.subroomsHierarchy.Count; q++ ){

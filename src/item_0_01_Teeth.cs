@@ -1,10 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Behaviours;
-using UI.Notebook;
-using UI.Cursor;
-using UI.Counter;
 
 /// <summary>
 /// Inventory item for the grandfather's dentures; used on the aquarium it plays the throw sequence,

@@ -2,10 +2,6 @@ using System;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Behaviours;
-using UI.Notebook;
-using UI.Cursor;
-using UI.Counter;
 
 /// <summary>
 /// Background creature at the window that flutters forever, alternating between two flutter clips.

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using PathologicalGames;
-using JsonFx.Json;
 
 public class item_1_02_Chandelier_A : AItem
 {

@@ -182,7 +182,7 @@ public class item_1_02_HeadlessKnight : AItem
         npc_1_02_ClammyHand_A ch = scene.npcs["ClammyHand4"].GetComponent<npc_1_02_ClammyHand_A>();
         // Only ask the hand to hide when it is not already hidden or hiding, so that Hiding is not
         // re-entered.
-        if(ch.GetState() != npc_1_02_ClammyHand_A.State.Hidden && ch.GetState() != npc_1_02_ClammyHand_A.State.Hiding)
+        if((npc_1_02_ClammyHand_A.State)ch.GetState() != npc_1_02_ClammyHand_A.State.Hidden && (npc_1_02_ClammyHand_A.State)ch.GetState() != npc_1_02_ClammyHand_A.State.Hiding)
         {
             ch.ChangeState(npc_1_02_ClammyHand_A.State.Hiding);
         }
@@ -255,11 +255,11 @@ public class item_1_02_HeadlessKnight : AItem
     {
         // The attack animation depends on state. Only UnrustedArmored plays the shard strike;
         // Broken, Armored and Attacked all play the rusted one.
-        if(GetState() == item_1_02_HeadlessKnight.State.UnrustedArmored)
+        if((item_1_02_HeadlessKnight.State)GetState() == item_1_02_HeadlessKnight.State.UnrustedArmored)
         {
             animations.StartAnimation("knight_bulbboy_shard", false, 0, true);
         }
-        else if(GetState() == item_1_02_HeadlessKnight.State.Unrusted)
+        else if((item_1_02_HeadlessKnight.State)GetState() == item_1_02_HeadlessKnight.State.Unrusted)
         {
             animations.StartAnimation("knight_bulbboy_attack", false, 0, true);
         }
@@ -282,7 +282,7 @@ public class item_1_02_HeadlessKnight : AItem
         npc_1_02_ClammyHand_A cl = scene.npcs["ClammyHand4"].GetComponent<npc_1_02_ClammyHand_A>();
         // The kill only counts if the hand is out. On a hit, the knight is disabled and the hero
         // is turned to face left.
-        if(cl.GetState() != npc_1_02_ClammyHand_A.State.Hidden)
+        if((npc_1_02_ClammyHand_A.State)cl.GetState() != npc_1_02_ClammyHand_A.State.Hidden)
         {
             cl.KillByShard();
             Disable();

@@ -24,7 +24,7 @@ public class item_1_03_Dental : AItem
   public void OnTarget() 
   {
     // Only reacts once thrown and resting; clicks while hidden or mid-throw do nothing.
-    if( GetState() == State.Idle ) 
+    if( (State)GetState() == State.Idle ) 
     {
       Globals.StartCoroutineWithCursorManagement(this, TargetSequenceCoroutine());    
     }

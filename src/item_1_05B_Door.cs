@@ -16,9 +16,9 @@ public class item_1_05B_Door : AItem
 	/****/
 	public void OnTarget ()
 	{
-		if (GetState () == State.ToOpen) {			
+		if ((State)GetState () == State.ToOpen) {			
 			Globals.StartCoroutineWithCursorManagement (this, OpenSequenceCoroutine ());
-		} else if (GetState () == State.ToEnter) {			
+		} else if ((State)GetState () == State.ToEnter) {			
 			Globals.StartCoroutineWithCursorManagement (this, EnterSequenceCoroutine ());
 		} else {			
 			// ToHide, and any other state, uses the door as a hiding place.
@@ -48,7 +48,7 @@ public class item_1_05B_Door : AItem
 	public virtual GameObject GetStandHelper ()
 	{
 		// The stand spot depends on the state.
-		if (GetState () == State.ToEnter) {
+		if ((State)GetState () == State.ToEnter) {
 			return helpers ["StandEnterHelper"];
 		}
 		return helpers ["StandHelper"];

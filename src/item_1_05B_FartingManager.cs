@@ -35,7 +35,7 @@ public class item_1_05B_FartingManager : AItem
 	public void OnLogic ()
 	{
 		// STATE ACTIVE
-		if (GetState () == State.Active) 
+		if ((State)GetState () == State.Active) 
 		{
 			// Uses the absolute x change, so walking back and forth counts too.
 			infinityDistanceGlobal += Mathf.Abs(Globals.bulbBoy.transform.position.x - BulbBoyPosXOld);

@@ -19,7 +19,7 @@ public class item_1_05B_Fridge : AItem {
 	/****/
 	public void OnTarget ()
 	{
-		if (GetState () == State.ToEnter) {			
+		if ((State)GetState () == State.ToEnter) {			
 			Globals.StartCoroutineWithCursorManagement (this, EnterToFridgeSequenceCoroutine ());
 		} else {			
 			Globals.StartCoroutineWithCursorManagement (this, mono_1_05B_HideManager.HideSequenceCoroutine (animations, Globals.bulbBoy, 1, false));

@@ -38,11 +38,11 @@ public class item_1_05B_Oven : AItem
 	{
 		// Clicking opens the oven when Cooked, does nothing when Opened, and otherwise shows the
 		// oven subroom.
-		if (GetState () == State.Cooked) {
+		if ((State)GetState () == State.Cooked) {
 			
 			ChangeState (State.Opened);
 
-		} else if (GetState () != State.Opened) {
+		} else if ((State)GetState () != State.Opened) {
 
 			LookIntoOven ();
 		}
@@ -71,7 +71,7 @@ public class item_1_05B_Oven : AItem
 	/****/
 	public override GameObject GetStandHelper ()
 	{
-		if (GetState () == State.Cooked) {
+		if ((State)GetState () == State.Cooked) {
 			return helpers ["StandHelperToOpen"];
 		}
 		return helpers ["StandHelper"];
@@ -192,7 +192,7 @@ public class item_1_05B_Oven : AItem
 
 		}
 
-		if (GetState () == State.Cooked) {
+		if ((State)GetState () == State.Cooked) {
 			StartCoroutine (RestoreCoroutine ());
 		} else {
 			// Other states clear the flag here, since only the Cooked path uses it.

@@ -18,7 +18,7 @@ public class item_1_05B_PigHead : AItem
 	/****/
 	public void OnTarget ()
 	{
-		if (GetState () == State.Closed) {			
+		if ((State)GetState () == State.Closed) {			
 			ChangeState (State.Open);
 		
 		} else {			
@@ -76,7 +76,7 @@ public class item_1_05B_PigHead : AItem
 	{
 		// When closed there is one spot; when open, the nearer of two by XY distance, with a tie
 		// going to the second.
-		if (GetState () == State.Closed)
+		if ((State)GetState () == State.Closed)
 			return helpers ["StandHelperClosed"];
 		
 		GameObject helper1 = helpers ["StandHelperOpen1"];
@@ -112,7 +112,7 @@ public class item_1_05B_PigHead : AItem
 	/****/
 	private void OnDeserialized ()
 	{
-		if (GetState () == State.Open) {
+		if ((State)GetState () == State.Open) {
 			AnimationsFramework lidAnimations = meshes ["spine_1_05B_lid"].GetComponent<AnimationsFramework> ();
 
 			isDeserializing = true;

@@ -11,7 +11,8 @@ public class item_3_01_Larva : AItem
 	public enum Type
 	{
 		For301,
-		For304B
+		For304B,
+		Magic
 	}
 	public Type larvaType;
 

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 
 /// <summary>
-/// Faucet in the pipe. As a ball the hero loosens it, then takes it; other movement forms only play
+/// Faucet in the pipe. Walking in the spider body the hero loosens it, then takes it; other forms only play
 /// a scared reaction.
 /// </summary>
 public class item_4_04B_Faucet : AItem, ICollectable
@@ -32,8 +32,8 @@ public class item_4_04B_Faucet : AItem, ICollectable
     public void OnTargetCollect()
     {
 
-        // Each ball hit moves the state forward one step: InPipe, then CanBeTaken, then Taken.
-        if ((int)Globals.bulbBoy.moveTypeEnum == (int)ABulbBoy.MoveTypeEnum.Ball)
+        // Each use while walking moves the state forward one step: InPipe, then CanBeTaken, then Taken.
+        if ((int)Globals.bulbBoy.moveTypeEnum == (int)ABulbBoy.MoveTypeEnum.Walk)
         {
             switch ((State)GetState())
             {
@@ -189,8 +189,8 @@ public class item_4_04B_Faucet : AItem, ICollectable
             return null;
         }
 
-        // Ball and spider forms share the spider stand point; rolling uses its own.
-        if ((int)Globals.bulbBoy.moveTypeEnum == (int)ABulbBoy.MoveTypeEnum.Ball ||
+        // The spider body, walking or on the glass, uses the spider stand point; rolling uses its own.
+        if ((int)Globals.bulbBoy.moveTypeEnum == (int)ABulbBoy.MoveTypeEnum.Walk ||
             Globals.bulbBoy.moveTypeEnum == ABulbBoy.MoveTypeEnum.Spider)
         {
             return helpers["StandHelperSpider"];

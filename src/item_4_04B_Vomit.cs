@@ -111,7 +111,7 @@ public class item_4_04B_Vomit : AItem
 				}
 				// Barrel parts only react while the barrel waits for a hit; each child collider
 				// moves the splash to its own helper point.
-				if (barrel.GetState() == item_4_04B_Barrel.State.WaitingForHit && raycast.collider.transform.parent.gameObject.name == "Barrel")
+				if ((item_4_04B_Barrel.State)barrel.GetState() == item_4_04B_Barrel.State.HangOnTheNet && raycast.collider.transform.parent.gameObject.name == "Barrel")
 				{
 					if (raycast.collider.transform.gameObject.name == "ColliderBarrel")
 					{
@@ -142,7 +142,7 @@ public class item_4_04B_Vomit : AItem
 						return true;
 					}
 				}
-				if (barrel.GetState() == item_4_04B_Barrel.State.OnTheTrampoline && raycast.collider.transform.parent.gameObject.name == "Barrel")
+				if ((item_4_04B_Barrel.State)barrel.GetState() == item_4_04B_Barrel.State.OnTheTrampoline && raycast.collider.transform.parent.gameObject.name == "Barrel")
 				{
 					if (raycast.collider.transform.gameObject.name == "ColliderTrampoline")
 					{
@@ -175,7 +175,7 @@ public class item_4_04B_Vomit : AItem
 					thrill = true;
 					return true;
 				}
-				if (mothdog.GetState() == npc_4_04B_Mothdog.State.Live && raycast.collider.transform.parent.gameObject.name == "Mothdog")
+				if ((npc_4_04B_Mothdog.State)mothdog.GetState() == npc_4_04B_Mothdog.State.Live && raycast.collider.transform.parent.gameObject.name == "Mothdog")
 				{
 					transform.position = mothdog.transform.position;
 					mothdog.ChangeState(npc_4_04B_Mothdog.State.Dead);
@@ -185,7 +185,7 @@ public class item_4_04B_Vomit : AItem
 				if (raycast.collider.transform.parent.gameObject.name == "WateringCan")
 				{
 					item_4_04B_WateringCan wateringCan = raycast.collider.transform.parent.GetComponent<item_4_04B_WateringCan>();
-					if (wateringCan.GetState() == item_4_04B_WateringCan.State.Cocoon)
+					if ((item_4_04B_WateringCan.State)wateringCan.GetState() == item_4_04B_WateringCan.State.Cocoon)
 					{
 						wateringCan.ChangeState(item_4_04B_WateringCan.State.CocoonVomited);
 						transform.position = Globals.Vector3WithZ(scene.items["WateringCan"].transform.position, -4.0f);
@@ -233,7 +233,7 @@ public class item_4_04B_Vomit : AItem
 		// over.
 		Globals.bulbBoy.animations.AddEventCallback("death_vomit", DeathEvent);
 		npc_4_04B_Mothdog mothdog = scene.npcs["Mothdog"].GetComponent<npc_4_04B_Mothdog>();
-		if (mothdog.GetState() == npc_4_04B_Mothdog.State.Live)
+		if ((npc_4_04B_Mothdog.State)mothdog.GetState() == npc_4_04B_Mothdog.State.Live)
 		{
 			mothdog.ChangeState(npc_4_04B_Mothdog.State.Fear);
 		}

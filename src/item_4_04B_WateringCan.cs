@@ -133,7 +133,7 @@ public class item_4_04B_WateringCan : AItem, ICollectable
 	public bool OnUse(AItem targetItem)
 	{
 		// The room barrel only accepts the can once it is on the ground.
-		if (targetItem is item_4_04B_Barrel && targetItem.GetComponent<item_4_04B_Barrel>().GetState() != item_4_04B_Barrel.State.BarrelOnTheGround)
+		if (targetItem is item_4_04B_Barrel && (item_4_04B_Barrel.State)targetItem.GetComponent<item_4_04B_Barrel>().GetState() != item_4_04B_Barrel.State.BarrelOnTheGround)
 		{
 			return false;
 		}
@@ -146,7 +146,7 @@ public class item_4_04B_WateringCan : AItem, ICollectable
 		if (targetItem is npc_4_04B_Skullberry)
 		{
 			// Either a filled can or a filled barrel in the subroom lets the final sequence start.
-			if (GetState() == State.WateringCanFull || barrel.filledCan)
+			if ((State)GetState() == State.WateringCanFull || barrel.filledCan)
 			{
 				Globals.StartCoroutineWithCursorManagement(this, scene.GetComponent<scene_4_04B_Skullberry>().FinalSequenceCoroutine());
 				return true;

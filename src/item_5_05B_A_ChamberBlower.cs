@@ -19,7 +19,7 @@ public class item_5_05B_A_ChamberBlower : AItem
 
 	void OnLogic ()
 	{
-		if ((item_5_05B_A_LungLarge.State) lung.GetState() == item_5_05B_A_LungLarge.State.Inflated && blowInProgress == false)
+		if ((item_5_05B_A_LungLarge.State) lung.GetState() == item_5_05B_A_LungLarge.State.Enabled && blowInProgress == false)
 		{
 			
 			if (Globals.Vector3DistanceXY(Globals.bulbBoy.transform.position, standHelper.transform.position) < 1)

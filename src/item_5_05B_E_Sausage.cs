@@ -24,7 +24,7 @@ public class item_5_05B_E_Sausage : AItem
 	{
 		// Main scene disable ear mesh
 		SubGameScene mainScene = GameSceneManager.GetSceneWithName("Subroom_A_Inside");
-		AItem mainSceneEar = mainScene.items["Ear"];
+		AItem mainSceneEar = mainScene.items["Ear"].GetComponent<AItem>();
 		mainSceneEar.GetComponent<item_5_05B_A_Ear>().meshes ["ucho_kielbaska"].SetActive (false);
 		mainSceneEar.GetComponent<item_5_05B_A_Ear>().Disable();
 

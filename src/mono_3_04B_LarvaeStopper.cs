@@ -15,7 +15,7 @@ public class mono_3_04B_LarvaeStopper : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// For type A larvae the flag is cleared after the return finishes, so they can be stopped
+	/// For magic larvae the flag is cleared after the return finishes, so they can be stopped
 	/// again; other types leave it set, so this stopper acts on them only once.
 	/// </summary>
 	IEnumerator StopSequenceCoroutine (item_3_01_Larva larva)
@@ -24,14 +24,14 @@ public class mono_3_04B_LarvaeStopper : MonoBehaviour
 	
 		yield return StartCoroutine (larva.StartReturnToHelperLoopSequenceCoroutine (true));
 	
-		// Larva a.
-		if (larva.larvaType == item_3_01_Larva.LarvaType.A)
+		// Magic larva.
+		if (larva.larvaType == item_3_01_Larva.Type.Magic)
 			inCoroutine = false;
 	}
 
 	public void Stop (item_3_01_Larva larva)
 	{
-		if (larva.larvaType == item_3_01_Larva.LarvaType.A)
+		if (larva.larvaType == item_3_01_Larva.Type.Magic)
 		{
 			// Only stops a larva while the hero is further than radius from the helper, and one at
 			// a time.

@@ -113,9 +113,9 @@ public class mono_5_05B_A_AcidBubblesManager : MonoBehaviour
 
     void Update()
     {
-        // Bubbles spawn only in the Enabled state, and bubbles already running finish on their
+        // Bubbles spawn only in the FullOfAcid state, and bubbles already running finish on their
         // own.
-        if((item_5_05B_A_AcidLake.State)acidLake.GetState()==item_5_05B_A_AcidLake.State.Enabled)
+        if((item_5_05B_A_AcidLake.State)acidLake.GetState()==item_5_05B_A_AcidLake.State.FullOfAcid)
         {
             pondTime -= Time.deltaTime;
             if(pondTime < 0f)

@@ -30,8 +30,8 @@ public class mono_5_05B_NoHeadRun : MonoBehaviour {
     IEnumerator NoHeadSequenceCoroutine() {
         // Assigns to itemZ before the lookups below are repeated; when started from
         // OnDeserialized, bulbBoy has to be set already from Start.
-        var itemZ = bulbBoy.GetComponent<itemZ>();
-        itemZ.enabled = false;
+        var bulbBoyItemZ = bulbBoy.GetComponent<itemZ>();
+        bulbBoyItemZ.enabled = false;
         bulbBoy.transform.position = GameSceneManager.mainScene.globalHelpers["NoHeadRunHelper"].transform.position;
 
         var defaultLocalPosition = bulbBoy.transform.localPosition;

@@ -2,10 +2,6 @@ using System;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Behaviours;
-using UI.Notebook;
-using UI.Cursor;
-using UI.Counter;
 
 /// <summary>
 /// Sleeping grandfather; while asleep with teeth, targeting him starts the effort challenge to pull

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Collections;
-using SimpleJSON;
 using System;
 using UnityEngine;
 
@@ -243,13 +242,13 @@ public class npc_3_03F_Frog : AItem
         }
         ChangeState(State.Idle);
         radishFlyToReachHelper = false;
-        // Keeps this state coroutine alive until the eaten radish is back in Idle.
+        // Keeps this state coroutine alive until the eaten radish is back in Flying.
         if (IsFull() == false && radishCount > 0)
         {
             do
             {
                 yield return null;
-            } while ((item_3_03F_Radish_A.State) radishToEat.GetState() != item_3_03F_Radish_A.State.Idle);
+            } while ((item_3_03F_Radish_A.State) radishToEat.GetState() != item_3_03F_Radish_A.State.Flying);
         }
     }
 

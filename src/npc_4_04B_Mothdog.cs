@@ -19,7 +19,7 @@ public class npc_4_04B_Mothdog : AItem
 
 	private void OnTarget()
 	{
-		if (GetState() == State.Live)
+		if ((State)GetState() == State.Live)
 		{
 			Globals.StartCoroutineWithCursorManagement(this, TargetSequencecoroutine());
 		}
@@ -74,7 +74,7 @@ public class npc_4_04B_Mothdog : AItem
 	{
 		// While the hero stands on the ground object, the walk is postponed through the ground and
 		// null is returned.
-		if (ground.postponeItem == null && ground.GetState() == item_4_04B_Ground.State.OnTheGround)
+		if (ground.postponeItem == null && (item_4_04B_Ground.State)ground.GetState() == item_4_04B_Ground.State.OnTheGround)
 		{
 			ground.PostponeWalkFromGroundToGlassItem(this, helpers["StandHelper"].transform.position);
 			return null;
@@ -123,19 +123,19 @@ public class npc_4_04B_Mothdog : AItem
 		// leaves Live.
 		do
 		{
-			if (GetState() == State.Live)
+			if ((State)GetState() == State.Live)
 			{
 				animations.StartAnimation("tangled_idle", true);
 			}
 			yield return new WaitForSeconds(Random.Range(3f, 10f));
-			if (GetState() == State.Live)
+			if ((State)GetState() == State.Live)
 			{
 				animations.SetStartPose();
 				animations.StartAnimation("tangled_twitch");
 				yield return new WaitForSeconds(animations.DurationToAnimationEnd());
 			}
 		}
-		while (GetState() == State.Live);
+		while ((State)GetState() == State.Live);
 		yield break;
 	}
 

@@ -163,7 +163,7 @@ public class npc_4_04B_Skullberry : AItem {
 			rot2.z = -1f * rot.z - 90f;
 			mono_4_04B_SkullberryBoneRegister.registeredVomitBoneRotator.transform.localRotation = Quaternion.Euler (rot2);
 			yield return null;
-		} while (GetState () != State.Dead);
+		} while ((State)GetState () != State.Dead);
 	}
 	/// <summary>
 	/// Loops forever with nothing to stop it; followInProgress keeps Idle from starting a second
@@ -213,12 +213,12 @@ public class npc_4_04B_Skullberry : AItem {
 			// Attacks only while the cursor is shown, the player is dead, or the Mothdog is dead,
 			// only in the main sub-scene, and never during death. Otherwise it loops and waits
 			// again.
-			if ((CursorManager.showCursor || Globals.bulbBoy.dead || mothdog.GetState() == npc_4_04B_Mothdog.State.Dead) && 
+			if ((CursorManager.showCursor || Globals.bulbBoy.dead || (npc_4_04B_Mothdog.State)mothdog.GetState() == npc_4_04B_Mothdog.State.Dead) && 
 			    GameSceneManager.mainScene == GameSceneManager.actualSubScene && !deadInProgress) {
 				ChangeState (State.Attack);
 				yield break;
 			}
-		} while (GetState () == State.Idle);
+		} while ((State)GetState () == State.Idle);
 	}
 	private IEnumerator Attack_Enter () {
 		animations.StartAnimation ("prepare_start");
@@ -297,7 +297,7 @@ public class npc_4_04B_Skullberry : AItem {
 		// If the player is standing on the glass, the walk is postponed through Ground and null is
 		// returned, so no stand point is used yet.
 		if (ground.postponeItem == null) {
-			if (ground.GetState () == item_4_04B_Ground.State.OnTheGlass) {
+			if ((item_4_04B_Ground.State)ground.GetState () == item_4_04B_Ground.State.OnTheGlass) {
 				ground.PostponeWalkFromGlassToGroundItem (this, helpers["StandHelper"].transform.position);
 				return null;
 			}

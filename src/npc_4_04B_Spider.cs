@@ -319,7 +319,7 @@ public class npc_4_04B_Spider : AItem {
 				}
 			}
 
-			if (GetState () != State.IdleWalk) {
+			if ((State)GetState () != State.IdleWalk) {
 				yield break;
 			}
 

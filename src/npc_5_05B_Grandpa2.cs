@@ -111,7 +111,7 @@ public class npc_5_05B_Grandpa2 : AItem {
 	}
 	
 	public override GameObject GetStandHelper() {
-		if (GetState() == State.Decoy) {
+		if ((State)GetState() == State.Decoy) {
 			return helpers["StandHelperDecoy"];
 		} else {
 			return helpers["StandHelper"];
@@ -1115,7 +1115,7 @@ public class npc_5_05B_Grandpa2 : AItem {
 		// the boss is cancelled.
 		do {
 			yield return null;
-		} while (GetState() == State.Sleep);
+		} while ((State)GetState() == State.Sleep);
 
 		if (Globals.bulbBoy.moveSystem.targetItem != null) {
 			if (Globals.bulbBoy.moveSystem.targetItem.name == "GrandpaKnob" || Globals.bulbBoy.moveSystem.targetItem.name == "Grandpa") {
@@ -1157,7 +1157,7 @@ public class npc_5_05B_Grandpa2 : AItem {
 		
 		while (true) {
 			
-			if (!explodingInProgress && GetState() != State.Sleep && GetState() != State.Decoy) {
+			if (!explodingInProgress && (State)GetState() != State.Sleep && (State)GetState() != State.Decoy) {
 				animations.StartAnimation("evil_blink", false, 9, true);
 			}
 			

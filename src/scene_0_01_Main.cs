@@ -1,10 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Behaviours;
-using UI.Notebook;
-using UI.Cursor;
-using UI.Counter;
 
 [DoNotSerializePublic]
 public class scene_0_01_Main : SubGameScene

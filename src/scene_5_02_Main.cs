@@ -35,7 +35,7 @@ public class scene_5_02_Main : SubGameScene
 		cables = items["Cables"].GetComponent<item_5_02_Cables>();
 
 		Globals.mothdog.gameObject.SetActive(false);
-		Globals.mothdog.moveSystem.flying502 = true;
+		((MoveFlyComponent)Globals.mothdog.moveSystem).flying502 = true;
 	
 		// Each lookup runs only when the field is still null, so references set in the inspector
 		// are kept.
@@ -189,7 +189,7 @@ public class scene_5_02_Main : SubGameScene
 		yield return new WaitForSeconds(Globals.mothdog.animations.DurationToAnimationEnd(0));
 		Globals.mothdog.animations.SetStartPose();
 		Globals.mothdog.animations.StartAnimation("fly_happy", true, 0, true);
-		Globals.bulbBoy.moveSystem.rollSpeed = 400;
+		((MoveRollComponent)Globals.bulbBoy.moveSystem).rollSpeed = 400;
 
 		Globals.bulbBoy.transform.position = Globals.Vector3WithZ(Globals.bulbBoy.transform.position, -1.45f);
 		

@@ -1,0 +1,6 @@
+/// <summary>
+/// Marker: an item that runs its own OnLogic each frame.
+/// </summary>
+public interface ILogic
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Marker: a character the hero can talk to.
+/// </summary>
+public interface ITalkable
+{
+}
