@@ -88,6 +88,15 @@ namespace UnityEngine
 			}
 		}
 
+		/// Volume 1, not paused (for a fresh world).
+		internal static void Reset()
+		{
+			volume = 1f;
+			m_Pause = false;
+			pauseStartedAt = 0.0;
+			pausedTotal = 0.0;
+		}
+
 		/// Seconds spent paused so far.
 		internal static double PausedTotal()
 		{

@@ -3,8 +3,8 @@ using System.Collections.Generic;
 
 namespace UnityEngine.Audio
 {
-	/// A placeholder mixer: the asset is missing, so a group or snapshot the game asks for that does not exist yet is made
-	/// then (every mixer starts with the group "Master").
+	/// A placeholder mixer: the asset is missing, so a group or snapshot the game asks for by a name it does not have yet is
+	/// made then (every mixer starts with the group "Master").
 	public class AudioMixer : Object
 	{
 		readonly List<AudioMixerGroup> groups = new List<AudioMixerGroup>();
@@ -26,17 +26,24 @@ namespace UnityEngine.Audio
 			return g;
 		}
 
-		/// The groups whose names contain the text.
+		/// The groups whose names contain the text, the one of exactly that name first (made if missing).
 		public AudioMixerGroup[] FindMatchingGroups(string subPath)
 		{
-			List<AudioMixerGroup> found = new List<AudioMixerGroup>();
+			AudioMixerGroup exact = null;
 			foreach (AudioMixerGroup g in groups)
 			{
-				if (g.name.Contains(subPath))
+				if (g.name == subPath)
+					exact = g;
+			}
+			if (exact == null)
+				exact = AddGroup(subPath);
+			List<AudioMixerGroup> found = new List<AudioMixerGroup>();
+			found.Add(exact);
+			foreach (AudioMixerGroup g in groups)
+			{
+				if (g != exact && g.name.Contains(subPath))
 					found.Add(g);
 			}
-			if (found.Count == 0)
-				found.Add(AddGroup(subPath));
 			return found.ToArray();
 		}
 

@@ -84,6 +84,12 @@ namespace UnityEngine
 			queuedPresses.Add(label);
 		}
 
+		/// Drops the queued presses (for a fresh world).
+		internal static void Reset()
+		{
+			queuedPresses.Clear();
+		}
+
 		internal static bool TakePress(string label)
 		{
 			return queuedPresses.Remove(label);

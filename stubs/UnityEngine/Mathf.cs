@@ -49,6 +49,11 @@ namespace UnityEngine
 			return Clamp(value, 0f, 1f);
 		}
 
+		public static float Lerp(float a, float b, float t)
+		{
+			return a + (b - a) * Clamp01(t);
+		}
+
 		// Interpolates along the shorter way round the circle (degrees).
 		public static float LerpAngle(float a, float b, float t)
 		{

@@ -15,8 +15,17 @@ namespace UnityEngine
 
 		public string name
 		{
-			get { return m_Name; }
-			set { m_Name = value; }
+			get
+			{
+				Component c = this as Component;
+				return c != null && c.gameObject != null ? c.gameObject.name : m_Name;
+			}
+			set
+			{
+				Component c = this as Component;
+				if (c != null && c.gameObject != null) c.gameObject.name = value;
+				else m_Name = value;
+			}
 		}
 
 		public int GetInstanceID()
@@ -26,7 +35,7 @@ namespace UnityEngine
 
 		public override string ToString()
 		{
-			return m_Name + " (" + GetType().Name + ")";
+			return name + " (" + GetType().Name + ")";
 		}
 
 		public override bool Equals(object other)

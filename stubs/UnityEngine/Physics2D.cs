@@ -155,6 +155,12 @@ namespace UnityEngine
 	{
 		static Dictionary<long, Collider2D[]> touching = new Dictionary<long, Collider2D[]>();
 
+		/// Forgets which colliders were touching (for a fresh world).
+		internal static void Reset()
+		{
+			touching = new Dictionary<long, Collider2D[]>();
+		}
+
 		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance)
 		{
 			return Raycast(origin, direction, distance, LayerMask.DefaultRaycastLayers);

@@ -82,6 +82,9 @@ namespace UnityEngine
 			deferAwake = 0;
 			Time.Reset();
 			Input.Reset();
+			Physics2D.Reset();
+			GUI.Reset();
+			AudioListener.Reset();
 			Application.Reset();
 		}
 

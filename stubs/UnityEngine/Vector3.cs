@@ -17,13 +17,6 @@ namespace UnityEngine
 			this.z = z;
 		}
 
-		public Vector3(float x, float y)
-		{
-			this.x = x;
-			this.y = y;
-			this.z = 0f;
-		}
-
 		public static Vector3 zero { get { return new Vector3(0f, 0f, 0f); } }
 		public static Vector3 one { get { return new Vector3(1f, 1f, 1f); } }
 		public static Vector3 up { get { return new Vector3(0f, 1f, 0f); } }
@@ -79,13 +72,6 @@ namespace UnityEngine
 		public static Vector3 Scale(Vector3 a, Vector3 b)
 		{
 			return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
-		}
-
-		public void Scale(Vector3 s)
-		{
-			x *= s.x;
-			y *= s.y;
-			z *= s.z;
 		}
 
 		public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
