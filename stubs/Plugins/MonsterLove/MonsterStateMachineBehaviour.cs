@@ -80,6 +80,7 @@ namespace MonsterLove.StateMachine
 		bool entered;
 		MethodInfo updateMethod;
 		IEnumerator runningEnter;
+		int changes;
 
 		static readonly Dictionary<Type, Dictionary<string, MethodInfo>> methodCache = new Dictionary<Type, Dictionary<string, MethodInfo>>();
 
@@ -105,6 +106,7 @@ namespace MonsterLove.StateMachine
 			currentState = newState;
 			entered = true;
 			updateMethod = Find(newState + "_Update");
+			changes++;
 
 			bool mustWait = waitForPreviousEnterCoroutineToEnd && runningEnter != null;
 			if (exitRoutine == null && !mustWait)
@@ -113,11 +115,13 @@ namespace MonsterLove.StateMachine
 			}
 			else
 			{
-				owner.StartCoroutine(Transition(exitRoutine, enter));
+				owner.StartCoroutine(Transition(exitRoutine, enter, changes));
 			}
 		}
 
-		IEnumerator Transition(IEnumerator exitRoutine, MethodInfo enter)
+		/// Runs the old state's Exit coroutine and waits as asked, then enters the new state unless the state has
+		/// changed again meanwhile.
+		IEnumerator Transition(IEnumerator exitRoutine, MethodInfo enter, int change)
 		{
 			if (exitRoutine != null)
 			{
@@ -133,7 +137,10 @@ namespace MonsterLove.StateMachine
 					yield return null;
 				}
 			}
-			Enter(enter);
+			if (change == changes)
+			{
+				Enter(enter);
+			}
 		}
 
 		void Enter(MethodInfo enter)

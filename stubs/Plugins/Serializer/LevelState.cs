@@ -97,7 +97,7 @@ internal static class LevelState
 			}
 			catch (Exception e)
 			{
-				Debug.Log("LevelSerializer: " + where + "." + m.Name + " not saved: " + e.Message);
+				Debug.Log("LevelSerializer: " + where + "." + m.Name + " not saved: " + (e.InnerException ?? e).Message);
 			}
 		}
 		return result;
@@ -128,7 +128,7 @@ internal static class LevelState
 		}
 		if (type.IsPrimitive)
 		{
-			return JsonValue.Create(Convert.ToDouble(value, CultureInfo.InvariantCulture));
+			return Number(Convert.ToDouble(value, CultureInfo.InvariantCulture));
 		}
 		if (value is Vector2)
 		{
@@ -223,9 +223,30 @@ internal static class LevelState
 		JsonArray array = new JsonArray();
 		foreach (float f in values)
 		{
-			array.Add(JsonValue.Create((double)f));
+			array.Add(Number(f));
 		}
 		return array;
+	}
+
+	/// A number; NaN and the infinities (which JSON has no number for) as their names.
+	static JsonNode Number(double d)
+	{
+		if (double.IsNaN(d) || double.IsInfinity(d))
+		{
+			return JsonValue.Create(d.ToString(CultureInfo.InvariantCulture));
+		}
+		return JsonValue.Create(d);
+	}
+
+	static double ReadNumber(JsonNode node)
+	{
+		JsonValue value = node.AsValue();
+		string text;
+		if (value.TryGetValue<string>(out text))
+		{
+			return double.Parse(text, CultureInfo.InvariantCulture);
+		}
+		return value.GetValue<double>();
 	}
 
 	// ------------------------------------------------------------------ reading
@@ -305,7 +326,7 @@ internal static class LevelState
 			}
 			catch (Exception e)
 			{
-				Debug.Log("LevelSerializer: " + where + "." + m.Name + " not restored: " + e.Message);
+				Debug.Log("LevelSerializer: " + where + "." + m.Name + " not restored: " + (e.InnerException ?? e).Message);
 			}
 		}
 	}
@@ -334,7 +355,7 @@ internal static class LevelState
 		}
 		if (type.IsPrimitive)
 		{
-			return Convert.ChangeType(node.GetValue<double>(), type, CultureInfo.InvariantCulture);
+			return Convert.ChangeType(ReadNumber(node), type, CultureInfo.InvariantCulture);
 		}
 		if (type == typeof(Vector2))
 		{
@@ -445,7 +466,7 @@ internal static class LevelState
 		float[] result = new float[array.Count];
 		for (int i = 0; i < array.Count; i++)
 		{
-			result[i] = (float)array[i].GetValue<double>();
+			result[i] = (float)ReadNumber(array[i]);
 		}
 		return result;
 	}
