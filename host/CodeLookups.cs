@@ -1,0 +1,211 @@
+// The start: what the game's own code looks up by name, read from the compiled scripts (their IL), so the level
+// builder can place the named objects, children and components the missing scene files held.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Reflection.Emit;
+using UnityEngine;
+
+namespace GameHost
+{
+	/// One lookup in a class's code: the object it reaches (an expression such as "this/Helpers:StandHelper",
+	/// "main/Items:TV_Set", "find:image_0_00C/Mesh") and the component type it asks that object for, if any.
+	public class Lookup
+	{
+		public Type owner;
+		public string path;
+		public Type component;
+	}
+
+	/// Reads every method of the Game assembly once and keeps the string literals and the lookups. The object
+	/// expressions start with: this (the object carrying the class), hero (Globals.bulbBoy), main (Subroom_Main),
+	/// room (the item's own sub-room), scene:NAME (GetSceneWithName), find:NAME (GameObject.Find) or class:TYPE;
+	/// then ".." (parent), "Items:K"/"NPCs:K" (a sub-room's dictionaries), "Helpers:K"/"Mesh:K"/"Collider:K"/
+	/// "GlobalHelpers:K" (an item's or sub-room's dictionaries) or a child name (Transform.FindChild/Find).
+	public static class CodeLookups
+	{
+		public static readonly HashSet<string> strings = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+		public static readonly List<Lookup> lookups = new List<Lookup>();
+		static readonly Dictionary<string, string> folders = new Dictionary<string, string>();
+		static readonly OpCode[] oneByte = new OpCode[256];
+		static readonly OpCode[] twoByte = new OpCode[256];
+		static bool read;
+
+		static CodeLookups()
+		{
+			folders["items"] = "Items";
+			folders["npcs"] = "NPCs";
+			folders["globalHelpers"] = "GlobalHelpers";
+			folders["helpers"] = "Helpers";
+			folders["meshes"] = "Mesh";
+			folders["colliders"] = "Collider";
+			foreach (FieldInfo f in typeof(OpCodes).GetFields(BindingFlags.Public | BindingFlags.Static))
+			{
+				OpCode op = (OpCode)f.GetValue(null);
+				ushort v = (ushort)op.Value;
+				if (op.Size == 1) oneByte[v] = op;
+				else twoByte[v & 0xff] = op;
+			}
+		}
+
+		/// The string literal spelled like s (any letter case) in the game's code, or null.
+		public static string Literal(string s)
+		{
+			Read();
+			string found;
+			return strings.TryGetValue(s, out found) ? found : null;
+		}
+
+		public static void Read()
+		{
+			if (read) return;
+			read = true;
+			foreach (Type t in typeof(InitManagers).Assembly.GetTypes())
+			{
+				Type owner = t;
+				while (owner.DeclaringType != null) owner = owner.DeclaringType;
+				BindingFlags all = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+				foreach (MethodBase m in t.GetMethods(all)) ReadMethod(owner, m);
+				foreach (MethodBase m in t.GetConstructors(all)) ReadMethod(owner, m);
+			}
+		}
+
+		struct Instruction
+		{
+			public OpCode op;
+			public int token;
+		}
+
+		static List<Instruction> Decode(byte[] il)
+		{
+			List<Instruction> list = new List<Instruction>();
+			int i = 0;
+			while (i < il.Length)
+			{
+				OpCode op = il[i] == 0xFE ? twoByte[il[i + 1]] : oneByte[il[i]];
+				i += op.Size;
+				Instruction ins = new Instruction();
+				ins.op = op;
+				switch (op.OperandType)
+				{
+					case OperandType.InlineNone: break;
+					case OperandType.ShortInlineBrTarget:
+					case OperandType.ShortInlineI:
+					case OperandType.ShortInlineVar: i += 1; break;
+					case OperandType.InlineVar: i += 2; break;
+					case OperandType.InlineI8:
+					case OperandType.InlineR: i += 8; break;
+					case OperandType.InlineSwitch: i += 4 + 4 * BitConverter.ToInt32(il, i); break;
+					default:
+						ins.token = BitConverter.ToInt32(il, i);
+						i += 4;
+						break;
+				}
+				list.Add(ins);
+			}
+			return list;
+		}
+
+		static void ReadMethod(Type owner, MethodBase method)
+		{
+			MethodBody body = method.GetMethodBody();
+			if (body == null) return;
+			List<Instruction> code = Decode(body.GetILAsByteArray());
+			Module module = method.Module;
+			Type[] typeArgs = method.DeclaringType.IsGenericType ? method.DeclaringType.GetGenericArguments() : null;
+			Type[] methodArgs = method.IsGenericMethod ? method.GetGenericArguments() : null;
+			string cur = null;
+			string text = null;
+			for (int n = 0; n < code.Count; n++)
+			{
+				OpCode op = code[n].op;
+				string lastText = text;
+				text = null;
+				if (op == OpCodes.Ldstr)
+				{
+					text = module.ResolveString(code[n].token);
+					strings.Add(text);
+					continue;
+				}
+				if (op == OpCodes.Ldarg_0 && !method.IsStatic)
+				{
+					cur = "this";
+					continue;
+				}
+				if (op == OpCodes.Ldfld || op == OpCodes.Ldsfld)
+				{
+					FieldInfo f = Resolve(module, code[n].token, typeArgs, methodArgs) as FieldInfo;
+					string folder;
+					if (f == null) cur = null;
+					else if (f.Name == "<>4__this" && cur == "this") { }
+					else if (f.DeclaringType == typeof(Globals) && f.Name == "bulbBoy") cur = "hero";
+					else if (f.DeclaringType == typeof(GameSceneManager) && f.Name == "mainScene") cur = "main";
+					else if (f.DeclaringType == typeof(AItem) && f.Name == "scene" && cur == "this") cur = "room";
+					else if (cur != null && folders.TryGetValue(f.Name, out folder) && n + 2 < code.Count && code[n + 1].op == OpCodes.Ldstr)
+					{
+						MethodBase get = Resolve(module, code[n + 2].token, typeArgs, methodArgs) as MethodBase;
+						if (get == null || get.Name != "get_Item") cur = null;
+						else
+						{
+							string key = module.ResolveString(code[n + 1].token);
+							strings.Add(key);
+							cur = cur + "/" + folder + ":" + key;
+							Add(owner, cur, null);
+							n += 2;
+						}
+					}
+					else cur = null;
+					continue;
+				}
+				if (op == OpCodes.Call || op == OpCodes.Callvirt)
+				{
+					MethodBase m = Resolve(module, code[n].token, typeArgs, methodArgs) as MethodBase;
+					if (m == null) cur = null;
+					else if (m.Name == "get_transform" || m.Name == "get_gameObject") { }
+					else if (m.Name == "get_parent" && cur != null) cur = cur + "/..";
+					else if ((m.Name == "FindChild" || m.Name == "Find") && m.DeclaringType == typeof(Transform) && lastText != null && cur != null)
+					{
+						cur = cur + "/" + lastText;
+						Add(owner, cur, null);
+					}
+					else if (m.Name == "Find" && m.DeclaringType == typeof(GameObject) && lastText != null)
+					{
+						cur = "find:" + lastText;
+						Add(owner, cur, null);
+					}
+					else if (m.Name == "GetSceneWithName" && lastText != null) cur = "scene:" + lastText;
+					else if (m.Name == "GetComponent" && m.IsGenericMethod && m.GetParameters().Length == 0)
+					{
+						Type wanted = ((MethodInfo)m).GetGenericArguments()[0];
+						if (cur == null && (typeof(AItem).IsAssignableFrom(wanted) || typeof(SubGameScene).IsAssignableFrom(wanted))) cur = "class:" + wanted.Name;
+						else if (cur != null) Add(owner, cur, wanted);
+					}
+					else cur = null;
+					continue;
+				}
+				cur = null;
+			}
+		}
+
+		static MemberInfo Resolve(Module module, int token, Type[] typeArgs, Type[] methodArgs)
+		{
+			try
+			{
+				return module.ResolveMember(token, typeArgs, methodArgs);
+			}
+			catch (Exception)
+			{
+				return null;
+			}
+		}
+
+		static void Add(Type owner, string path, Type component)
+		{
+			Lookup l = new Lookup();
+			l.owner = owner;
+			l.path = path;
+			l.component = component;
+			lookups.Add(l);
+		}
+	}
+}

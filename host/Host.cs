@@ -1,0 +1,122 @@
+// The start: the Unity player's part - the build's level list, the level loader, the prefabs, and the frame loop
+// driven by the player's input lines. No game logic: what happens comes from the scripts.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using UnityEngine;
+
+#pragma warning disable 618 // Application.LoadLevel and loadedLevelName are the Unity 5 calls the player stands for.
+
+namespace GameHost
+{
+	public static class Host
+	{
+		/// The build's levels in index order, as the code implies it: the splash, gamma and title screens first (0-2),
+		/// the levels in the order they are played, the trailer last (23).
+		public static readonly string[] Levels =
+		{
+			"company", "gammascreen", "Titlescreen",
+			"0_00C_PrologueIntro", "0_01_Dayroom1", "0_04_BulbRoom1", "1_01_BulbRoom2", "1_02_Corridor2",
+			"1_03_Dayroom2", "1_04F_Picnic", "1_05B_HeadlessChicken", "2_04_PoopessPuzzle", "3_00C_SewersIntro",
+			"3_03F_Fishing", "3_01_SewersLabyrinth", "3_04B_Earthworm", "4_00C_GlasshouseIntro",
+			"4_03F_WateringStrawberries", "4_04B_Skullberry", "5_00C_AtticIntro", "5_02_SnottyBunny",
+			"5_05B_PossessedGrandpa", "6_01_Epilog",
+			"trailer"
+		};
+
+		/// Frames a click holds the button down.
+		const int clickFrames = 3;
+
+		/// Starts the player afresh at that level (a name from Levels).
+		public static void Boot(string level)
+		{
+			PlayerLoop.ResetWorld();
+			Prefabs.Register();
+			Application.SetLevels(Levels, LevelBuilder.Build);
+			Application.LoadLevel(level);
+			PlayerLoop.Frame();
+		}
+
+		/// Runs one input line: "click X Y" (screen pixels, origin bottom-left), "click <object name>", "key <KeyCode>",
+		/// "wait <seconds>", "press <button label>" or "quit". Returns false for quit, or once the game has quit.
+		public static bool Do(string line)
+		{
+			string[] words = line.Trim().Split(new char[] { ' ' }, 2);
+			string arg = words.Length > 1 ? words[1].Trim() : string.Empty;
+			switch (words[0].ToLowerInvariant())
+			{
+				case "":
+					break;
+				case "click":
+					Click(arg);
+					break;
+				case "key":
+					KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), arg, true);
+					Input.SetKey(key, true);
+					PlayerLoop.Frame();
+					Input.SetKey(key, false);
+					PlayerLoop.Frame();
+					break;
+				case "wait":
+					PlayerLoop.Run(float.Parse(arg, CultureInfo.InvariantCulture));
+					break;
+				case "press":
+					GUI.QueueButtonPress(arg);
+					PlayerLoop.Frame();
+					break;
+				case "quit":
+					return false;
+				default:
+					Debug.LogWarning("Unknown input: " + line);
+					break;
+			}
+			return !Application.quitRequested;
+		}
+
+		/// A click at a screen point, or at the screen point of a named object's collider seen through Camera.main.
+		static void Click(string target)
+		{
+			string[] xy = target.Split(' ');
+			float x, y;
+			Vector3 point;
+			if (xy.Length == 2 && float.TryParse(xy[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x)
+				&& float.TryParse(xy[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y))
+				point = new Vector3(x, y, 0f);
+			else
+			{
+				GameObject go = GameObject.Find(target);
+				if (go == null)
+				{
+					Debug.LogWarning("Nothing named '" + target + "' to click");
+					return;
+				}
+				Collider c = go.GetComponentInChildren<Collider>();
+				Collider2D c2 = go.GetComponentInChildren<Collider2D>();
+				Vector3 world = c != null ? c.bounds.center : c2 != null ? c2.transform.position : go.transform.position;
+				point = Camera.main.WorldToScreenPoint(world);
+				point.z = 0f;
+			}
+			Input.SetMousePosition(point);
+			Input.SetMouseButton(0, true);
+			for (int i = 0; i < clickFrames; i++) PlayerLoop.Frame();
+			Input.SetMouseButton(0, false);
+			PlayerLoop.Frame();
+			PlayerLoop.Frame();
+		}
+
+		/// The level, the active sub-room, the hero's position and the inventory.
+		public static string Status()
+		{
+			string room = GameSceneManager.actualSubScene != null ? GameSceneManager.actualSubScene.name : "-";
+			string hero = "-";
+			if (Globals.bulbBoy != null)
+			{
+				Vector3 p = Globals.bulbBoy.transform.position;
+				hero = "(" + p.x.ToString("0.00", CultureInfo.InvariantCulture) + ", " + p.y.ToString("0.00", CultureInfo.InvariantCulture) + ")";
+			}
+			List<string> items = new List<string>();
+			foreach (InventoryItemData item in InventoryManager.inventoryItemsList) items.Add(item.name);
+			return "level=" + Application.loadedLevelName + " room=" + room + " hero=" + hero + " inventory=[" + string.Join(", ", items.ToArray()) + "]";
+		}
+	}
+}
