@@ -18,10 +18,12 @@ namespace GameHost
 	}
 
 	/// Reads every method of the Game assembly once and keeps the string literals and the lookups. The object
-	/// expressions start with: this (the object carrying the class), hero (Globals.bulbBoy), main (Subroom_Main),
-	/// room (the item's own sub-room), scene:NAME (GetSceneWithName), find:NAME (GameObject.Find) or class:TYPE;
-	/// then ".." (parent), "Items:K"/"NPCs:K" (a sub-room's dictionaries), "Helpers:K"/"Mesh:K"/"Collider:K"/
-	/// "GlobalHelpers:K" (an item's or sub-room's dictionaries) or a child name (Transform.FindChild/Find).
+	/// expressions start with: this (the object carrying the class), hero (Globals.bulbBoy), mothdog
+	/// (Globals.mothdog), main (Subroom_Main), room (the item's own sub-room), scene:NAME (GetSceneWithName),
+	/// find:NAME (GameObject.Find) or class:TYPE; then ".." (parent), "Items:K"/"NPCs:K" (a sub-room's
+	/// dictionaries), "Helpers:K"/"Mesh:K"/"Collider:K"/"GlobalHelpers:K" (an item's or sub-room's dictionaries)
+	/// or a child name (Transform.FindChild/Find). "this=NAME" and "hero=NAME" record that the code compares
+	/// that object's name with NAME. Locals and fields are followed within one method body.
 	public static class CodeLookups
 	{
 		public static readonly HashSet<string> strings = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
@@ -76,6 +78,23 @@ namespace GameHost
 			public int token;
 		}
 
+		/// The local variable an ldloc/stloc instruction names, or -1.
+		static int Local(Instruction ins, bool store)
+		{
+			short v = ins.op.Value;
+			if (store)
+			{
+				if (v >= OpCodes.Stloc_0.Value && v <= OpCodes.Stloc_3.Value) return v - OpCodes.Stloc_0.Value;
+				if (ins.op == OpCodes.Stloc_S || ins.op == OpCodes.Stloc) return ins.token;
+			}
+			else
+			{
+				if (v >= OpCodes.Ldloc_0.Value && v <= OpCodes.Ldloc_3.Value) return v - OpCodes.Ldloc_0.Value;
+				if (ins.op == OpCodes.Ldloc_S || ins.op == OpCodes.Ldloc) return ins.token;
+			}
+			return -1;
+		}
+
 		static List<Instruction> Decode(byte[] il)
 		{
 			List<Instruction> list = new List<Instruction>();
@@ -90,9 +109,15 @@ namespace GameHost
 				{
 					case OperandType.InlineNone: break;
 					case OperandType.ShortInlineBrTarget:
-					case OperandType.ShortInlineI:
-					case OperandType.ShortInlineVar: i += 1; break;
-					case OperandType.InlineVar: i += 2; break;
+					case OperandType.ShortInlineI: i += 1; break;
+					case OperandType.ShortInlineVar:
+						ins.token = il[i];
+						i += 1;
+						break;
+					case OperandType.InlineVar:
+						ins.token = BitConverter.ToUInt16(il, i);
+						i += 2;
+						break;
 					case OperandType.InlineI8:
 					case OperandType.InlineR: i += 8; break;
 					case OperandType.InlineSwitch: i += 4 + 4 * BitConverter.ToInt32(il, i); break;
@@ -116,11 +141,28 @@ namespace GameHost
 			Type[] methodArgs = method.IsGenericMethod ? method.GetGenericArguments() : null;
 			string cur = null;
 			string text = null;
+			// What a local variable or field holds, as long as this method body goes (locals of coroutines are fields).
+			Dictionary<string, string> held = new Dictionary<string, string>();
 			for (int n = 0; n < code.Count; n++)
 			{
 				OpCode op = code[n].op;
 				string lastText = text;
 				text = null;
+				int local = Local(code[n], true);
+				if (local >= 0 || op == OpCodes.Stfld)
+				{
+					string slot = local >= 0 ? "L" + local : "F" + code[n].token;
+					if (cur != null && cur.IndexOf('=') < 0) held[slot] = cur;
+					else held.Remove(slot);
+					cur = null;
+					continue;
+				}
+				local = Local(code[n], false);
+				if (local >= 0)
+				{
+					held.TryGetValue("L" + local, out cur);
+					continue;
+				}
 				if (op == OpCodes.Ldstr)
 				{
 					text = module.ResolveString(code[n].token);
@@ -138,9 +180,23 @@ namespace GameHost
 					string folder;
 					if (f == null) cur = null;
 					else if (f.Name == "<>4__this" && cur == "this") { }
+					else if (op == OpCodes.Ldfld && held.ContainsKey("F" + code[n].token)) cur = held["F" + code[n].token];
 					else if (f.DeclaringType == typeof(Globals) && f.Name == "bulbBoy") cur = "hero";
+					else if (f.DeclaringType == typeof(Globals) && f.Name == "mothdog")
+					{
+						cur = "mothdog";
+						Add(owner, cur, null);
+					}
 					else if (f.DeclaringType == typeof(GameSceneManager) && f.Name == "mainScene") cur = "main";
 					else if (f.DeclaringType == typeof(AItem) && f.Name == "scene" && cur == "this") cur = "room";
+					else if (f.DeclaringType == typeof(AItem) && f.Name == "lightManager" && cur != null)
+					{
+						// AItem.Awake fills lightManager from the item's Light child.
+						cur = cur + "/Light";
+						Add(owner, cur, typeof(LightManager));
+					}
+					else if (f.DeclaringType == typeof(SubGameScene) && f.Name.StartsWith("camera") && cur != null && typeof(Component).IsAssignableFrom(f.FieldType))
+						Add(owner, cur, f.FieldType); // SubGameScene.Awake fills its camera fields from its own components.
 					else if (cur != null && folders.TryGetValue(f.Name, out folder) && n + 2 < code.Count && code[n + 1].op == OpCodes.Ldstr)
 					{
 						MethodBase get = Resolve(module, code[n + 2].token, typeArgs, methodArgs) as MethodBase;
@@ -163,6 +219,13 @@ namespace GameHost
 					if (m == null) cur = null;
 					else if (m.Name == "get_transform" || m.Name == "get_gameObject") { }
 					else if (m.Name == "get_parent" && cur != null) cur = cur + "/..";
+					else if (m.Name == "get_name" && (cur == "this" || cur == "hero")) cur = cur + "=";
+					else if (m.Name == "op_Equality" && lastText != null && cur != null && cur.EndsWith("="))
+					{
+						// gameObject.name == "ButtonTop": the class's objects bear that name (one each).
+						Add(owner, cur + lastText, null);
+						cur = null;
+					}
 					else if ((m.Name == "FindChild" || m.Name == "Find") && m.DeclaringType == typeof(Transform) && lastText != null && cur != null)
 					{
 						cur = cur + "/" + lastText;

@@ -27,6 +27,10 @@ namespace GameHost
 		/// Frames a click holds the button down.
 		const int clickFrames = 3;
 
+		/// Called with the status line whenever the level or the active sub-room changes from one frame to the next.
+		public static Action<string> onChange;
+		static string lastPlace;
+
 		/// Starts the player afresh at that level (a name from Levels).
 		public static void Boot(string level)
 		{
@@ -34,7 +38,22 @@ namespace GameHost
 			Prefabs.Register();
 			Application.SetLevels(Levels, LevelBuilder.Build);
 			Application.LoadLevel(level);
+			lastPlace = null;
+			Frame();
+		}
+
+		/// Runs one frame, then reports a change of level or sub-room.
+		public static void Frame()
+		{
 			PlayerLoop.Frame();
+			string place = Application.loadedLevelName + " " + RoomName();
+			if (place != lastPlace && onChange != null) onChange(Status());
+			lastPlace = place;
+		}
+
+		static string RoomName()
+		{
+			return GameSceneManager.actualSubScene != null ? GameSceneManager.actualSubScene.name : "-";
 		}
 
 		/// Runs one input line: "click X Y" (screen pixels, origin bottom-left), "click <object name>", "key <KeyCode>",
@@ -53,16 +72,17 @@ namespace GameHost
 				case "key":
 					KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), arg, true);
 					Input.SetKey(key, true);
-					PlayerLoop.Frame();
+					Frame();
 					Input.SetKey(key, false);
-					PlayerLoop.Frame();
+					Frame();
 					break;
 				case "wait":
-					PlayerLoop.Run(float.Parse(arg, CultureInfo.InvariantCulture));
+					float seconds = float.Parse(arg, CultureInfo.InvariantCulture);
+					for (int i = (int)Math.Round(seconds / Time.unscaledDeltaTime); i > 0; i--) Frame();
 					break;
 				case "press":
 					GUI.QueueButtonPress(arg);
-					PlayerLoop.Frame();
+					Frame();
 					break;
 				case "quit":
 					return false;
@@ -84,7 +104,7 @@ namespace GameHost
 				point = new Vector3(x, y, 0f);
 			else
 			{
-				GameObject go = GameObject.Find(target);
+				GameObject go = Named(target);
 				if (go == null)
 				{
 					Debug.LogWarning("Nothing named '" + target + "' to click");
@@ -98,16 +118,27 @@ namespace GameHost
 			}
 			Input.SetMousePosition(point);
 			Input.SetMouseButton(0, true);
-			for (int i = 0; i < clickFrames; i++) PlayerLoop.Frame();
+			for (int i = 0; i < clickFrames; i++) Frame();
 			Input.SetMouseButton(0, false);
-			PlayerLoop.Frame();
-			PlayerLoop.Frame();
+			Frame();
+			Frame();
+		}
+
+		/// The active object of that name, one in the active sub-room first (several rooms have a Drawer).
+		static GameObject Named(string name)
+		{
+			GameObject found = GameObject.Find(name);
+			SubGameScene room = GameSceneManager.actualSubScene;
+			if (room == null || name.IndexOf('/') >= 0) return found;
+			foreach (Transform t in room.GetComponentsInChildren<Transform>())
+				if (t.name == name) return t.gameObject;
+			return found;
 		}
 
 		/// The level, the active sub-room, the hero's position and the inventory.
 		public static string Status()
 		{
-			string room = GameSceneManager.actualSubScene != null ? GameSceneManager.actualSubScene.name : "-";
+			string room = RoomName();
 			string hero = "-";
 			if (Globals.bulbBoy != null)
 			{

@@ -30,6 +30,12 @@ namespace GameHost
 			public readonly List<GameObject> objects = new List<GameObject>();
 		}
 
+		static List<Placed> rooms;
+		static List<Placed> placed;
+		static GameObject mainRoom;
+		static readonly Dictionary<char, GameObject> letterRooms = new Dictionary<char, GameObject>();
+		static readonly HashSet<string> done = new HashSet<string>();
+
 		/// The level part of a level name: "1_04F" for 1_04F_Picnic, the whole name for Titlescreen.
 		public static string CodeOf(string level)
 		{
@@ -93,14 +99,30 @@ namespace GameHost
 			return list;
 		}
 
+		static bool IsRoom(Placed p)
+		{
+			return typeof(SubGameScene).IsAssignableFrom(p.type);
+		}
+
+		static bool IsIntro(Placed p)
+		{
+			return p.type.Name.StartsWith("intro_", StringComparison.OrdinalIgnoreCase);
+		}
+
+		static bool IsLevelClass(Type t)
+		{
+			return t.Assembly == game && Regex.IsMatch(t.Name, "^[A-Za-z]+_[0-9]");
+		}
+
 		/// A sub-room's GameObject name as the code spells it: scene_1_02_A_Window is "Subroom_A_Window",
-		/// scene_0_01A_TV is "Subroom_TV", scene_X_Main(_A) is "Subroom_Main".
+		/// scene_0_01A_TV is "Subroom_TV", scene_X_Main(_A) is "Subroom_Main", intro_0_00C_PrologueIntro is
+		/// "Subroom_Main_0_00". Unspelled: a name the code never uses.
 		static string RoomName(Placed p, string code, out bool spelled)
 		{
 			spelled = true;
 			if (p.name.Length == 0 || p.name == "Main" || p.name.StartsWith("Main_")) return "Subroom_Main";
 			List<string> candidates = new List<string>();
-			if (p.type.Name.StartsWith("intro_", StringComparison.OrdinalIgnoreCase)) candidates.Add("Subroom_Main_" + code.Substring(0, Math.Min(4, code.Length)));
+			if (IsIntro(p)) candidates.Add("Subroom_Main_" + code.Substring(0, 4));
 			if (p.letter != 0 && !p.glued) candidates.Add("Subroom_" + p.letter + "_" + p.name);
 			candidates.Add("Subroom_" + p.name);
 			if (p.letter != 0 && p.glued) candidates.Add("Subroom_" + p.letter + "_" + p.name);
@@ -110,8 +132,7 @@ namespace GameHost
 				if (literal != null) return literal;
 			}
 			spelled = false;
-			if (p.type.Name.StartsWith("intro_", StringComparison.OrdinalIgnoreCase)) return "Subroom_Main";
-			return candidates[candidates.Count - 1];
+			return IsIntro(p) ? "Subroom_Main" : candidates[candidates.Count - 1];
 		}
 
 		/// The level loader registered with Application.SetLevels.
@@ -119,7 +140,7 @@ namespace GameHost
 		{
 			CodeLookups.Read();
 			missing.Clear();
-			roomCount = 0;
+			done.Clear();
 			bool playable = char.IsDigit(level[0]);
 
 			// The managers come first, so InitManagers wakes before every other object of the level.
@@ -136,76 +157,104 @@ namespace GameHost
 			UnityEngine.Object.Destroy(sceneCamera);
 
 			List<Placed> classes = ClassesOf(CodeOf(level));
-			List<Placed> rooms = BuildRooms(classes, CodeOf(level), playable);
-			if (FindRoom(rooms, "Subroom_Main") == null && rooms.Exists(delegate(Placed r) { return r.type.Name.StartsWith("intro_", StringComparison.OrdinalIgnoreCase); }))
+			rooms = new List<Placed>();
+			rooms.AddRange(BuildRooms(classes, CodeOf(level)));
+			if (FindRoom("Subroom_Main") == null && rooms.Exists(IsIntro))
 			{
 				// A level with no main room of its own (the prologue's intro) runs into the next level's rooms.
-				int next = Array.IndexOf(Host.Levels, level) + 1;
-				List<Placed> more = ClassesOf(CodeOf(Host.Levels[next]));
-				rooms.AddRange(BuildRooms(more, CodeOf(Host.Levels[next]), playable));
+				string next = Host.Levels[Array.IndexOf(Host.Levels, level) + 1];
+				List<Placed> more = ClassesOf(CodeOf(next));
+				rooms.AddRange(BuildRooms(more, CodeOf(next)));
 				classes.AddRange(more);
 			}
-			GameObject main = FindRoom(rooms, "Subroom_Main");
-			if (main == null) main = rooms[0].objects[0];
+			mainRoom = FindRoom("Subroom_Main");
+			if (mainRoom == null) mainRoom = rooms[0].objects[0];
 
-			if (playable)
+			if (playable) BuildBodies(classes);
+			BuildObjects(classes);
+			foreach (Placed p in classes)
+				foreach (GameObject self in p.objects)
+				{
+					// The shared SubGameScene.MoveCamera moves every playable room's camera through its CameraMovement.
+					if (IsRoom(p) && playable) Place(self, typeof(CameraMovement), self);
+					if (typeof(AItem).IsAssignableFrom(p.type)) Place(self, typeof(AnimationsFramework), RoomAbove(self));
+					Place(self, p.type, RoomAbove(self));
+					// Only the main room (and the walkable inside of 5_05B, which the pointer code names) moves the hero.
+					if (IsRoom(p)) ((SubGameScene)self.GetComponent(p.type)).movingScene = playable && (self.name == "Subroom_Main" || self.name == "Subroom_A_Inside");
+				}
+		}
+
+		/// The hero (and the Mothdog where the level's code uses it) and the navigation map they walk on.
+		static void BuildBodies(List<Placed> classes)
+		{
+			BuildBody(HeroName(classes), "BulbBoy", new Vector3(-12.5f, -5f, 0f));
+			foreach (Lookup l in CodeLookups.lookups)
+				if (l.path == "mothdog" && classes.Exists(delegate(Placed p) { return p.type == l.owner; }))
+				{
+					BuildBody("Mothdog", "Mothdog", new Vector3(-10f, -5f, 0f));
+					break;
+				}
+			GameObject nav = new GameObject("@PolyNav2D");
+			// The walkable area: the main room's view (the level's own polygon is missing).
+			PolygonCollider2D area = nav.AddComponent<PolygonCollider2D>();
+			area.isTrigger = true;
+			area.points = new Vector2[]
 			{
-				BuildHero(main.transform);
-				GameObject nav = new GameObject("@PolyNav2D");
-				nav.AddComponent<PolygonCollider2D>();
-				nav.AddComponent<PolyNav2D>();
-			}
+				new Vector2(-viewWidth / 2f, -viewHeight / 2f), new Vector2(viewWidth / 2f, -viewHeight / 2f),
+				new Vector2(viewWidth / 2f, viewHeight / 2f), new Vector2(-viewWidth / 2f, viewHeight / 2f)
+			};
+			nav.AddComponent<PolyNav2D>();
+		}
 
-			Dictionary<Type, List<string>> names = BoundNames();
+		/// The items' and monos' GameObjects, before any component, so the lookups of one class find the objects of
+		/// the others.
+		static void BuildObjects(List<Placed> classes)
+		{
+			placed = classes;
+			Dictionary<Type, List<string[]>> entries = ItemEntries();
+			LearnLetters(classes, entries);
 			HashSet<Type> placedByLookups = ComponentsNamedByLookups(classes);
 			foreach (Placed p in classes)
 			{
-				if (typeof(SubGameScene).IsAssignableFrom(p.type)) continue;
-				p.room = RoomOf(rooms, p.letter, main);
+				if (IsRoom(p)) continue;
+				p.room = RoomOf(p.letter);
 				if (typeof(AItem).IsAssignableFrom(p.type))
 				{
-					List<string> itemNames;
-					if (!names.TryGetValue(p.type, out itemNames)) itemNames = new List<string>(new string[] { p.name });
 					string folder = p.type.Name.StartsWith("npc_", StringComparison.OrdinalIgnoreCase) ? "NPCs" : "Items";
-					foreach (string n in itemNames) p.objects.Add(BuildItem(p.type, n, Child(p.room.transform, folder)));
+					List<string[]> list;
+					if (!entries.TryGetValue(p.type, out list)) list = new List<string[]>();
+					if (list.Count == 0) list.Add(new string[] { p.name, null });
+					foreach (string[] e in list)
+					{
+						GameObject room = e[1] != null ? FindRoom(e[1]) : null;
+						if (room == null && list.Exists(delegate(string[] o) { return o[0] == e[0] && o[1] != null && FindRoom(o[1]) != null; })) continue;
+						if (room == null) room = p.room;
+						if (Child(room.transform, folder).Find(e[0]) == null) p.objects.Add(BuildItem(e[0], Child(room.transform, folder)));
+					}
 				}
 				else if (!placedByLookups.Contains(p.type))
 				{
 					GameObject mono = new GameObject(p.name.Length > 0 ? p.name : p.type.Name);
 					mono.transform.SetParent(Child(p.room.transform, "Mono"), false);
-					AddWithNeeds(mono, p.type);
 					p.objects.Add(mono);
 				}
 			}
-			levelClasses = new Dictionary<Type, Placed>();
-			foreach (Placed p in classes) levelClasses[p.type] = p;
-			mainRoom = main;
-			done.Clear();
-			foreach (Placed p in classes)
-				foreach (GameObject self in p.objects.ToArray()) ApplyOwn(p.type, self, p.room);
 		}
 
-		static Dictionary<Type, Placed> levelClasses;
-		static GameObject mainRoom;
-		static readonly HashSet<string> done = new HashSet<string>();
-		static int roomCount;
-
-		static List<Placed> BuildRooms(List<Placed> classes, string code, bool playable)
+		static List<Placed> BuildRooms(List<Placed> classes, string code)
 		{
-			List<Placed> rooms = new List<Placed>();
+			List<Placed> list = new List<Placed>();
 			Placed unspelled = null;
 			foreach (Placed p in classes)
 			{
-				if (!typeof(SubGameScene).IsAssignableFrom(p.type)) continue;
+				if (!IsRoom(p)) continue;
 				bool spelled;
-				string name = RoomName(p, code, out spelled);
-				GameObject room = new GameObject(name);
+				GameObject room = new GameObject(RoomName(p, code, out spelled));
 				room.tag = "GameScene";
-				room.transform.position = new Vector3(name == "Subroom_Main" ? 0f : 100f * ++roomCount, 0f, 0f);
 				Child(room.transform, "Items");
 				Child(room.transform, "NPCs");
 				Child(room.transform, "GlobalHelpers");
-				if (playable)
+				if (char.IsDigit(code[0]))
 				{
 					// The floor the pointer walks the hero on.
 					GameObject ground = Child(room.transform, "GroundCollider").gameObject;
@@ -213,57 +262,89 @@ namespace GameHost
 					ground.transform.localPosition = new Vector3(0f, 0f, 1f);
 					ground.AddComponent<BoxCollider>().size = new Vector3(viewWidth, viewHeight, 0.1f);
 				}
-				SubGameScene scene = (SubGameScene)AddWithNeeds(room, p.type);
-				// Only the main room (and the walkable inside of 5_05B, which the pointer code names) moves the hero;
-				// close-ups and the screens without a hero do not.
-				scene.movingScene = playable && (name == "Subroom_Main" || name == "Subroom_A_Inside");
 				p.room = room;
 				p.objects.Add(room);
 				if (!spelled && p.letter == 0) unspelled = p;
-				rooms.Add(p);
+				list.Add(p);
 			}
-			if (FindRoom(rooms, "Subroom_Main") == null && unspelled != null)
-			{
-				// A room the code never names, without a room letter, is the level's main room (scene_4_04B_Skullberry).
+			// A room the code never names, without a room letter, is the level's main room (scene_4_04B_Skullberry).
+			if (!list.Exists(delegate(Placed r) { return r.objects[0].name == "Subroom_Main"; }) && unspelled != null)
 				unspelled.objects[0].name = "Subroom_Main";
-				unspelled.objects[0].transform.position = Vector3.zero;
-				((SubGameScene)unspelled.objects[0].GetComponent(unspelled.type)).movingScene = playable;
-			}
-			return rooms;
+			// Main room at the origin, the others apart from it (only the camera goes there).
+			foreach (Placed r in list)
+				if (r.objects[0].name != "Subroom_Main") r.objects[0].transform.position = new Vector3(100f * (rooms.Count + list.IndexOf(r) + 1), 0f, 0f);
+			return list;
 		}
 
-		static GameObject FindRoom(List<Placed> rooms, string name)
+		/// The sub-room of that GameObject name, or of that scene class ("class:scene_1_04F_Intro").
+		static GameObject FindRoom(string name)
 		{
 			foreach (Placed r in rooms)
-				if (r.objects[0].name == name) return r.objects[0];
+				if (r.objects[0].name == name || name == "class:" + r.type.Name) return r.objects[0];
 			return null;
 		}
 
-		static GameObject RoomOf(List<Placed> rooms, char letter, GameObject main)
+		static GameObject RoomOf(char letter)
 		{
 			if (letter != 0)
 				foreach (Placed r in rooms)
 					if (r.letter == letter) return r.objects[0];
-			return main;
+			GameObject learnt;
+			if (letterRooms.TryGetValue(letter, out learnt)) return learnt;
+			return mainRoom;
 		}
 
-		/// The names callers give an item class: items["TV_Set"].GetComponent<item_0_01_TV>() names it TV_Set.
-		static Dictionary<Type, List<string>> BoundNames()
+		/// The objects of each item class as { name, sub-room or null }: items["TV_Set"].GetComponent<item_0_01_TV>()
+		/// names one TV_Set (in the sub-room whose dictionary is used, when the code says which); a class comparing its
+		/// own name with "ButtonTop", "ButtonMiddle" and "ButtonDown" has three objects.
+		static Dictionary<Type, List<string[]>> ItemEntries()
 		{
-			Dictionary<Type, List<string>> names = new Dictionary<Type, List<string>>();
+			Dictionary<Type, List<string[]>> entries = new Dictionary<Type, List<string[]>>();
 			foreach (Lookup l in CodeLookups.lookups)
 			{
-				if (l.component == null || !typeof(AItem).IsAssignableFrom(l.component)) continue;
-				Match m = Regex.Match(l.path, "/(Items|NPCs):([^/]+)$");
-				if (!m.Success) continue;
-				List<string> list;
-				if (!names.TryGetValue(l.component, out list)) names[l.component] = list = new List<string>();
-				if (!list.Contains(m.Groups[2].Value)) list.Add(m.Groups[2].Value);
+				Type item;
+				string name, room = null;
+				Match m = Regex.Match(l.path, "^(this|main|scene:[^/]+)?.*/(Items|NPCs):([^/]+)$");
+				if (l.path.StartsWith("this="))
+				{
+					item = l.owner;
+					name = l.path.Substring(5);
+				}
+				else if (m.Success && l.component != null)
+				{
+					item = l.component;
+					name = m.Groups[3].Value;
+					string from = m.Groups[1].Value;
+					if (from == "this" && typeof(SubGameScene).IsAssignableFrom(l.owner)) room = "class:" + l.owner.Name;
+					else if (from == "main") room = "Subroom_Main";
+					else if (from.StartsWith("scene:")) room = from.Substring(6);
+				}
+				else continue;
+				if (!typeof(AItem).IsAssignableFrom(item)) continue;
+				List<string[]> list;
+				if (!entries.TryGetValue(item, out list)) entries[item] = list = new List<string[]>();
+				if (!list.Exists(delegate(string[] e) { return e[0] == name && e[1] == room; })) list.Add(new string[] { name, room });
 			}
-			return names;
+			return entries;
 		}
 
-		/// Level classes the level's code asks some named object for (they are placed there, not on their own).
+		/// A room letter no scene class carries (1_04F, 6_01) is the room where the code puts an item of that letter.
+		static void LearnLetters(List<Placed> classes, Dictionary<Type, List<string[]>> entries)
+		{
+			letterRooms.Clear();
+			foreach (Placed p in classes)
+			{
+				List<string[]> list;
+				if (p.letter == 0 || IsRoom(p) || RoomOf(p.letter) != mainRoom || !entries.TryGetValue(p.type, out list)) continue;
+				foreach (string[] e in list)
+				{
+					GameObject room = e[1] != null ? FindRoom(e[1]) : null;
+					if (room != null && room != mainRoom && !letterRooms.ContainsKey(p.letter)) letterRooms[p.letter] = room;
+				}
+			}
+		}
+
+		/// Level classes the level's code asks some object for (they are placed there, not on their own).
 		static HashSet<Type> ComponentsNamedByLookups(List<Placed> classes)
 		{
 			HashSet<Type> owners = new HashSet<Type>();
@@ -274,7 +355,9 @@ namespace GameHost
 			return set;
 		}
 
-		static GameObject BuildItem(Type type, string name, Transform folder)
+		/// An item or NPC: its Mesh, Collider (the pointer's ItemCollider) and Helpers (StandHelper, CenterBubbleHelper)
+		/// children, laid out in a row in its sub-room.
+		static GameObject BuildItem(string name, Transform folder)
 		{
 			int k = folder.parent.Find("Items").childCount + folder.parent.Find("NPCs").childCount;
 			GameObject item = new GameObject(name);
@@ -286,60 +369,97 @@ namespace GameHost
 			collider.AddComponent<BoxCollider>().size = new Vector3(2f, 2f, 1f);
 			Child(item.transform, "Helpers/StandHelper").localPosition = new Vector3(0f, -1f, 0f);
 			Child(item.transform, "Helpers/CenterBubbleHelper").localPosition = new Vector3(0f, 1.5f, 0f);
-			AddWithNeeds(item, typeof(AnimationsFramework));
-			AddWithNeeds(item, type);
 			return item;
 		}
 
-		/// The hero: BulbBoy with its agent, animations, dream hints and body, the Mesh, Helpers/HeadHelper and the
-		/// BulbBoyLight children the shared scripts look up.
-		static void BuildHero(Transform main)
+		static string HeroName(List<Placed> classes)
 		{
-			GameObject hero = new GameObject("BulbBoy");
-			hero.tag = "BulbBoy";
-			hero.transform.SetParent(main, false);
-			hero.transform.localPosition = new Vector3(-12.5f, -5f, 0f);
-			Child(hero.transform, "Mesh");
-			Child(hero.transform, "Helpers/HeadHelper").localPosition = new Vector3(0f, 2.5f, 0f);
-			GameObject light = Child(hero.transform, "BulbBoyLight").gameObject;
-			light.AddComponent<MeshRenderer>();
-			AddWithNeeds(light, typeof(LightManager));
-			AddWithNeeds(hero, typeof(Rigidbody2D));
-			AddWithNeeds(hero, typeof(CustomPolyNavAgent));
-			AddWithNeeds(hero, typeof(AnimationsFramework));
-			AddWithNeeds(hero, typeof(DreamHintManager));
-			AddWithNeeds(hero, typeof(BulbBoy));
+			foreach (Placed p in classes)
+				foreach (Lookup l in CodeLookups.lookups)
+					if (l.owner == p.type && l.path.StartsWith("hero=")) return l.path.Substring(5);
+			return "BulbBoy";
 		}
 
-		/// Builds the objects, children and components a placed class's own code looks up from that object; a
-		/// level class added on the way has its own lookups built in turn. Lookups naming a component come first.
-		static void ApplyOwn(Type type, GameObject self, GameObject room)
+		/// A body the player drives (the hero, or the Mothdog where the level's code uses it): BulbBoy with its
+		/// agent, animations, dream hints and rigid body, and the Mesh, Helpers/HeadHelper and BulbBoyLight children
+		/// the shared scripts look up. It stands in the main room.
+		static void BuildBody(string name, string tag, Vector3 position)
 		{
-			if (!done.Add(type.FullName + "@" + self.GetInstanceID())) return;
-			for (int pass = 0; pass < 2; pass++)
-				foreach (Lookup l in CodeLookups.lookups.ToArray())
-				{
-					if (l.owner != type || (l.component != null) != (pass == 0) || l.path == "this") continue;
-					if (room == null && !l.path.StartsWith("this")) continue;
-					GameObject target = Resolve(l, self, room);
-					if (target == null)
-					{
-						string note = l.owner.Name + ": " + l.path + (l.component != null ? " <" + l.component.Name + ">" : "");
-						if (!missing.Contains(note)) missing.Add(note);
-						continue;
-					}
-					if (Addable(l.component) && target.GetComponent(l.component) == null) AddWithNeeds(target, l.component);
-					if (l.component != null && levelClasses != null && levelClasses.ContainsKey(l.component))
-						ApplyOwn(l.component, target, room == null ? null : RoomAbove(target));
-				}
+			GameObject body = new GameObject(name);
+			body.tag = tag;
+			body.transform.SetParent(mainRoom.transform, false);
+			body.transform.localPosition = position;
+			Child(body.transform, "Mesh");
+			Child(body.transform, "Helpers/HeadHelper").localPosition = new Vector3(0f, 2.5f, 0f);
+			Place(Child(body.transform, "BulbBoyLight").gameObject, typeof(LightManager), null);
+			Place(body, typeof(Rigidbody2D), null);
+			Place(body, typeof(CustomPolyNavAgent), null);
+			Place(body, typeof(AnimationsFramework), null);
+			Place(body, typeof(DreamHintManager), null);
+			Place(body, typeof(BulbBoy), null);
 		}
 
 		/// A prefab's root: the class with the children and components its own code looks up from it.
 		public static void BuildOwn(GameObject go, Type type)
 		{
 			CodeLookups.Read();
-			AddWithNeeds(go, type);
-			ApplyOwn(type, go, null);
+			Place(go, type, null);
+		}
+
+		/// Adds a component to an object after what it needs: the objects, children and components its own code
+		/// looks up (a game class's), then what its code asks its own GameObject for (the engine's and the plug-ins'
+		/// components; the game's own ones too for a level's classes). A skeleton or a light sprite comes with its
+		/// MeshRenderer; a body rests (gravityScale 0) until the game moves it, as there are no floors to land on.
+		/// Then, as the editor does when a component is added, its Reset runs. room is null when building a prefab: only lookups from the object itself are built then.
+		public static void Place(GameObject go, Type type, GameObject room)
+		{
+			if (go.GetComponent(type) != null) return;
+			if (type.Assembly == game) ApplyOwn(type, go, room);
+			foreach (Lookup l in CodeLookups.lookups)
+			{
+				if (l.path != "this" || !Addable(l.component) || !l.owner.IsAssignableFrom(type)) continue;
+				if (l.component.Assembly == game && !IsLevelClass(l.owner)) continue;
+				Place(go, l.component, room);
+			}
+			if (go.GetComponent(type) != null) return;
+			Component added = go.AddComponent(type);
+			if ((typeof(SkeletonRenderer).IsAssignableFrom(type) || type == typeof(Light2D.LightSprite)) && go.GetComponent<MeshRenderer>() == null)
+				go.AddComponent<MeshRenderer>();
+			if (type == typeof(Rigidbody2D)) ((Rigidbody2D)added).gravityScale = 0f;
+			// The editor calls Reset when a component is added to a scene object; some scripts fill inspector values
+			// there (item_0_01A_Button names its movie after its object). An exception there stays in the editor.
+			MethodInfo reset = type.GetMethod("Reset", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+			if (reset != null && added is MonoBehaviour)
+			{
+				try
+				{
+					reset.Invoke(added, null);
+				}
+				catch (TargetInvocationException)
+				{
+				}
+			}
+		}
+
+		/// Builds what a class's own code looks up from that object: lookups naming a component first. What a level
+		/// class's lookup cannot reach is noted in missing.
+		static void ApplyOwn(Type type, GameObject self, GameObject room)
+		{
+			if (!done.Add(type.FullName + "@" + self.GetInstanceID())) return;
+			for (int pass = 0; pass < 2; pass++)
+				foreach (Lookup l in CodeLookups.lookups.ToArray())
+				{
+					if (l.owner != type || (l.component != null) != (pass == 0) || l.path == "this" || l.path.IndexOf('=') >= 0) continue;
+					// A shared script's lookups are built only on its own object (the host builds the rest).
+					if ((room == null || !IsLevelClass(type)) && !l.path.StartsWith("this")) continue;
+					GameObject target = Resolve(l, self, room);
+					if (target == null && IsLevelClass(type))
+					{
+						string note = l.owner.Name + ": " + l.path + (l.component != null ? " <" + l.component.Name + ">" : "");
+						if (!missing.Contains(note)) missing.Add(note);
+					}
+					else if (Addable(l.component)) Place(target, l.component, room == null ? null : RoomAbove(target));
+				}
 		}
 
 		static GameObject RoomAbove(GameObject go)
@@ -357,10 +477,10 @@ namespace GameHost
 			if (first == "this") t = self.transform;
 			else if (first == "room") t = room.transform;
 			else if (first == "main") t = mainRoom.transform;
-			else if (first == "hero")
+			else if (first == "hero" || first == "mothdog")
 			{
-				GameObject hero = GameObject.FindGameObjectWithTag("BulbBoy");
-				if (hero != null) t = hero.transform;
+				GameObject body = GameObject.FindGameObjectWithTag(first == "hero" ? "BulbBoy" : "Mothdog");
+				if (body != null) t = body.transform;
 			}
 			else if (first.StartsWith("scene:"))
 			{
@@ -369,8 +489,8 @@ namespace GameHost
 			}
 			else if (first.StartsWith("class:"))
 			{
-				foreach (KeyValuePair<Type, Placed> pair in levelClasses)
-					if (pair.Key.Name == first.Substring(6) && pair.Value.objects.Count > 0) t = pair.Value.objects[0].transform;
+				foreach (Placed p in placed)
+					if (p.type.Name == first.Substring(6) && p.objects.Count > 0) t = p.objects[0].transform;
 			}
 			else if (first.StartsWith("find:"))
 			{
@@ -427,23 +547,6 @@ namespace GameHost
 				t = next;
 			}
 			return t;
-		}
-
-		/// Adds the component and what its own code asks its GameObject for: the engine's and the plug-ins'
-		/// components for every class, the game's own ones too for a level's classes. A skeleton comes with its
-		/// MeshRenderer; a body rests (gravityScale 0) until the game moves it, as there are no floors to land on.
-		public static Component AddWithNeeds(GameObject go, Type type)
-		{
-			Component added = go.AddComponent(type);
-			if (typeof(SkeletonRenderer).IsAssignableFrom(type) && go.GetComponent<MeshRenderer>() == null) go.AddComponent<MeshRenderer>();
-			if (type == typeof(Rigidbody2D)) ((Rigidbody2D)added).gravityScale = 0f;
-			foreach (Lookup l in CodeLookups.lookups)
-			{
-				if (l.path != "this" || !Addable(l.component) || !l.owner.IsAssignableFrom(type)) continue;
-				if (l.component.Assembly == game && !Regex.IsMatch(l.owner.Name, "^[A-Za-z]+_[0-9]")) continue;
-				if (go.GetComponent(l.component) == null) AddWithNeeds(go, l.component);
-			}
-			return added;
 		}
 	}
 }

@@ -71,14 +71,14 @@ namespace GameHost
 			Resources.RegisterPrefab("Prefabs/DustPrefab", delegate(GameObject go) { });
 			Resources.RegisterPrefab("Prefabs/TilesPrefab", delegate(GameObject go) { });
 
-			// The levels' own prefabs: each is its script (or a bare skeleton) with what the script looks up.
+			// The levels' own prefabs: each is its script (a spine_ one its animated skeleton) with what the script looks up.
 			Level("0_00C_PrologueIntro/LeafFly", typeof(LeafFly));
 			Level("0_00C_PrologueIntro/SmokeIntro", typeof(SmokeIntro));
 			Level("1_04F_Picnic/DandelionFly", typeof(DandelionFly));
 			Level("1_05B_HeadlessChicken/Blood", typeof(mono_3_03F_Blood));
-			Level("3_01_SewersLabyrinth/spine_3_01_shock", typeof(SkeletonAnimation));
+			Level("3_01_SewersLabyrinth/spine_3_01_shock", typeof(AnimationsFramework));
 			Level("3_03F_Fishing/Urine", typeof(mono_3_03F_Urine));
-			Level("3_03F_Fishing/spine_3_03F_water_light", typeof(SkeletonAnimation));
+			Level("3_03F_Fishing/spine_3_03F_water_light", typeof(AnimationsFramework));
 			Level("3_04B_Earthworm/ExplosionsParticle", typeof(mono_3_04B_ExplosionsParticle));
 			Level("3_04B_Earthworm/BurpAttack", typeof(mono_3_04B_BurpAttack));
 			Level("5_05B_PossessedGrandpa/AcidBubble", typeof(mono_5_05B_A_AcidBubble));

@@ -1,6 +1,7 @@
 // The start: `dotnet run --project host [level]` - reads the player's input lines and prints, after each, the status
 // under the game's own log.
 using System;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 
@@ -12,8 +13,11 @@ namespace GameHost
 		{
 			PlayerPrefs.path = Path.Combine(Directory.GetCurrentDirectory(), "PlayerPrefs.prefs");
 			Debug.writeToConsole = true;
+			Host.onChange = delegate(string status)
+			{
+				Console.WriteLine("  " + Time.realtimeSinceStartup.ToString("0.00", CultureInfo.InvariantCulture) + "s " + status);
+			};
 			Host.Boot(args.Length > 0 ? args[0] : "Titlescreen");
-			Console.WriteLine(Host.Status());
 			string line;
 			while ((line = Console.ReadLine()) != null)
 			{
