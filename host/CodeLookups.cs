@@ -23,12 +23,16 @@ namespace GameHost
 	/// find:NAME (GameObject.Find) or class:TYPE; then ".." (parent), "Items:K"/"NPCs:K" (a sub-room's
 	/// dictionaries), "Helpers:K"/"Mesh:K"/"Collider:K"/"GlobalHelpers:K" (an item's or sub-room's dictionaries)
 	/// or a child name (Transform.FindChild/Find). "this=NAME" and "hero=NAME" record that the code compares
-	/// that object's name with NAME. Locals and fields are followed within one method body.
+	/// that object's name with NAME. Locals are followed within one method body, the class's own fields across its methods.
 	public static class CodeLookups
 	{
 		public static readonly HashSet<string> strings = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 		public static readonly List<Lookup> lookups = new List<Lookup>();
+		/// The sub-room names ("Subroom_D_Final") each class's code spells.
+		public static readonly List<KeyValuePair<Type, string>> roomNames = new List<KeyValuePair<Type, string>>();
 		static readonly Dictionary<string, string> folders = new Dictionary<string, string>();
+		/// What a class's own field holds, from the first method that stores an object expression in it.
+		static readonly Dictionary<FieldInfo, string> classFields = new Dictionary<FieldInfo, string>();
 		static readonly OpCode[] oneByte = new OpCode[256];
 		static readonly OpCode[] twoByte = new OpCode[256];
 		static bool read;
@@ -62,13 +66,20 @@ namespace GameHost
 		{
 			if (read) return;
 			read = true;
-			foreach (Type t in typeof(InitManagers).Assembly.GetTypes())
+			// Twice: the first reading learns what the classes' own fields hold (eelpout = npcs["Eelpout"]... in Start),
+			// so the second follows them in the other methods too.
+			for (int pass = 0; pass < 2; pass++)
 			{
-				Type owner = t;
-				while (owner.DeclaringType != null) owner = owner.DeclaringType;
-				BindingFlags all = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-				foreach (MethodBase m in t.GetMethods(all)) ReadMethod(owner, m);
-				foreach (MethodBase m in t.GetConstructors(all)) ReadMethod(owner, m);
+				lookups.Clear();
+				roomNames.Clear();
+				foreach (Type t in typeof(InitManagers).Assembly.GetTypes())
+				{
+					Type owner = t;
+					while (owner.DeclaringType != null) owner = owner.DeclaringType;
+					BindingFlags all = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+					foreach (MethodBase m in t.GetMethods(all)) ReadMethod(owner, m);
+					foreach (MethodBase m in t.GetConstructors(all)) ReadMethod(owner, m);
+				}
 			}
 		}
 
@@ -152,6 +163,11 @@ namespace GameHost
 				if (local >= 0 || op == OpCodes.Stfld)
 				{
 					string slot = local >= 0 ? "L" + local : "F" + code[n].token;
+					if (local < 0 && cur != null && cur.IndexOf('=') < 0)
+					{
+						FieldInfo stored = Resolve(module, code[n].token, typeArgs, methodArgs) as FieldInfo;
+						if (stored != null && stored.DeclaringType == owner && !classFields.ContainsKey(stored)) classFields[stored] = cur;
+					}
 					if (cur != null && cur.IndexOf('=') < 0) held[slot] = cur;
 					else held.Remove(slot);
 					cur = null;
@@ -167,6 +183,7 @@ namespace GameHost
 				{
 					text = module.ResolveString(code[n].token);
 					strings.Add(text);
+					if (text.StartsWith("Subroom_")) roomNames.Add(new KeyValuePair<Type, string>(owner, text));
 					continue;
 				}
 				if (op == OpCodes.Ldarg_0 && !method.IsStatic)
@@ -210,6 +227,19 @@ namespace GameHost
 							n += 2;
 						}
 					}
+					else if (op == OpCodes.Ldfld && cur == "this" && f.DeclaringType == owner && classFields.ContainsKey(f)) cur = classFields[f];
+					else if (op == OpCodes.Ldsfld && Register(f) != null && n + 2 < code.Count && code[n + 1].op == OpCodes.Ldstr
+						&& Resolve(module, code[n + 2].token, typeArgs, methodArgs) is MethodBase
+						&& ((MethodBase)Resolve(module, code[n + 2].token, typeArgs, methodArgs)).Name == "get_Item")
+					{
+						// A class's static register of its objects by name (mono_2_04A_PipeThrilling.pipeDictionary["image_2_04_A_rura7"]):
+						// the object of that name carries the class.
+						string key = module.ResolveString(code[n + 1].token);
+						strings.Add(key);
+						cur = "find:" + key;
+						Add(owner, cur, Register(f));
+						n += 2;
+					}
 					else cur = null;
 					continue;
 				}
@@ -248,6 +278,14 @@ namespace GameHost
 				}
 				cur = null;
 			}
+		}
+
+		/// The component class a static Dictionary<string, T> field registers by name, or null.
+		static Type Register(FieldInfo f)
+		{
+			Type t = f.FieldType;
+			if (!t.IsGenericType || t.GetGenericTypeDefinition() != typeof(Dictionary<,>) || t.GetGenericArguments()[0] != typeof(string)) return null;
+			return typeof(Component).IsAssignableFrom(t.GetGenericArguments()[1]) ? t.GetGenericArguments()[1] : null;
 		}
 
 		static MemberInfo Resolve(Module module, int token, Type[] typeArgs, Type[] methodArgs)

@@ -35,6 +35,8 @@ namespace GameHost
 		public static void Boot(string level)
 		{
 			PlayerLoop.ResetWorld();
+			// The saved games are read from PlayerPrefs again, as by a new run of the player.
+			LevelSerializer.Reset();
 			Prefabs.Register();
 			Application.SetLevels(Levels, LevelBuilder.Build);
 			Application.LoadLevel(level);
@@ -57,7 +59,7 @@ namespace GameHost
 		}
 
 		/// Runs one input line: "click X Y" (screen pixels, origin bottom-left), "click <object name>", "key <KeyCode>",
-		/// "wait <seconds>", "press <button label>" or "quit". Returns false for quit, or once the game has quit.
+		/// "wait <seconds>", "press <button label>", "labels" (logs the texts the screen's labels show) or "quit". Returns false for quit, or once the game has quit.
 		public static bool Do(string line)
 		{
 			string[] words = line.Trim().Split(new char[] { ' ' }, 2);
@@ -83,6 +85,9 @@ namespace GameHost
 				case "press":
 					GUI.QueueButtonPress(arg);
 					Frame();
+					break;
+				case "labels":
+					foreach (string label in GUI.labels) Debug.Log("Label: " + label);
 					break;
 				case "quit":
 					return false;

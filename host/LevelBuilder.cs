@@ -167,6 +167,25 @@ namespace GameHost
 				rooms.AddRange(BuildRooms(more, CodeOf(next)));
 				classes.AddRange(more);
 			}
+			// A sub-room the level's code names that no class of the level is, and whose class no code of its own level
+			// names, is that class (6_01 starts Subroom_D_Final, whose class kept the name scene_5_05B_D_Final).
+			foreach (KeyValuePair<Type, string> named in CodeLookups.roomNames)
+			{
+				if (!playable || FindRoom(named.Value) != null || !classes.Exists(delegate(Placed p) { return p.type == named.Key; })) continue;
+				foreach (string other in Host.Levels)
+				{
+					if (other == level || !char.IsDigit(other[0])) continue;
+					List<Placed> theirs = ClassesOf(CodeOf(other));
+					foreach (Placed p in theirs)
+					{
+						bool spelled;
+						if (!IsRoom(p) || RoomName(p, CodeOf(other), out spelled) != named.Value || !spelled) continue;
+						if (CodeLookups.roomNames.Exists(delegate(KeyValuePair<Type, string> r) { return r.Value == named.Value && theirs.Exists(delegate(Placed c) { return c.type == r.Key; }); })) continue;
+						rooms.AddRange(BuildRooms(new List<Placed> { p }, CodeOf(other)));
+						classes.Add(p);
+					}
+				}
+			}
 			mainRoom = FindRoom("Subroom_Main");
 			if (mainRoom == null) mainRoom = rooms[0].objects[0];
 
@@ -182,6 +201,16 @@ namespace GameHost
 					// Only the main room (and the walkable inside of 5_05B, which the pointer code names) moves the hero.
 					if (IsRoom(p)) ((SubGameScene)self.GetComponent(p.type)).movingScene = playable && (self.name == "Subroom_Main" || self.name == "Subroom_A_Inside");
 				}
+			// The hero's parts the level's code made (Mesh/spine_3_01_bulbboy_fish2) carry what the shared scripts ask them for.
+			GameObject hero = GameObject.FindGameObjectWithTag("BulbBoy");
+			foreach (Lookup l in CodeLookups.lookups)
+			{
+				if (IsLevelClass(l.owner) || !l.path.StartsWith("hero/") || !Addable(l.component) || hero == null) continue;
+				Transform part = hero.transform;
+				string[] steps = l.path.Split('/');
+				for (int i = 1; i < steps.Length && part != null; i++) part = part.Find(steps[i]);
+				if (part != null) Place(part.gameObject, l.component, null);
+			}
 		}
 
 		/// The hero (and the Mothdog where the level's code uses it) and the navigation map they walk on.
@@ -232,13 +261,33 @@ namespace GameHost
 						if (Child(room.transform, folder).Find(e[0]) == null) p.objects.Add(BuildItem(e[0], Child(room.transform, folder)));
 					}
 				}
-				else if (!placedByLookups.Contains(p.type))
+				else if (!placedByLookups.Contains(p.type) && Carrier(p) == null
+					&& !CodeLookups.lookups.Exists(delegate(Lookup l) { return l.owner == p.type && ChildItem(l) != null; }))
 				{
 					GameObject mono = new GameObject(p.name.Length > 0 ? p.name : p.type.Name);
 					mono.transform.SetParent(Child(p.room.transform, "Mono"), false);
 					p.objects.Add(mono);
 				}
 			}
+			foreach (Placed p in classes)
+			{
+				Placed carrier = placedByLookups.Contains(p.type) ? null : Carrier(p);
+				if (carrier != null && carrier.objects.Count > 0) p.objects.Add(carrier.objects[0]);
+				GameObject folder = placedByLookups.Contains(p.type) || carrier != null ? null : ItemsFolder(p);
+				if (folder != null) p.objects.Add(folder);
+			}
+		}
+
+		/// The level's item that a mono's own code asks its own object for (mono_3_01_DreamHintForget4 sits on an
+		/// npc_3_01_Anemone), or null.
+		static Placed Carrier(Placed p)
+		{
+			if (IsRoom(p) || typeof(AItem).IsAssignableFrom(p.type)) return null;
+			foreach (Lookup l in CodeLookups.lookups)
+				if (l.owner == p.type && l.path == "this" && l.component != null && typeof(AItem).IsAssignableFrom(l.component))
+					foreach (Placed item in placed)
+						if (item.type == l.component) return item;
+			return null;
 		}
 
 		static List<Placed> BuildRooms(List<Placed> classes, string code)
@@ -325,7 +374,43 @@ namespace GameHost
 				if (!entries.TryGetValue(item, out list)) entries[item] = list = new List<string[]>();
 				if (!list.Exists(delegate(string[] e) { return e[0] == name && e[1] == room; })) list.Add(new string[] { name, room });
 			}
+			// A manager that finds items as its own children (mono_1_02_ChandelierManager: Chandelier1..6) names those
+			// no other lookup names.
+			foreach (Lookup l in CodeLookups.lookups)
+			{
+				string child = ChildItem(l);
+				if (child == null) continue;
+				bool named = false;
+				foreach (List<string[]> list in entries.Values)
+					if (list.Exists(delegate(string[] e) { return e[0] == child; })) named = true;
+				if (named) continue;
+				if (!entries.ContainsKey(l.component)) entries[l.component] = new List<string[]>();
+				entries[l.component].Add(new string[] { child, null });
+			}
 			return entries;
+		}
+
+		/// The item a mono's lookup finds as the mono's own child ("this/ClammyHand1" asked for npc_1_02_ClammyHand_A), or null.
+		static string ChildItem(Lookup l)
+		{
+			if (l.component == null || !typeof(AItem).IsAssignableFrom(l.component) || typeof(AItem).IsAssignableFrom(l.owner)) return null;
+			Match m = Regex.Match(l.path, "^this/([^/:.]+)$");
+			return m.Success ? m.Groups[1].Value : null;
+		}
+
+		/// The folder of the items a mono finds as its own children (mono_1_02_ClammyHandsManager is the NPCs folder of the
+		/// clammy hands), or null.
+		static GameObject ItemsFolder(Placed p)
+		{
+			foreach (Lookup l in CodeLookups.lookups)
+			{
+				string child = l.owner == p.type ? ChildItem(l) : null;
+				if (child == null) continue;
+				foreach (Placed item in placed)
+					foreach (GameObject o in item.objects)
+						if (o.name == child && typeof(AItem).IsAssignableFrom(item.type)) return o.transform.parent.gameObject;
+			}
+			return null;
 		}
 
 		/// A room letter no scene class carries (1_04F, 6_01) is the room where the code puts an item of that letter.
@@ -389,14 +474,23 @@ namespace GameHost
 			body.tag = tag;
 			body.transform.SetParent(mainRoom.transform, false);
 			body.transform.localPosition = position;
+			Place(body, typeof(BulbBoy), null);
+		}
+
+		/// What every body has besides its BulbBoy (also a body the code finds by name, BulbBoyMothdog_5_05B).
+		static void BuildBodyParts(GameObject body)
+		{
 			Child(body.transform, "Mesh");
 			Child(body.transform, "Helpers/HeadHelper").localPosition = new Vector3(0f, 2.5f, 0f);
 			Place(Child(body.transform, "BulbBoyLight").gameObject, typeof(LightManager), null);
+			// The light's 2DVLS light and its shadow (named as in 0_04's rooms), inspector links the levels switch.
+			LightManager light = body.transform.Find("BulbBoyLight").GetComponent<LightManager>();
+			light.vLight = Child(light.transform, "Light2DVLS").gameObject.AddComponent<VLight2D>();
+			light.vShadow = Child(light.transform, "Light2DVLS/Shadow2DVLS").gameObject.AddComponent<VLight2D>();
 			Place(body, typeof(Rigidbody2D), null);
 			Place(body, typeof(CustomPolyNavAgent), null);
 			Place(body, typeof(AnimationsFramework), null);
 			Place(body, typeof(DreamHintManager), null);
-			Place(body, typeof(BulbBoy), null);
 		}
 
 		/// A prefab's root: the class with the children and components its own code looks up from it.
@@ -414,6 +508,7 @@ namespace GameHost
 		public static void Place(GameObject go, Type type, GameObject room)
 		{
 			if (go.GetComponent(type) != null) return;
+			if (type == typeof(BulbBoy)) BuildBodyParts(go);
 			if (type.Assembly == game) ApplyOwn(type, go, room);
 			foreach (Lookup l in CodeLookups.lookups)
 			{
@@ -519,6 +614,13 @@ namespace GameHost
 							item.localPosition = new Vector3(-11f + f.childCount * 2.75f, 0f, 0f);
 						}
 						t = item;
+					}
+					else if (folder == "GlobalHelpers" && t.Find(step.Replace(':', '/')) == null)
+					{
+						// A new sub-room helper stands on the floor, in a row: the code takes a helper at the room's
+						// origin for one never placed (BulbBoy.StartMoveSequenceCoroutine does not walk there).
+						t = Child(t, folder + "/" + key);
+						t.localPosition = new Vector3(-9f + (t.parent.childCount - 1) * 1.5f, -5f, 0f);
 					}
 					else t = Child(t, folder + "/" + key);
 				}

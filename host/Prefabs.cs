@@ -23,7 +23,13 @@ namespace GameHost
 			Resources.RegisterPrefab("Prefabs/MenuBar", delegate(GameObject go)
 			{
 				GameObject menu = Button(go.transform, "MenuButton");
-				LevelBuilder.Child(go.transform, "InventoryItemsHelper").localPosition = new Vector3(0f, -1f, -1f);
+				// The bar's other button, named after the bar: the dream hint (left of the menu button).
+				GameObject hint = LevelBuilder.Child(go.transform, "DreamHint").gameObject;
+				hint.transform.localPosition = new Vector3(-2f, 0f, 0f);
+				hint.AddComponent<BoxCollider>();
+				LevelBuilder.BuildOwn(hint, typeof(MenuBar_DreamHint));
+				// The icons' row, in front of the camera (where the pointer's ray reaches them).
+				LevelBuilder.Child(go.transform, "InventoryItemsHelper").localPosition = new Vector3(0f, -1f, 1f);
 				LevelBuilder.BuildOwn(go, typeof(InventoryShowing));
 				go.GetComponent<InventoryShowing>().menuButton = menu.GetComponent<MainMenu_Button>();
 			});
@@ -32,8 +38,9 @@ namespace GameHost
 				GameObject mesh = LevelBuilder.Child(go.transform, "Mesh").gameObject;
 				GameObject background = LevelBuilder.Child(go.transform, "Background").gameObject;
 				go.AddComponent<BoxCollider>().size = new Vector3(InventoryItem.width, InventoryItem.width, 0.1f);
-				LevelBuilder.BuildOwn(go, typeof(InventoryItemsPositioning));
+				// InventoryItem first: its Start places the icon on the row, then InventoryItemsPositioning slides it.
 				LevelBuilder.BuildOwn(go, typeof(InventoryItem));
+				LevelBuilder.BuildOwn(go, typeof(InventoryItemsPositioning));
 				InventoryItem item = go.GetComponent<InventoryItem>();
 				item.inventoryItemMeshObject = mesh;
 				item.itemRenderer = mesh.AddComponent<SpriteRenderer>();

@@ -14,17 +14,19 @@ namespace UnityEngine
 		public float orthographicSize = 5f;
 		public TransparencySortMode transparencySortMode = TransparencySortMode.Default;
 
-		/// The first enabled camera on an active GameObject tagged "MainCamera"; null if none.
+		/// The enabled camera on an active GameObject tagged "MainCamera", the newest where there are several (the game's
+		/// camera InitManagers instantiates over the scene's); null if none.
 		public static Camera main
 		{
 			get
 			{
+				Camera found = null;
 				foreach (Camera c in Object.FindObjectsOfType<Camera>())
 				{
 					if (c.enabled && c.gameObject.CompareTag("MainCamera"))
-						return c;
+						found = c;
 				}
-				return null;
+				return found;
 			}
 		}
 

@@ -1,4 +1,4 @@
-// Plain stand-in for the Unity engine, written from the game's calls: immediate-mode GUI (draws nothing; a button is "pressed" when the host queued its label).
+// Plain stand-in for the Unity engine, written from the game's calls: immediate-mode GUI (draws nothing but keeps the labels' texts; a button is "pressed" when the host queued its label).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -78,6 +78,9 @@ namespace UnityEngine
 	{
 		static readonly List<string> queuedPresses = new List<string>();
 
+		/// The texts the labels showed in the last OnGUI pass, in drawing order (what the screen shows).
+		public static readonly List<string> labels = new List<string>();
+
 		/// The next button with this label reports one press.
 		public static void QueueButtonPress(string label)
 		{
@@ -88,6 +91,13 @@ namespace UnityEngine
 		internal static void Reset()
 		{
 			queuedPresses.Clear();
+			labels.Clear();
+		}
+
+		/// A new OnGUI pass starts: the labels drawn before are gone.
+		internal static void BeginPass()
+		{
+			labels.Clear();
 		}
 
 		internal static bool TakePress(string label)
@@ -97,6 +107,7 @@ namespace UnityEngine
 
 		public static void Label(Rect position, string text, GUIStyle style)
 		{
+			labels.Add(text);
 		}
 
 		public static bool Button(Rect position, string text)
@@ -137,6 +148,7 @@ namespace UnityEngine
 
 		public static void Label(string text, params GUILayoutOption[] options)
 		{
+			GUI.labels.Add(text);
 		}
 
 		public static bool Button(string text, params GUILayoutOption[] options)

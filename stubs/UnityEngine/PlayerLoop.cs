@@ -47,6 +47,7 @@ namespace UnityEngine
 			Call("Update");
 			Resume(Coroutine.Wait.NextFrame);
 			Call("LateUpdate");
+			GUI.BeginPass();
 			Call("OnGUI");
 			Resume(Coroutine.Wait.EndOfFrame);
 			ProcessDestroys();

@@ -1,4 +1,4 @@
-// Plain stand-in for the Unity engine, written from the game's calls: Resources (prefabs from the host's table, text assets from shipped files, art as blank placeholders).
+// Plain stand-in for the Unity engine, written from the game's calls: Resources (prefabs from the host's table, text assets from shipped files, art as blank placeholders, sounds where a blank file is shipped).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -97,7 +97,23 @@ namespace UnityEngine
 		{
 			if (systemTypeInstance == typeof(GameObject)) return Prefab(path);
 			if (systemTypeInstance == typeof(TextAsset)) return Text(path);
+			// A sound is there only where a (blank) file carries its name, so the game's own fallback between
+			// folders and its missing-file notice work.
+			if (systemTypeInstance == typeof(AudioClip) && !Shipped(path)) return null;
 			return Placeholder(systemTypeInstance, path);
+		}
+
+		/// A file of that path, with any extension, is shipped.
+		static bool Shipped(string path)
+		{
+			string file = Path.Combine(root, path);
+			string folder = Path.GetDirectoryName(file);
+			if (!Directory.Exists(folder)) return false;
+			foreach (string f in Directory.GetFiles(folder))
+			{
+				if (Path.GetFileNameWithoutExtension(f) == Path.GetFileName(file)) return true;
+			}
+			return false;
 		}
 
 		public static T Load<T>(string path) where T : Object

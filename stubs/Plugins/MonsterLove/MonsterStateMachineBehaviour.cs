@@ -18,9 +18,19 @@ namespace MonsterLove.StateMachine
 	{
 		StateEngine engine;
 
+		/// <summary>
+		/// The engine is there before any Initialize: item_1_02_Key, which has no states, sets an option on it.
+		/// </summary>
 		public StateEngine stateMachine
 		{
-			get { return engine; }
+			get
+			{
+				if (engine == null)
+				{
+					engine = new StateEngine(this, null);
+				}
+				return engine;
+			}
 		}
 
 		/// <summary>
@@ -88,6 +98,10 @@ namespace MonsterLove.StateMachine
 		{
 			this.owner = owner;
 			this.stateType = stateType;
+			if (stateType == null)
+			{
+				return;
+			}
 			Array values = Enum.GetValues(stateType);
 			currentState = values.Length > 0 ? (Enum)values.GetValue(0) : (Enum)Enum.ToObject(stateType, 0);
 		}

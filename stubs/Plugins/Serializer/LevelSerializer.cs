@@ -118,6 +118,16 @@ public static class LevelSerializer
 	}
 
 	/// <summary>
+	/// Forgets the saved games read so far, as a fresh start of the player does (the host calls it), so the next
+	/// CreateMeOnce reads them from PlayerPrefs again.
+	/// </summary>
+	public static void Reset()
+	{
+		createdOnce = false;
+		SavedGames = new SaveGameLookup();
+	}
+
+	/// <summary>
 	/// Loads SavedGames from PlayerPrefs the first time it is called; later calls do nothing.
 	/// </summary>
 	public static void CreateMeOnce()
