@@ -152,6 +152,8 @@ namespace GameHost
 			Type[] methodArgs = method.IsGenericMethod ? method.GetGenericArguments() : null;
 			string cur = null;
 			string text = null;
+			// The item class of the array just loaded (hands in hands[i]), kept over the index.
+			Type element = null;
 			// What a local variable or field holds, as long as this method body goes (locals of coroutines are fields).
 			Dictionary<string, string> held = new Dictionary<string, string>();
 			for (int n = 0; n < code.Count; n++)
@@ -159,6 +161,15 @@ namespace GameHost
 				OpCode op = code[n].op;
 				string lastText = text;
 				text = null;
+				Type array = element;
+				element = null;
+				if (array != null && (Local(code[n], false) >= 0 || op.Name.StartsWith("ldc.i4"))) element = array;
+				if (array != null && (op == OpCodes.Ldelem_Ref || op == OpCodes.Ldelem))
+				{
+					// An element of an array of the level's items (hands[i]): an object of that class, not known which.
+					cur = "class:" + array.Name;
+					continue;
+				}
 				int local = Local(code[n], true);
 				if (local >= 0 || op == OpCodes.Stfld)
 				{
@@ -170,6 +181,13 @@ namespace GameHost
 					}
 					if (cur != null && cur.IndexOf('=') < 0) held[slot] = cur;
 					else held.Remove(slot);
+					cur = null;
+					continue;
+				}
+				if (op == OpCodes.Stsfld)
+				{
+					FieldInfo stored = Resolve(module, code[n].token, typeArgs, methodArgs) as FieldInfo;
+					if (stored != null && stored.DeclaringType == owner && cur != null && cur.IndexOf('=') < 0 && !classFields.ContainsKey(stored)) classFields[stored] = cur;
 					cur = null;
 					continue;
 				}
@@ -227,7 +245,12 @@ namespace GameHost
 							n += 2;
 						}
 					}
-					else if (op == OpCodes.Ldfld && cur == "this" && f.DeclaringType == owner && classFields.ContainsKey(f)) cur = classFields[f];
+					else if ((op == OpCodes.Ldsfld || cur == "this") && f.DeclaringType == owner && classFields.ContainsKey(f)) cur = classFields[f];
+					else if (f.FieldType.IsArray && typeof(AItem).IsAssignableFrom(f.FieldType.GetElementType()))
+					{
+						cur = null;
+						element = f.FieldType.GetElementType();
+					}
 					else if (op == OpCodes.Ldsfld && Register(f) != null && n + 2 < code.Count && code[n + 1].op == OpCodes.Ldstr
 						&& Resolve(module, code[n + 2].token, typeArgs, methodArgs) is MethodBase
 						&& ((MethodBase)Resolve(module, code[n + 2].token, typeArgs, methodArgs)).Name == "get_Item")

@@ -1,8 +1,10 @@
 // The start: the Unity player's part - the build's level list, the level loader, the prefabs, and the frame loop
 // driven by the player's input lines. No game logic: what happens comes from the scripts.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Reflection;
 using UnityEngine;
 
 #pragma warning disable 618 // Application.LoadLevel and loadedLevelName are the Unity 5 calls the player stands for.
@@ -34,6 +36,7 @@ namespace GameHost
 		/// Starts the player afresh at that level (a name from Levels).
 		public static void Boot(string level)
 		{
+			ResetStatics();
 			PlayerLoop.ResetWorld();
 			// The saved games are read from PlayerPrefs again, as by a new run of the player.
 			LevelSerializer.Reset();
@@ -42,6 +45,39 @@ namespace GameHost
 			Application.LoadLevel(level);
 			lastPlace = null;
 			Frame();
+		}
+
+		/// The game's static fields as a new run of the player finds them (read at the first start).
+		static List<KeyValuePair<FieldInfo, object>> firstStatics;
+
+		/// Puts the game's static fields back to what a new run of the player starts with: their values at the first
+		/// start, a new copy of an array, a new empty collection where one started empty.
+		static void ResetStatics()
+		{
+			if (firstStatics == null)
+			{
+				firstStatics = new List<KeyValuePair<FieldInfo, object>>();
+				foreach (Type t in typeof(InitManagers).Assembly.GetTypes())
+				{
+					if (t.ContainsGenericParameters) continue;
+					foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					{
+						if (f.IsLiteral || f.IsInitOnly) continue;
+						object value = f.GetValue(null);
+						if (value is Array) value = ((Array)value).Clone();
+						firstStatics.Add(new KeyValuePair<FieldInfo, object>(f, value));
+					}
+				}
+				return;
+			}
+			foreach (KeyValuePair<FieldInfo, object> first in firstStatics)
+			{
+				object value = first.Value;
+				IEnumerable collection = value as IEnumerable;
+				if (value is Array) value = ((Array)value).Clone();
+				else if (collection != null && !(value is string) && !collection.GetEnumerator().MoveNext()) value = Activator.CreateInstance(value.GetType());
+				first.Key.SetValue(null, value);
+			}
 		}
 
 		/// Runs one frame, then reports a change of level or sub-room.

@@ -548,6 +548,20 @@ namespace GameHost
 					// A shared script's lookups are built only on its own object (the host builds the rest).
 					if ((room == null || !IsLevelClass(type)) && !l.path.StartsWith("this")) continue;
 					GameObject target = Resolve(l, self, room);
+					// An object of a class, not known which (hands[i].helpers["FakeAttackBarrierX"]): the path is built on each.
+					int slash = l.path.IndexOf('/');
+					if (l.path.StartsWith("class:") && slash > 0)
+						foreach (Placed p in placed)
+							if (p.type.Name == l.path.Substring(6, slash - 6))
+								foreach (GameObject other in p.objects)
+								{
+									Lookup each = new Lookup();
+									each.owner = l.owner;
+									each.component = l.component;
+									each.path = "this" + l.path.Substring(slash);
+									GameObject part = Resolve(each, other, room);
+									if (part != null && Addable(l.component)) Place(part, l.component, RoomAbove(part));
+								}
 					if (target == null && IsLevelClass(type))
 					{
 						string note = l.owner.Name + ": " + l.path + (l.component != null ? " <" + l.component.Name + ">" : "");

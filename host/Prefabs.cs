@@ -22,7 +22,9 @@ namespace GameHost
 			});
 			Resources.RegisterPrefab("Prefabs/MenuBar", delegate(GameObject go)
 			{
+				// The menu button at the bar's right end, clear of the icons (it reacts to the pointer within 1.15 of it).
 				GameObject menu = Button(go.transform, "MenuButton");
+				menu.transform.localPosition = new Vector3(11f, 0f, 0f);
 				// The bar's other button, named after the bar: the dream hint (left of the menu button).
 				GameObject hint = LevelBuilder.Child(go.transform, "DreamHint").gameObject;
 				hint.transform.localPosition = new Vector3(-2f, 0f, 0f);

@@ -54,8 +54,6 @@ public static class Globals
 
 	const string savedLevelNameKey = "SavedLevelName";
 
-	static HashSet<string> achievements = new HashSet<string>();
-
 	// Listener volume ----------------------------------------------------------------------------
 
 	private static float audioVolumeValue = 0.0f;
@@ -532,7 +530,7 @@ public static class Globals
 	/// </summary>
 	public static void SetAchievement(string id)
 	{
-		if (!achievements.Add(id) || PlayerPrefs.GetInt("Achievement_" + id, 0) == 1)
+		if (PlayerPrefs.GetInt("Achievement_" + id, 0) == 1)
 		{
 			return;
 		}

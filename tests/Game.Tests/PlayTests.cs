@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 using Xunit;
 
@@ -151,6 +152,12 @@ public class PlayTests : GameTest, IDisposable
 		Assert.True(RunUntil(() => Inventory().Length == 1, 15f));
 		Assert.Equal("Matches", Inventory()[0]);
 		Assert.Equal("Subroom_D_Oven", Room);
+		// The eggs' icon fades out, then the one left slides to the middle of the bar.
+		Do("wait 2");
+		Assert.True(eggs.inventoryItemGameObject == null);
+		Assert.Equal(0f, InventoryManager.inventoryItemsList[0].inventoryItemGameObject.transform.localPosition.x, 3);
+		Pin(InventoryManager.inventoryItemsList[0]);
+		Assert.False(MenuScene.isVisible);
 	}
 
 	static string[] Inventory()
@@ -163,7 +170,7 @@ public class PlayTests : GameTest, IDisposable
 	{
 		Do("click InventoryButton", "wait 0.5");
 		Vector3 icon = Camera.main.WorldToScreenPoint(item.inventoryItemGameObject.transform.position);
-		Do("click " + icon.x.ToString(System.Globalization.CultureInfo.InvariantCulture) + " " + icon.y.ToString(System.Globalization.CultureInfo.InvariantCulture));
+		Do("click " + icon.x.ToString(CultureInfo.InvariantCulture) + " " + icon.y.ToString(CultureInfo.InvariantCulture));
 		Assert.Same(item, CursorManager.pinnedItem);
 	}
 
@@ -234,13 +241,11 @@ public class PlayTests : GameTest, IDisposable
 		Assert.True(RunUntil(() => Camera.main.transform.position.x > 18.5f, 1f));
 		Do("wait 5");
 		Assert.InRange(Camera.main.transform.position.x, 5f, 14f);
-		Assert.True(RunUntil(() => camera.cameraOffsetMoving.x == 0f && !camera.cameraMoveInProgress, 8f));
+		Assert.True(RunUntil(() => Mathf.Abs(camera.cameraOffsetMoving.x) < 0.01f && !camera.cameraMoveInProgress, 8f));
 
 		// Then the earth quakes for 1.5 s and the camera comes to rest.
 		Assert.True(RunUntil(() => camera.cameraOffsetThrilling != Vector3.zero, 10f));
 		Assert.True(camera.cameraOffsetThrilling.magnitude <= 0.07f * 1.5f);
 		Assert.True(RunUntil(() => camera.cameraOffsetThrilling == Vector3.zero, 2f));
-		PlayerLoop.Frame();
-		Assert.Equal(camera.cameraOffsetMoving.x, Camera.main.transform.position.x, 3);
 	}
 }

@@ -1,20 +1,55 @@
+using System;
 using UnityEngine;
 using Xunit;
 
 /// Save, load and delete (job 11), game over and restart (12), the effort challenge (13), chapter replay (23).
-public class SaveTests : GameTest
+public class SaveTests : GameTest, IDisposable
 {
+	public SaveTests()
+	{
+		SkeletonTable.Clear();
+	}
+
+	void IDisposable.Dispose()
+	{
+		SkeletonTable.Clear();
+		Dispose();
+	}
+
 	static SubGameScene Main
 	{
 		get { return GameSceneManager.mainScene; }
+	}
+
+	static npc_6_01_Grandpa Grandpa
+	{
+		get { return Main.npcs["Grandpa"].GetComponent<npc_6_01_Grandpa>(); }
 	}
 
 	/// 3_03F_Fishing saves "AfterStartScene" at the end of its own intro.
 	static void PlayFishingIntro()
 	{
 		Boot("3_03F_Fishing");
-		Globals.lastSaveName = null;
 		Assert.True(RunUntil(() => Globals.lastSaveName == "AfterStartScene", 40f));
+	}
+
+	/// The epilogue from its start (the kiss, Grandpa's speech, his choke) until a click gets the hero off his seat.
+	static void StartEpilogue()
+	{
+		Boot("6_01_Epilog");
+		Assert.True(RunUntil(() => scene_6_01_Main.canGetDown && CursorManager.showCursor, 60f));
+		Do("click 960 540", "wait 1");
+	}
+
+	/// Clicking the choking Grandpa walks the hero to him and starts the effort; 14 clicks pass its two stages.
+	static void SaveGrandpa()
+	{
+		Do("click Grandpa");
+		Assert.True(RunUntil(() => Globals.bulbBoy.effort, 10f));
+		float effort = Globals.bulbBoy.effortValue;
+		for (int i = 0; i < 14; i++) Do("click 960 540");
+		Assert.True(Globals.bulbBoy.effortValue > effort + 0.5f);
+		Assert.True(RunUntil(() => Globals.lastSaveName == "EpilogAfterStartSequence", 10f));
 	}
 
 	[Fact]
@@ -36,6 +71,10 @@ public class SaveTests : GameTest
 		Assert.Equal("move_" + (stage - 1), worm.animations.lastStartedAnimationName);
 		Assert.Equal("AfterStartScene", Globals.lastSaveName);
 
+		// The restart-fresh mark of the debug panels: no entry is loaded.
+		PlayerPrefs.SetInt("3_03f_fishing_SavedGame", -1);
+		Assert.False(Globals.LoadGame());
+		PlayerPrefs.SetInt("3_03f_fishing_SavedGame", 0);
 		Globals.DeleteSaveGamesFromLevel("3_03F_Fishing");
 		Assert.False(Globals.LoadGame());
 	}
@@ -48,9 +87,108 @@ public class SaveTests : GameTest
 		PlayerPrefs.path = PlayerPrefs.path;
 		LevelSerializer.SavedGames.Clear();
 		Boot("Titlescreen");
-		Globals.lastSaveName = null;
 		Do("wait 2", "click 960 540");
 		Assert.True(RunUntil(() => Level == "3_03F_Fishing" && Main != null && Main.isLoadingGame, 10f));
 		Assert.Equal("AfterStartScene", Globals.lastSaveName);
+	}
+
+	[Fact]
+	public void TheTrailerDeletesEverySave()
+	{
+		PlayFishingIntro();
+		Boot("trailer");
+		Do("wait 1");
+		Assert.Empty(LevelSerializer.SavedGames);
+		Boot("3_03F_Fishing");
+		// Nothing is loaded: the intro plays.
+		Assert.True(RunUntil(() => !Main.firstTime, 10f));
+		Assert.Equal(string.Empty, Globals.lastSaveName);
+	}
+
+	[Fact]
+	public void ChokingGrandpaDiesIntoGameOverAndAClickAfterASecondRestartsTheLevel()
+	{
+		SkeletonTable.Define("Grandpa", "death_start", 2f, "grandpa_death", 1f);
+		StartEpilogue();
+		// Left alone for 60 s, Grandpa dies; his death starts the game over.
+		Assert.True(RunUntil(() => Globals.bulbBoy.gameOverCoroutineInProgress, 70f));
+		Assert.Contains("Log: Achievement: death 'cry' registered, 1 distinct", log);
+		Assert.NotEqual(0f, Globals.GetCameraHSV().hue);
+		// A click within the first second is ignored.
+		Do("wait 0.5", "click 960 540");
+		Assert.Single(log.FindAll(delegate(string l) { return l.StartsWith("Log: Loading level 22"); }));
+		Do("wait 1", "click 960 540");
+		// No save yet: the level starts afresh with the kiss.
+		Assert.True(RunUntil(() => Room == "Subroom_D_Final", 5f));
+		Assert.Equal(2, log.FindAll(delegate(string l) { return l.StartsWith("Log: Loading level 22"); }).Count);
+		Assert.False(SubGameScene.restarted);
+		Assert.Equal(0f, Globals.GetCameraHSV().hue);
+	}
+
+	[Fact]
+	public void RestartReloadsTheLevelFromItsLastSave()
+	{
+		PlayFishingIntro();
+		Main.Restart();
+		Assert.True(RunUntil(() => Globals.lastSaveName == "AfterStartScene" && !SubGameScene.restarted, 5f));
+		Assert.Equal(2, log.FindAll(delegate(string l) { return l.StartsWith("Log: Loading level 13"); }).Count);
+	}
+
+	[Fact]
+	public void ClicksOnTheEffortSaveTheChokingGrandpa()
+	{
+		StartEpilogue();
+		SaveGrandpa();
+		Assert.True(Grandpa.standHappy);
+		Assert.False(CursorManager.effortCursor);
+	}
+
+	[Fact]
+	public void EffortTimeLimitPassesTheStagesAndClicksAgainstANegativeStrengthFail()
+	{
+		Boot("3_03F_Fishing");
+		string result = null;
+		Action ok = delegate { result = "ok"; };
+		Action failed = delegate { result = "failed"; };
+
+		// The choke's arguments, no click: the 10 s limit passes both stages.
+		Globals.bulbBoy.StartCoroutine(Globals.bulbBoy.StartEffortSequenceCoroutine("effort_choke", 0.25f, 0.05f, 0.1f, 0, 2, ok, failed, 10, 15, true, false));
+		Assert.False(RunUntil(() => result != null, 9.5f));
+		Assert.True(RunUntil(() => result != null, 1f));
+		Assert.Equal("ok", result);
+		Assert.False(CursorManager.effortCursor);
+
+		// The scream's arguments: each click lowers the effort, and at the floor of the first stage it fails.
+		result = null;
+		Globals.bulbBoy.StartCoroutine(Globals.bulbBoy.StartEffortSequenceCoroutine("effort_poopess_scream", 0.1f, -0.05f, -0.18f, 0, 3, ok, failed, 8f, 8, true, false));
+		Do("wait 0.5", "click 960 540", "click 960 540", "click 960 540");
+		Assert.True(Globals.bulbBoy.effortValue < 0f);
+		Assert.True(RunUntil(() => result != null, 2f));
+		Assert.Equal("failed", result);
+	}
+
+	[Fact]
+	public void DiaryIllustrationReplaysItsChapterFreshAndTheChaptersExitReturnsToTheEpilogue()
+	{
+		PlayFishingIntro();
+		StartEpilogue();
+		SaveGrandpa();
+		Do("click Drawer");
+		Assert.True(RunUntil(() => Room == "Subroom_Drawer" && CursorManager.showCursor, 10f));
+		Do("click DiaryPage1", "wait 1");
+		item_6_01B_Illustration fishing = GameSceneManager.actualSubScene.items["3_03F_Fishing"].GetComponent<item_6_01B_Illustration>();
+		// The illustration's target level is an inspector value of the missing scene.
+		fishing.goToScene = "3_03F_Fishing";
+		Do("click 3_03F_Fishing");
+		Assert.True(RunUntil(() => Level == "3_03F_Fishing" && Room == "Subroom_Main", 10f));
+		Assert.Empty(LevelSerializer.SavedGames["3_03f_fishing"]);
+		Assert.Equal(1, PlayerPrefs.GetInt("RepeatLevel"));
+		// Nothing is loaded: the chapter's intro plays.
+		Assert.True(RunUntil(() => !Main.firstTime, 5f));
+		Assert.Equal(string.Empty, Globals.lastSaveName);
+
+		// The chapter's closing room exits to the next level, which becomes the epilogue.
+		GameSceneManager.StartSceneWithName("Subroom_Bubble");
+		Assert.True(RunUntil(() => Level == "6_01_Epilog", 20f));
 	}
 }

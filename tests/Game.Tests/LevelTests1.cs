@@ -1,0 +1,158 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+/// The levels from the prologue to the Poopess puzzle, each started through the host: its main sub-room becomes the
+/// active one and what its own start does happens. Where a start needs what only the missing scene file or art holds
+/// (an iTween path, a skeleton's events), the test gives it.
+public class LevelTests1 : GameTest, IDisposable
+{
+	public LevelTests1()
+	{
+		SkeletonTable.Clear();
+	}
+
+	void IDisposable.Dispose()
+	{
+		SkeletonTable.Clear();
+		Dispose();
+	}
+
+	/// A level started as a fresh run of the player starts it (the cursor's hide requests outlive a Boot).
+	static void Start(string level)
+	{
+		CursorManager.ResetCursorReferenceCount();
+		CursorManager.effortCursor = false;
+		Boot(level);
+	}
+
+	/// A path the level's code follows, which only the missing scene file holds (its nodes are made up).
+	static void PathOfTheScene(string name)
+	{
+		iTweenPath path = new GameObject(name).AddComponent<iTweenPath>();
+		path.pathName = name;
+		path.nodes.Add(new Vector3(-5f, 0f, 0f));
+		path.nodes.Add(new Vector3(0f, 3f, 0f));
+		path.nodes.Add(new Vector3(5f, 0f, 0f));
+	}
+
+	[Fact]
+	public void PrologueIntroGivesWayOnItsTimerToTheDayroomWhereGrandpaSpeaks()
+	{
+		Start("0_00C_PrologueIntro");
+		Assert.True(RunUntil(() => Room == "Subroom_Main_0_00", 1f));
+		Assert.True(RunUntil(() => Room == "Subroom_Main", 12f));
+		npc_0_01_Grandpa grandpa = GameSceneManager.mainScene.npcs["Grandpa"].GetComponent<npc_0_01_Grandpa>();
+		Assert.True(RunUntil(() => grandpa.CurrentState == npc_0_01_Grandpa.GrandpaState.Speak, 3f));
+	}
+
+	[Fact]
+	public void DayroomGetsTheHeroDownOnALowClickThenOpensTheTvCloseUp()
+	{
+		Start("0_01_Dayroom1");
+		Assert.True(RunUntil(() => Room == "Subroom_Main_0_00", 1f));
+		Assert.True(RunUntil(() => Room == "Subroom_Main", 12f));
+		scene_0_01_Main main = GameSceneManager.mainScene.GetComponent<scene_0_01_Main>();
+		Assert.True(RunUntil(() => main.startSequenceState == (int)struct_0_01_StartSequence.State.AskGrandpa, 30f));
+		// Only a click below y 5.85 counts: one at the top of the screen leaves the hero on his chair.
+		Do("click 960 1075", "wait 1");
+		Assert.Equal((int)struct_0_01_StartSequence.State.AskGrandpa, main.startSequenceState);
+		Do("click 960 300");
+		Assert.True(RunUntil(() => Globals.lastSaveName == "StartPlaying", 5f));
+		Do("click TV_Set");
+		Assert.True(RunUntil(() => Room == "Subroom_TV", 8f));
+	}
+
+	[Fact]
+	public void BulbRoomCutsceneTravelsTheHouseAndTheDayroomThenWakesInTheNextLevel()
+	{
+		Start("0_04_BulbRoom1");
+		Assert.True(RunUntil(() => Room == "Subroom_B_House", 1f));
+		PathOfTheScene("EvilPath");
+		PathOfTheScene("DayroomPath");
+		Assert.True(RunUntil(() => Room == "Subroom_C_Dayroom", 15f));
+		Assert.True(RunUntil(() => Room == "Subroom_D_Nightmares", 15f));
+		Assert.True(RunUntil(() => Level == "1_01_BulbRoom2", 5f));
+	}
+
+	[Fact]
+	public void BulbRoom2StartsWithTheWhereAreYouThought()
+	{
+		Start("1_01_BulbRoom2");
+		Assert.True(RunUntil(() => Room == "Subroom_Main", 1f));
+		Assert.True(RunUntil(() => Globals.bubblesManager.IsBubbleInProgress("image_1_01_thought_bubble_where_are_youl"), 5f));
+	}
+
+	[Fact]
+	public void CorridorShutsTheDoorBehindTheHeroWhoThenWalksOnAClick()
+	{
+		Start("1_02_Corridor2");
+		Assert.True(RunUntil(() => Room == "Subroom_Main", 1f));
+		Assert.True(RunUntil(() => Globals.lastSaveName == "AfterStart", 5f));
+		// The shadow of the first clammy hand slides past before the player gets the pointer.
+		Assert.True(RunUntil(() => CursorManager.showCursor, 8f));
+		float x = Globals.bulbBoy.transform.position.x;
+		Do("click 1500 300", "wait 1");
+		Assert.True(Globals.bulbBoy.transform.position.x > x + 1f);
+	}
+
+	[Fact]
+	public void Dayroom2OpensTheDoorAndTheHeroWalksInToShout()
+	{
+		Start("1_03_Dayroom2");
+		Assert.True(RunUntil(() => Room == "Subroom_Main", 1f));
+		Assert.True(RunUntil(() => Globals.lastSaveName == "AfterStartSequence", 10f));
+	}
+
+	[Fact]
+	public void PicnicIntroGivesWayToTheMeadowWhereTheBirdFliesToItsNest()
+	{
+		Start("1_04F_Picnic");
+		Assert.True(RunUntil(() => Room == "Subroom_Intro", 1f));
+		Assert.True(RunUntil(() => Room == "Subroom_Main", 6f));
+		Assert.True(RunUntil(() => Globals.lastSaveName == "AfterStartSequence", 15f));
+	}
+
+	[Fact]
+	public void HeadlessChickenKitchenBringsTheHeroUpThroughTheFloor()
+	{
+		Start("1_05B_HeadlessChicken");
+		Assert.True(RunUntil(() => Room == "Subroom_Main", 1f));
+		Assert.True(RunUntil(() => !Globals.bulbBoy.gameObject.activeSelf, 1f));
+		Assert.True(RunUntil(() => Globals.bulbBoy.gameObject.activeSelf, 6f));
+	}
+
+	[Fact]
+	public void PoopessBathroomWalksTheHeroInWithATummyAche()
+	{
+		Start("2_04_PoopessPuzzle");
+		Assert.True(RunUntil(() => Room == "Subroom_Main", 1f));
+		Assert.True(RunUntil(() => Globals.lastSaveName == "AfterStartSceneSeqeuence", 10f));
+	}
+
+	// What the corridor's objects rest on: the hands' manager is the folder of the hands it looks up as its children,
+	// and a behaviour without states (the key) still has its state machine's options.
+
+	[Fact]
+	public void CorridorHandsManagerPicksTheHandNearestTheHero()
+	{
+		Start("1_02_Corridor2");
+		Assert.True(RunUntil(() => Room == "Subroom_Main", 1f));
+		Do("wait 1");
+		int nearest = 0;
+		foreach (npc_1_02_ClammyHand_A hand in UnityEngine.Object.FindObjectsOfType<npc_1_02_ClammyHand_A>())
+			if (hand.nearestHand) nearest++;
+		Assert.Equal(1, nearest);
+	}
+
+	[Fact]
+	public void CorridorKeyGoesToTheInventoryWhenTheHeroReachesIt()
+	{
+		Start("1_02_Corridor2");
+		SkeletonTable.Define("BulbBoy", "key_take", 0.5f, "key_add_inventory", 0.2f);
+		Assert.True(RunUntil(() => CursorManager.showCursor && Globals.lastSaveName == "AfterStart", 12f));
+		Do("click Key");
+		Assert.True(RunUntil(() => Globals.lastSaveName == "TakeKey", 8f));
+		Assert.Contains(InventoryManager.inventoryItemsList, delegate(InventoryItemData item) { return item.name == "Key"; });
+	}
+}

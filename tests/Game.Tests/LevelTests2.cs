@@ -1,0 +1,170 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+/// The levels from the sewers to the epilogue and the trailer, each started through the host: the level loads, its
+/// main sub-room becomes the active one and what its start does happens. Where a start needs what only the missing
+/// scene file holds (a body's move type, a skeleton's events), the test gives it, as the scene or the art would.
+public class LevelTests2 : GameTest, IDisposable
+{
+	public LevelTests2()
+	{
+		SkeletonTable.Clear();
+	}
+
+	void IDisposable.Dispose()
+	{
+		SkeletonTable.Clear();
+		Dispose();
+	}
+
+	static void BootToMainRoom(string level)
+	{
+		Boot(level);
+		Assert.True(RunUntil(() => Room == "Subroom_Main", 2f));
+	}
+
+	/// A body's move type as its scene sets it (no code does); given after the load, before the bodies' first frame.
+	static void MoveType(string body, ABulbBoy.MoveTypeEnum type)
+	{
+		GameObject.Find(body).GetComponent<BulbBoy>().moveTypeEnum = type;
+	}
+
+	static void Clicks(string line, int count)
+	{
+		for (int i = 0; i < count; i++) Do(line);
+	}
+
+	[Fact]
+	public void SewersIntroDriftsFor13SecondsThenLoadsFishing()
+	{
+		BootToMainRoom("3_00C_SewersIntro");
+		Assert.False(RunUntil(() => Level != "3_00C_SewersIntro", 13f));
+		Assert.True(RunUntil(() => Level == "3_03F_Fishing" && Room == "Subroom_Main", 5f));
+	}
+
+	[Fact]
+	public void FishingIntroWalksTheWormThenThinksOfItAndSaves()
+	{
+		BootToMainRoom("3_03F_Fishing");
+		npc_3_03F_Earthworm worm = GameObject.Find("Earthworm").GetComponent<npc_3_03F_Earthworm>();
+		Assert.True(RunUntil(() => (npc_3_03F_Earthworm.State)worm.GetState() == npc_3_03F_Earthworm.State.Walk, 5f));
+		Assert.True(RunUntil(() => Globals.lastSaveName == "AfterStartScene", 30f));
+		Assert.True(Globals.bubblesManager.IsBubbleInProgress("image_3_03F_thought_worm"));
+	}
+
+	/// The revival stops at the sparks: their ShockHelper1..8 (names made at run time) only the scene holds.
+	[Fact]
+	public void SewersLabyrinthEelpoutComesToShockTheDeadHero()
+	{
+		BootToMainRoom("3_01_SewersLabyrinth");
+		Assert.True(Globals.bulbBoy.dead);
+		Assert.True(RunUntil(() => Globals.bulbBoy.animations.skeletonAnimation.AnimationName == "electrocute_loop", 8f));
+		Assert.Equal("electrocute_loop", GameObject.Find("Eelpout").GetComponent<AnimationsFramework>().skeletonAnimation.AnimationName);
+	}
+
+	[Fact]
+	public void EarthwormIntroCutsceneEndsWithTheWormComingAndASave()
+	{
+		BootToMainRoom("3_04B_Earthworm");
+		scene_3_04B_Main main = GameObject.Find("Subroom_Main").GetComponent<scene_3_04B_Main>();
+		Assert.False(RunUntil(() => main.started, 30f));
+		Assert.True(RunUntil(() => main.started && Globals.lastSaveName == "AfterStartSequence", 10f));
+	}
+
+	[Fact]
+	public void GlasshouseIntroLoadsWateringStrawberriesAfterItsLength()
+	{
+		BootToMainRoom("4_00C_GlasshouseIntro");
+		Assert.True(RunUntil(() => Level == "4_03F_WateringStrawberries" && Room == "Subroom_Main", 8f));
+	}
+
+	[Fact]
+	public void WateringStrawberriesSavesItsStartAndSlowsTheHeroToAWalk()
+	{
+		BootToMainRoom("4_03F_WateringStrawberries");
+		Assert.True(RunUntil(() => Globals.lastSaveName == "StartScene" && CursorManager.showCursor, 3f));
+		Assert.Equal("walk", Globals.bulbBoy.moveSystem.currentMovingAnimationName);
+		Assert.Equal(0.5f, Globals.bulbBoy.agent.speed);
+	}
+
+	[Fact]
+	public void SkullberryIntroBringsTheHeroOutOfThePipeAndSaves()
+	{
+		BootToMainRoom("4_04B_Skullberry");
+		Assert.True(RunUntil(() => Globals.lastSaveName == "AfterStartSequence", 5f));
+		Assert.Equal("tangled_idle", GameObject.Find("Mothdog").GetComponent<AnimationsFramework>().skeletonAnimation.AnimationName);
+	}
+
+	/// The background actor's "fly" ends the level through its "fade_out" event (skeleton data).
+	[Fact]
+	public void AtticIntroTalksThenTheBackgroundActorsFlightLoadsSnottyBunny()
+	{
+		SkeletonTable.Define("BackgroundActor", "fly", 3f, "fade_out", 2.5f);
+		BootToMainRoom("5_00C_AtticIntro");
+		Assert.True(RunUntil(() => Room == "Subroom_A_AtticIntro", 5f));
+		Assert.True(RunUntil(() => Level == "5_02_SnottyBunny", 10f));
+	}
+
+	[Fact]
+	public void SnottyBunnyCrashLandingIntroEndsWithTheHeadRollingAndTheMothdogFlying()
+	{
+		Boot("5_02_SnottyBunny");
+		MoveType("Mothdog", ABulbBoy.MoveTypeEnum.Fly);
+		Globals.bulbBoy.moveTypeEnum = ABulbBoy.MoveTypeEnum.Roll;
+		Assert.True(RunUntil(() => Room == "Subroom_Main", 2f));
+		Assert.True(RunUntil(() => ((MoveRollComponent)Globals.bulbBoy.moveSystem).rollSpeed == 400f, 12f));
+		Assert.Equal("fly_happy", Globals.mothdog.animations.skeletonAnimation.AnimationName);
+	}
+
+	[Fact]
+	public void PossessedGrandpaIntroWalksTheHeroInAndWavesToGrandpa()
+	{
+		Boot("5_05B_PossessedGrandpa");
+		MoveType("BulbBoyRollInside_A_5_05B", ABulbBoy.MoveTypeEnum.Roll);
+		MoveType("BulbBoyMothdog_5_05B", ABulbBoy.MoveTypeEnum.Fly);
+		Assert.True(RunUntil(() => Room == "Subroom_Main", 2f));
+		Assert.Equal("BulbBoyWalking_5_05B", Globals.bulbBoy.name);
+		Assert.True(RunUntil(() => GameObject.Find("polka").transform.position.z == -1f, 15f));
+		Assert.True(CursorManager.showCursor);
+		Assert.Equal("wave_grandpa", Globals.bulbBoy.animations.skeletonAnimation.AnimationName);
+	}
+
+	/// Saving Grandpa makes him spit the bone, which turns the TV on ("spawn_bone" and "turn_on_tv" are skeleton
+	/// events); the TV shows the credits, its plug leads to the love ending and that one to the title.
+	[Fact]
+	public void EpilogShowsTheKissThenGrandpaChokesAndHisRescueLeadsThroughTheCreditsToTheEnding()
+	{
+		SkeletonTable.Define("Grandpa", "stand_happy_start", 1f, "spawn_bone", 0.5f);
+		SkeletonTable.Define("spine_6_01_bone", "fly", 1f, "turn_on_tv", 0.5f);
+		Boot("6_01_Epilog");
+		Assert.True(RunUntil(() => Room == "Subroom_D_Final", 2f));
+		Assert.True(RunUntil(() => Room == "Subroom_Main", 12f));
+		Assert.Contains("Log: Achievement: ACHIEVEMENT_4_ETERNAL_LIGHT", log);
+		Assert.True(RunUntil(() => scene_6_01_Main.canGetDown && CursorManager.showCursor, 10f));
+		scene_6_01_Main main = GameObject.Find("Subroom_Main").GetComponent<scene_6_01_Main>();
+		Do("click 960 300");
+		Assert.False(main.Blocking());
+
+		Do("click Grandpa", "wait 4");
+		Clicks("click 960 540", 60);
+		Assert.True(RunUntil(() => Globals.lastSaveName == "EpilogAfterStartSequence" && CursorManager.showCursor, 5f));
+		Do("click TV");
+		Assert.True(RunUntil(() => Room == "Subroom_Credits", 8f));
+		Do("wait 5", "click TurnTVOff");
+		Assert.True(RunUntil(() => Room == "Subroom_C_Love", 5f));
+		Assert.False(RunUntil(() => Level != "6_01_Epilog", 54f));
+		Assert.True(RunUntil(() => Level == "Titlescreen", 5f));
+	}
+
+	[Fact]
+	public void TrailerDeletesTheSavesAndHidesTheCursor()
+	{
+		BootToMainRoom("4_03F_WateringStrawberries");
+		Assert.True(RunUntil(() => Globals.lastSaveName == "StartScene", 2f));
+		BootToMainRoom("trailer");
+		Assert.Empty(LevelSerializer.SavedGames);
+		Do("wait 2");
+		Assert.False(CursorManager.showCursor);
+	}
+}
