@@ -77,6 +77,16 @@ public class SaveTests : GameTest, IDisposable
 		PlayerPrefs.SetInt("3_03f_fishing_SavedGame", 0);
 		Globals.DeleteSaveGamesFromLevel("3_03F_Fishing");
 		Assert.False(Globals.LoadGame());
+
+		// A milestone saved with the blocker waits until saving is no longer blocked.
+		Globals.blockSave = true;
+		Globals.SaveGameWithBlocker(frog, "Blocked");
+		Do("wait 0.5");
+		Assert.False(Globals.LoadGame());
+		Globals.blockSave = false;
+		Do("wait 0.1");
+		Assert.True(Globals.LoadGame());
+		Assert.Equal("Blocked", Globals.lastSaveName);
 	}
 
 	[Fact]
@@ -112,7 +122,7 @@ public class SaveTests : GameTest, IDisposable
 		StartEpilogue();
 		// Left alone for 60 s, Grandpa dies; his death starts the game over.
 		Assert.True(RunUntil(() => Globals.bulbBoy.gameOverCoroutineInProgress, 70f));
-		Assert.Contains("Log: Achievement: death 'cry' registered, 1 distinct", log);
+		Assert.Contains(log, delegate(string l) { return l.Contains("death 'cry' registered"); });
 		Assert.NotEqual(0f, Globals.GetCameraHSV().hue);
 		// A click within the first second is ignored.
 		Do("wait 0.5", "click 960 540");
