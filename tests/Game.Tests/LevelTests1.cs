@@ -18,7 +18,7 @@ public class LevelTests1 : GameTest, IDisposable
 		Dispose();
 	}
 
-	/// A level started as a fresh run of the player starts it (the cursor's hide requests outlive a Boot).
+	/// Starts the level as a fresh run of the player would (the cursor's hide requests outlive a Boot).
 	static void Start(string level)
 	{
 		CursorManager.ResetCursorReferenceCount();
