@@ -82,6 +82,7 @@ namespace UnityEngine
 			mouseDownOn = null;
 			deferAwake = 0;
 			Time.Reset();
+			Random.Reset();
 			Input.Reset();
 			Physics2D.Reset();
 			GUI.Reset();

@@ -5,7 +5,13 @@ namespace UnityEngine
 {
 	public static class Random
 	{
-		static System.Random random = new System.Random();
+		static System.Random random = new System.Random(0);
+
+		/// A fresh start of the player draws the same numbers each time, so runs repeat.
+		internal static void Reset()
+		{
+			random = new System.Random(0);
+		}
 
 		// A number in [0, 1], both ends included.
 		public static float value
