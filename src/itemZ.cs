@@ -1,36 +1,7 @@
-using UnityEngine;
-
 /// <summary>
-/// Sets z from local y so lower objects draw in front; z is clamped to no less than -9.
+/// Sets z from local y so lower objects draw in front: the same sorting as its twin
+/// mono_4_04B_ItemZForSpiderCustom, under the name the items and the hero use.
 /// </summary>
-public class itemZ : MonoBehaviour
+public class itemZ : mono_4_04B_ItemZForSpiderCustom
 {
-	public bool moveable;
-
-	public float offsetY;
-
-	private void Start()
-	{
-		SetZfromY(transform);
-	}
-
-	private void SetZfromY(Transform t)
-	{
-		Vector3 pos = t.localPosition;
-		pos.z = t.localPosition.y + offsetY;
-		if (pos.z < -9.0f)
-		{
-			pos.z = -9f;
-		}
-		t.localPosition = pos;
-	}
-
-	private void LateUpdate()
-	{
-		// Only objects marked moveable are resorted every frame; others keep the z set in Start.
-		if (moveable)
-		{
-			SetZfromY(transform);
-		}
-	}
 }
