@@ -173,11 +173,11 @@ public static class Globals
 	}
 
 	/// <summary>
-	/// Moves a fixed fraction of the remaining gap per call.
+	/// Moves a fixed fraction of the remaining gap per call, at most all of it (the dead fish's factor 3 snaps).
 	/// </summary>
 	public static float FloatInterpolation(float current, float target, float factor)
 	{
-		return current + (target - current) * factor;
+		return Mathf.Lerp(current, target, factor);
 	}
 
 	/// <summary>

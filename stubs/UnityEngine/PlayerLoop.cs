@@ -316,7 +316,9 @@ namespace UnityEngine
 			catch (Exception e)
 			{
 				Debug.LogException(e);
-				more = false;
+				// As in the player, a routine that throws ends, and the routines waiting on it are never resumed.
+				routines.Remove(c);
+				return;
 			}
 			if (c.done) return;
 			if (!more)
