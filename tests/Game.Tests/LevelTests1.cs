@@ -146,6 +146,17 @@ public class LevelTests1 : GameTest, IDisposable
 	}
 
 	[Fact]
+	public void CorridorHandInRangeButNotNearestTurnsBetweenIdleAndAwareWithoutNesting()
+	{
+		// A kill hand asks for Aware from Idle's Enter and for Idle from Aware's: each Enter starts after the other ends.
+		Start("1_02_Corridor2");
+		Do("wait 12", "click 1400 300", "wait 4");
+		float x = Globals.bulbBoy.transform.position.x;
+		Do("click 600 300", "wait 4");
+		Assert.True(Globals.bulbBoy.transform.position.x < x - 5f);
+	}
+
+	[Fact]
 	public void CorridorKeyGoesToTheInventoryWhenTheHeroReachesIt()
 	{
 		Start("1_02_Corridor2");

@@ -91,6 +91,7 @@ namespace MonsterLove.StateMachine
 		MethodInfo updateMethod;
 		IEnumerator runningEnter;
 		int changes;
+		int enterDepth;
 
 		static readonly Dictionary<Type, Dictionary<string, MethodInfo>> methodCache = new Dictionary<Type, Dictionary<string, MethodInfo>>();
 
@@ -122,20 +123,23 @@ namespace MonsterLove.StateMachine
 			updateMethod = Find(newState + "_Update");
 			changes++;
 
+			// A change asked for while one of this machine's Enters runs does not enter inside it: the new Enter
+			// starts on the next frame, after the asking Enter has given control back.
 			bool mustWait = waitForPreviousEnterCoroutineToEnd && runningEnter != null;
-			if (exitRoutine == null && !mustWait)
+			bool askedInEnter = enterDepth > 0;
+			if (exitRoutine == null && !mustWait && !askedInEnter)
 			{
 				Enter(enter);
 			}
 			else
 			{
-				owner.StartCoroutine(Transition(exitRoutine, enter, changes));
+				owner.StartCoroutine(Transition(exitRoutine, enter, changes, askedInEnter));
 			}
 		}
 
 		/// Runs the old state's Exit coroutine and waits as asked, then enters the new state unless the state has
 		/// changed again meanwhile.
-		IEnumerator Transition(IEnumerator exitRoutine, MethodInfo enter, int change)
+		IEnumerator Transition(IEnumerator exitRoutine, MethodInfo enter, int change, bool askedInEnter)
 		{
 			if (exitRoutine != null)
 			{
@@ -143,6 +147,10 @@ namespace MonsterLove.StateMachine
 				{
 					yield return exitRoutine.Current;
 				}
+			}
+			if (askedInEnter)
+			{
+				yield return null;
 			}
 			if (waitForPreviousEnterCoroutineToEnd)
 			{
@@ -163,7 +171,16 @@ namespace MonsterLove.StateMachine
 			{
 				return;
 			}
-			IEnumerator routine = Call(enter) as IEnumerator;
+			enterDepth++;
+			IEnumerator routine;
+			try
+			{
+				routine = Call(enter) as IEnumerator;
+			}
+			finally
+			{
+				enterDepth--;
+			}
 			if (routine != null)
 			{
 				owner.StartCoroutine(RunEnter(routine));
@@ -173,13 +190,26 @@ namespace MonsterLove.StateMachine
 		IEnumerator RunEnter(IEnumerator routine)
 		{
 			runningEnter = routine;
-			while (routine.MoveNext())
+			while (Step(routine))
 			{
 				yield return routine.Current;
 			}
 			if (runningEnter == routine)
 			{
 				runningEnter = null;
+			}
+		}
+
+		bool Step(IEnumerator routine)
+		{
+			enterDepth++;
+			try
+			{
+				return routine.MoveNext();
+			}
+			finally
+			{
+				enterDepth--;
 			}
 		}
 
