@@ -95,7 +95,9 @@ namespace GameHost
 		}
 
 		/// Runs one input line: "click X Y" (screen pixels, origin bottom-left), "click <object name>", "key <KeyCode>",
-		/// "wait <seconds>", "press <button label>", "labels" (logs the texts the screen's labels show) or "quit". Returns false for quit, or once the game has quit.
+		/// "wait <seconds>", "press <button label>", "add <component>" (puts a component of the game into the level, as a
+		/// scene would: the debug panels DeleteSaveGamesMenu, PauseMenu, Logger), "labels" (logs the texts the screen's
+		/// labels show) or "quit". Returns false for quit, or once the game has quit.
 		public static bool Do(string line)
 		{
 			string[] words = line.Trim().Split(new char[] { ' ' }, 2);
@@ -121,6 +123,15 @@ namespace GameHost
 				case "press":
 					GUI.QueueButtonPress(arg);
 					Frame();
+					break;
+				case "add":
+					Type type = typeof(InitManagers).Assembly.GetType(arg);
+					if (type == null || !typeof(Component).IsAssignableFrom(type)) Debug.LogWarning("No component of the game named '" + arg + "'");
+					else
+					{
+						new GameObject(arg).AddComponent(type);
+						Frame();
+					}
 					break;
 				case "labels":
 					foreach (string label in GUI.labels) Debug.Log("Label: " + label);

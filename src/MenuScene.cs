@@ -53,6 +53,7 @@ public class MenuScene : SubGameScene {
     }
 
     public override void AwakeScene() {
+        items["ButtonResume"].GetComponent<MainMenu_Button>().onClicked += ReturnFromMenuScene;
         var interfaceCameraT = Camera.main.transform.FindChild("InterfaceCamera");
         if(interfaceCameraT) {
             hsv = interfaceCameraT.GetComponent<CC_HueSaturationValue>();

@@ -169,7 +169,7 @@ public class ScreensTests : GameTest
 	// Job 4: the in-game menu --------------------------------------------------------------------------
 
 	[Fact]
-	public void MenuButtonFadesToTheMenuFreezesTimeAndTintsGreen()
+	public void MenuButtonFadesToTheMenuFreezesTimeAndTintsGreenAndResumeFadesBack()
 	{
 		FreshCursor();
 		Boot(playable);
@@ -180,6 +180,13 @@ public class ScreensTests : GameTest
 		Assert.True(RunUntil(delegate { return MenuScene.isVisible && Time.timeScale == 0f; }, 3f));
 		Assert.Equal(new Vector3(-500f, 0f, -10f), Camera.main.transform.position);
 		Assert.Equal(0f, hsv.hue);
+		Do("wait 2", "click ButtonResume");
+		Assert.True(RunUntil(delegate { return !MenuScene.isVisible && Time.timeScale == 1f; }, 3f));
+		Assert.Equal(-120f, hsv.hue);
+		Assert.Equal(0f, Camera.main.transform.position.x);
+		float x = Globals.bulbBoy.transform.position.x;
+		Do("click 1500 300", "wait 1");
+		Assert.True(Globals.bulbBoy.transform.position.x > x + 1f);
 	}
 
 	// Jobs 21 and 24: the debug panels and the log overlay (no code places them; a scene would) ------------
@@ -190,7 +197,7 @@ public class ScreensTests : GameTest
 		Boot("Titlescreen");
 		AddSave("1_01_bulbroom2");
 		AddSave("1_02_corridor2");
-		new GameObject("Debug").AddComponent<DeleteSaveGamesMenu>();
+		Do("add DeleteSaveGamesMenu");
 		Do("press Delete 1_01_bulbroom2");
 		Assert.False(LevelSerializer.SavedGames.ContainsKey("1_01_bulbroom2"));
 		Assert.True(LevelSerializer.SavedGames.ContainsKey("1_02_corridor2"));
@@ -204,7 +211,7 @@ public class ScreensTests : GameTest
 	{
 		Boot("Titlescreen");
 		AddSave("1_01_bulbroom2");
-		new GameObject("Debug").AddComponent<PauseMenu>();
+		Do("add PauseMenu");
 		Do("wait 0.1", "press Delete All Saved Games and Settings");
 		Assert.NotEmpty(LevelSerializer.SavedGames);
 	}
@@ -213,7 +220,8 @@ public class ScreensTests : GameTest
 	public void LoggerShowsTheLastFiveLogLinesUntilDisabled()
 	{
 		Boot("Titlescreen");
-		Logger logger = new GameObject("Logger").AddComponent<Logger>();
+		Do("add Logger");
+		Logger logger = UnityEngine.Object.FindObjectOfType<Logger>();
 		for (int i = 1; i <= 6; i++) Debug.Log("line " + i);
 		Do("wait 0.02");
 		Assert.Equal(5, GUI.labels.Count);
