@@ -30,6 +30,14 @@ namespace GameHost
 		public static readonly List<Lookup> lookups = new List<Lookup>();
 		/// The sub-room names ("Subroom_D_Final") each class's code spells.
 		public static readonly List<KeyValuePair<Type, string>> roomNames = new List<KeyValuePair<Type, string>>();
+		/// The move classes a class's code casts a body's move to ("hero", "mothdog" or a body found by name, as path),
+		/// where the method has not set that move type itself before.
+		public static readonly List<Lookup> moveCasts = new List<Lookup>();
+		/// The string fields the code passes as a level's name (GameSceneManager.StartExitToLevel(goToScene)).
+		public static readonly HashSet<FieldInfo> levelFields = new HashSet<FieldInfo>();
+		/// An item's helpers whose x the code compares the hero's x with (the lines of its range), as path "<Key" when
+		/// the check is the hero's x below the line's, ">Key" when above.
+		public static readonly List<Lookup> heroLines = new List<Lookup>();
 		static readonly Dictionary<string, string> folders = new Dictionary<string, string>();
 		/// What a class's own field holds, from the first method that stores an object expression in it.
 		static readonly Dictionary<FieldInfo, string> classFields = new Dictionary<FieldInfo, string>();
@@ -72,6 +80,8 @@ namespace GameHost
 			{
 				lookups.Clear();
 				roomNames.Clear();
+				moveCasts.Clear();
+				heroLines.Clear();
 				foreach (Type t in typeof(InitManagers).Assembly.GetTypes())
 				{
 					Type owner = t;
@@ -150,6 +160,9 @@ namespace GameHost
 			Module module = method.Module;
 			Type[] typeArgs = method.DeclaringType.IsGenericType ? method.DeclaringType.GetGenericArguments() : null;
 			Type[] methodArgs = method.IsGenericMethod ? method.GetGenericArguments() : null;
+			ReadMoveCasts(owner, code, module, typeArgs, methodArgs);
+			ReadLevelFields(code, module, typeArgs, methodArgs);
+			ReadHeroLines(owner, code, module, typeArgs, methodArgs);
 			string cur = null;
 			string text = null;
 			// The item class of the array just loaded (hands in hands[i]), kept over the index.
@@ -301,6 +314,78 @@ namespace GameHost
 				}
 				cur = null;
 			}
+		}
+
+		/// (MoveFlyComponent)Globals.mothdog.moveSystem: the body's move type is Fly, unless the method sets a move type
+		/// itself (item_4_04B_Ground switches between walking and spider crawling).
+		static void ReadMoveCasts(Type owner, List<Instruction> code, Module module, Type[] typeArgs, Type[] methodArgs)
+		{
+			List<Lookup> casts = new List<Lookup>();
+			for (int n = 2; n < code.Count; n++)
+			{
+				FieldInfo f = code[n].op == OpCodes.Stfld ? Resolve(module, code[n].token, typeArgs, methodArgs) as FieldInfo : null;
+				if (f != null && f.Name == "moveTypeEnum") return;
+				Type cast = code[n].op == OpCodes.Castclass ? Resolve(module, code[n].token, typeArgs, methodArgs) as Type : null;
+				MethodBase get = cast != null && typeof(AMoveComponent).IsAssignableFrom(cast) ? Resolve(module, code[n - 1].token, typeArgs, methodArgs) as MethodBase : null;
+				FieldInfo from = get != null && get.Name == "get_moveSystem" ? Resolve(module, code[n - 2].token, typeArgs, methodArgs) as FieldInfo : null;
+				if (from == null) continue;
+				Lookup l = new Lookup();
+				l.owner = owner;
+				if (from.DeclaringType == typeof(Globals)) l.path = from.Name == "bulbBoy" ? "hero" : from.Name == "mothdog" ? "mothdog" : null;
+				else if (classFields.ContainsKey(from)) l.path = classFields[from];
+				l.component = cast;
+				if (l.path != null) casts.Add(l);
+			}
+			moveCasts.AddRange(casts);
+		}
+
+		/// A string field loaded just before a call whose name says it takes a level (StartExitToLevel, DeleteSaveGamesFromLevel).
+		static void ReadLevelFields(List<Instruction> code, Module module, Type[] typeArgs, Type[] methodArgs)
+		{
+			for (int n = 1; n < code.Count; n++)
+			{
+				MethodBase m = code[n].op == OpCodes.Call || code[n].op == OpCodes.Callvirt ? Resolve(module, code[n].token, typeArgs, methodArgs) as MethodBase : null;
+				FieldInfo f = m != null && m.Name.Contains("Level") && code[n - 1].op == OpCodes.Ldfld ? Resolve(module, code[n - 1].token, typeArgs, methodArgs) as FieldInfo : null;
+				if (f != null && f.FieldType == typeof(string)) levelFields.Add(f);
+			}
+		}
+
+		/// Globals.bulbBoy.transform.position.x < helpers["ShowHelper"].transform.position.x (either way round).
+		static void ReadHeroLines(Type owner, List<Instruction> code, Module module, Type[] typeArgs, Type[] methodArgs)
+		{
+			for (int n = 2; n < code.Count; n++)
+			{
+				bool less = code[n].op == OpCodes.Clt || code[n].op == OpCodes.Clt_Un;
+				if ((!less && code[n].op != OpCodes.Cgt && code[n].op != OpCodes.Cgt_Un) || !IsX(code[n - 1], module)) continue;
+				int a = n - 2;
+				while (a > 0 && !IsX(code[a], module)) a--;
+				string left = Operand(code, a, module, typeArgs, methodArgs), right = Operand(code, n - 1, module, typeArgs, methodArgs);
+				Lookup l = new Lookup();
+				l.owner = owner;
+				if (left == "hero" && right != null && right != "hero") l.path = (less ? "<" : ">") + right;
+				else if (right == "hero" && left != null && left != "hero") l.path = (less ? ">" : "<") + left;
+				if (l.path != null) heroLines.Add(l);
+			}
+		}
+
+		static bool IsX(Instruction ins, Module module)
+		{
+			FieldInfo f = ins.op == OpCodes.Ldfld ? Resolve(module, ins.token, null, null) as FieldInfo : null;
+			return f != null && f.Name == "x" && f.DeclaringType == typeof(Vector3);
+		}
+
+		/// What the operand ending at that instruction reads: "hero" (Globals.bulbBoy), a helper's key (helpers["K"]) or null.
+		static string Operand(List<Instruction> code, int end, Module module, Type[] typeArgs, Type[] methodArgs)
+		{
+			for (int i = end - 1; i >= 0; i--)
+			{
+				string name = code[i].op.Name;
+				if (name == "nop" || name.StartsWith("st") || name.StartsWith("br") || name == "pop" || IsX(code[i], module)) return null;
+				FieldInfo f = name == "ldsfld" || name == "ldfld" ? Resolve(module, code[i].token, typeArgs, methodArgs) as FieldInfo : null;
+				if (f != null && f.DeclaringType == typeof(Globals) && f.Name == "bulbBoy") return "hero";
+				if (f != null && f.DeclaringType == typeof(AItem) && f.Name == "helpers" && code[i + 1].op == OpCodes.Ldstr) return module.ResolveString(code[i + 1].token);
+			}
+			return null;
 		}
 
 		/// The component class a static Dictionary<string, T> field registers by name, or null.

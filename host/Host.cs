@@ -108,7 +108,12 @@ namespace GameHost
 					Click(arg);
 					break;
 				case "key":
-					KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), arg, true);
+					KeyCode key;
+					if (!Enum.TryParse(arg, true, out key))
+					{
+						Debug.LogWarning("Unknown input: " + line);
+						break;
+					}
 					Input.SetKey(key, true);
 					Frame();
 					Input.SetKey(key, false);

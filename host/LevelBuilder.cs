@@ -121,6 +121,8 @@ namespace GameHost
 		{
 			spelled = true;
 			if (p.name.Length == 0 || p.name == "Main" || p.name.StartsWith("Main_")) return "Subroom_Main";
+			string asked = RoomAskedFor(p.type);
+			if (asked != null) return asked;
 			List<string> candidates = new List<string>();
 			if (IsIntro(p)) candidates.Add("Subroom_Main_" + code.Substring(0, 4));
 			if (p.letter != 0 && !p.glued) candidates.Add("Subroom_" + p.letter + "_" + p.name);
@@ -133,6 +135,19 @@ namespace GameHost
 			}
 			spelled = false;
 			return IsIntro(p) ? "Subroom_Main" : candidates[candidates.Count - 1];
+		}
+
+		/// The sub-room the code asks for that room class (GetSceneWithName("Subroom_C_Tongue").GetComponent<scene_5_05B_C_Tongue2>()),
+		/// or, given a sub-room name, the class asked of it; null when the code asks none.
+		static string RoomAskedFor(object roomOrClass)
+		{
+			foreach (Lookup l in CodeLookups.lookups)
+				if (l.path.StartsWith("scene:") && l.component != null && typeof(SubGameScene).IsAssignableFrom(l.component))
+				{
+					if (l.component == roomOrClass as Type) return l.path.Substring(6);
+					if (l.path.Substring(6) == roomOrClass as string) return l.component.Name;
+				}
+			return null;
 		}
 
 		/// The level loader registered with Application.SetLevels.
@@ -210,6 +225,71 @@ namespace GameHost
 				string[] steps = l.path.Split('/');
 				for (int i = 1; i < steps.Length && part != null; i++) part = part.Find(steps[i]);
 				if (part != null) Place(part.gameObject, l.component, null);
+			}
+			if (playable) GiveMoveTypes(classes);
+			GiveLevels(classes);
+			if (playable) LayLines(classes);
+		}
+
+		/// A fresh start is out of every item's range: a line the code compares the hero's x with (CodeLookups.heroLines)
+		/// lies a unit past the hero on the side where the check fails (a kill hand's ShowHelper, the hero below it in x, to
+		/// his left); a helper named for running away from an item (RunAwayHelper) lies at the room's far end from it.
+		static void LayLines(List<Placed> classes)
+		{
+			GameObject hero = GameObject.FindGameObjectWithTag("BulbBoy");
+			foreach (Lookup l in CodeLookups.heroLines)
+			{
+				if (hero == null || !classes.Exists(delegate(Placed p) { return p.type == l.owner; })) continue;
+				foreach (Placed p in classes)
+					foreach (GameObject o in p.objects)
+					{
+						Transform line = o.transform.Find("Helpers/" + l.path.Substring(1));
+						if (line != null) line.position = new Vector3(hero.transform.position.x + (l.path[0] == '<' ? -1f : 1f), line.position.y, line.position.z);
+					}
+			}
+			foreach (Lookup l in CodeLookups.lookups)
+			{
+				Match m = Regex.Match(l.path, "^(this|room)/(Helpers|GlobalHelpers):(RunAway[^/]*)$");
+				Placed owner = m.Success ? classes.Find(delegate(Placed p) { return p.type == l.owner && p.objects.Count > 0; }) : null;
+				if (owner == null) continue;
+				GameObject from = owner.objects[0];
+				Transform away = (m.Groups[1].Value == "this" ? from.transform : RoomAbove(from).transform).Find(m.Groups[2].Value + "/" + m.Groups[3].Value);
+				float middle = RoomAbove(from).transform.position.x;
+				float far = middle + (from.transform.position.x > middle ? -1f : 1f) * (viewWidth / 2f - 1.5f);
+				if (away != null) away.position = new Vector3(far, away.position.y, away.position.z);
+			}
+		}
+
+		/// An object named after a level (items["3_03F_Fishing"], or by its code: "2_04_Poopess") whose class passes a
+		/// string field of its own as a level name: the field names that level.
+		static void GiveLevels(List<Placed> classes)
+		{
+			foreach (Placed p in classes)
+				foreach (GameObject o in p.objects)
+				{
+					string level = Array.Find(Host.Levels, delegate(string l) { return l == o.name || char.IsDigit(o.name[0]) && o.name.Contains("_") && CodeOf(l) == CodeOf(o.name); });
+					Component c = o.GetComponent(p.type);
+					foreach (FieldInfo f in p.type.GetFields())
+						if (level != null && c != null && CodeLookups.levelFields.Contains(f) && string.IsNullOrEmpty((string)f.GetValue(c))) f.SetValue(c, level);
+				}
+		}
+
+		/// Each body's move type as the level's code casts its move (CodeLookups.moveCasts); the hero of a class with a
+		/// room letter is the body of that letter where there is one (BulbBoyRollInside_A_5_05B for mono_5_05B_A_Teeth).
+		static void GiveMoveTypes(List<Placed> classes)
+		{
+			foreach (Lookup l in CodeLookups.moveCasts)
+			{
+				Placed owner = classes.Find(delegate(Placed p) { return p.type == l.owner; });
+				if (owner == null || l.component == typeof(MoveWalkComponent)) continue;
+				GameObject body = null;
+				if (l.path == "hero" && owner.letter != 0)
+					foreach (BulbBoy b in UnityEngine.Object.FindObjectsOfType<BulbBoy>())
+						if (b.name.Contains("_" + owner.letter + "_")) body = b.gameObject;
+				if (body == null) body = l.path == "hero" ? GameObject.FindGameObjectWithTag("BulbBoy") : l.path == "mothdog" ? GameObject.FindGameObjectWithTag("Mothdog")
+					: l.path.StartsWith("find:") ? GameObject.Find(l.path.Substring(5)) : null;
+				if (body != null && body.GetComponent<BulbBoy>() != null)
+					body.GetComponent<BulbBoy>().moveTypeEnum = (ABulbBoy.MoveTypeEnum)Enum.Parse(typeof(ABulbBoy.MoveTypeEnum), l.component.Name.Substring(4, l.component.Name.Length - 13));
 			}
 		}
 
@@ -298,6 +378,10 @@ namespace GameHost
 			{
 				if (!IsRoom(p)) continue;
 				bool spelled;
+				// A room the code asks for another room class of the level is that one's (Subroom_C_Tongue: scene_5_05B_C_Tongue2,
+				// not scene_5_05B_C_Tongue).
+				string asked = RoomAskedFor(RoomName(p, code, out spelled));
+				if (asked != null && asked != p.type.Name && classes.Exists(delegate(Placed c) { return c.type.Name == asked; })) continue;
 				GameObject room = new GameObject(RoomName(p, code, out spelled));
 				room.tag = "GameScene";
 				Child(room.transform, "Items");

@@ -83,6 +83,20 @@ public class LevelTests1 : GameTest, IDisposable
 		Assert.True(RunUntil(() => Globals.bubblesManager.IsBubbleInProgress("image_1_01_thought_bubble_where_are_youl"), 5f));
 	}
 
+	/// The spider comes down at the door and frightens the hero off to its RunAwayHelper, out of its reach, where he is
+	/// free again.
+	[Fact]
+	public void BulbRoom2DoorBringsTheSpiderDownAndTheHeroRunsOutOfItsReach()
+	{
+		Start("1_01_BulbRoom2");
+		Do("wait 8", "click Door");
+		npc_1_01_Spider spider = GameSceneManager.mainScene.npcs["Spider"].GetComponent<npc_1_01_Spider>();
+		Assert.True(RunUntil(() => spider.state == npc_1_01_Spider.State.Hungry && CursorManager.showCursor, 10f));
+		float x = Globals.bulbBoy.transform.position.x;
+		Do("wait 2", "click Door", "wait 1");
+		Assert.True(Globals.bulbBoy.moveSystem.moving || Globals.bulbBoy.transform.position.x != x);
+	}
+
 	[Fact]
 	public void CorridorShutsTheDoorBehindTheHeroWhoThenWalksOnAClick()
 	{
@@ -91,6 +105,9 @@ public class LevelTests1 : GameTest, IDisposable
 		Assert.True(RunUntil(() => Globals.lastSaveName == "AfterStart", 5f));
 		// The shadow of the first clammy hand slides past before the player gets the pointer.
 		Assert.True(RunUntil(() => CursorManager.showCursor, 8f));
+		// The hands' range lines lie past the hero's start: none has come out for him.
+		foreach (npc_1_02_ClammyHand_A hand in UnityEngine.Object.FindObjectsOfType<npc_1_02_ClammyHand_A>())
+			Assert.Equal(npc_1_02_ClammyHand_A.State.Hidden, (npc_1_02_ClammyHand_A.State)hand.GetState());
 		float x = Globals.bulbBoy.transform.position.x;
 		Do("click 1500 300", "wait 1");
 		Assert.True(Globals.bulbBoy.transform.position.x > x + 1f);
@@ -150,6 +167,11 @@ public class LevelTests1 : GameTest, IDisposable
 	{
 		// A kill hand asks for Aware from Idle's Enter and for Idle from Aware's: each Enter starts after the other ends.
 		Start("1_02_Corridor2");
+		// The hands' range lines at the hands themselves (the builder lays them past the hero's start, where the nearest hand
+		// is always the one in range), so the walk back passes a hand in range but not the nearest.
+		foreach (npc_1_02_ClammyHand_A hand in UnityEngine.Object.FindObjectsOfType<npc_1_02_ClammyHand_A>())
+			foreach (string line in new string[] { "ShowHelper", "HideHelper", "AttackHelper", "FakeAttackBarrierX" })
+				hand.helpers[line].transform.position = hand.transform.position;
 		Do("wait 12", "click 1400 300", "wait 4");
 		float x = Globals.bulbBoy.transform.position.x;
 		Do("click 600 300", "wait 4");

@@ -4,7 +4,7 @@ using Xunit;
 
 /// The levels from the sewers to the epilogue and the trailer, each started through the host: the level loads, its
 /// main sub-room becomes the active one and what its start does happens. Where a start needs what only the missing
-/// scene file holds (a body's move type, a skeleton's events), the test gives it, as the scene or the art would.
+/// art holds (a skeleton's events), the test gives it, as the art would.
 public class LevelTests2 : GameTest, IDisposable
 {
 	public LevelTests2()
@@ -22,12 +22,6 @@ public class LevelTests2 : GameTest, IDisposable
 	{
 		Boot(level);
 		Assert.True(RunUntil(() => Room == "Subroom_Main", 2f));
-	}
-
-	/// A body's move type as its scene sets it (no code does); given after the load, before the bodies' first frame.
-	static void MoveType(string body, ABulbBoy.MoveTypeEnum type)
-	{
-		GameObject.Find(body).GetComponent<BulbBoy>().moveTypeEnum = type;
 	}
 
 	static void Clicks(string line, int count)
@@ -110,8 +104,6 @@ public class LevelTests2 : GameTest, IDisposable
 	public void SnottyBunnyCrashLandingIntroEndsWithTheHeadRollingAndTheMothdogFlying()
 	{
 		Boot("5_02_SnottyBunny");
-		MoveType("Mothdog", ABulbBoy.MoveTypeEnum.Fly);
-		Globals.bulbBoy.moveTypeEnum = ABulbBoy.MoveTypeEnum.Roll;
 		Assert.True(RunUntil(() => Room == "Subroom_Main", 2f));
 		Assert.True(RunUntil(() => ((MoveRollComponent)Globals.bulbBoy.moveSystem).rollSpeed == 400f, 12f));
 		Assert.Equal("fly_happy", Globals.mothdog.animations.skeletonAnimation.AnimationName);
@@ -121,13 +113,15 @@ public class LevelTests2 : GameTest, IDisposable
 	public void PossessedGrandpaIntroWalksTheHeroInAndWavesToGrandpa()
 	{
 		Boot("5_05B_PossessedGrandpa");
-		MoveType("BulbBoyRollInside_A_5_05B", ABulbBoy.MoveTypeEnum.Roll);
-		MoveType("BulbBoyMothdog_5_05B", ABulbBoy.MoveTypeEnum.Fly);
 		Assert.True(RunUntil(() => Room == "Subroom_Main", 2f));
 		Assert.Equal("BulbBoyWalking_5_05B", Globals.bulbBoy.name);
 		Assert.True(RunUntil(() => GameObject.Find("polka").transform.position.z == -1f, 15f));
 		Assert.True(CursorManager.showCursor);
 		Assert.Equal("wave_grandpa", Globals.bulbBoy.animations.skeletonAnimation.AnimationName);
+
+		// The heart leads to the tongue fight: the room the code asks for scene_5_05B_C_Tongue2 is the playable one.
+		GameSceneManager.StartSceneWithName("Subroom_C_Tongue", string.Empty);
+		Assert.True(RunUntil(() => Room == "Subroom_C_Tongue" && GameSceneManager.mainScene.GetComponent<scene_5_05B_Main>().insideSubsceneC, 5f));
 	}
 
 	/// Saving Grandpa makes him spit the bone, which turns the TV on ("spawn_bone" and "turn_on_tv" are skeleton

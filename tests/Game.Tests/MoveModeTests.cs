@@ -5,8 +5,8 @@ using Xunit;
 
 /// The hero's move modes other than walking, each brought on by the level's own code and then driven by a click:
 /// swimming (the dead fish of 3_01), rolling and vomiting (the head inside Grandpa in 5_05B).
-/// Flying and spider crawling are not here: no code sets Fly (only the scenes' BulbBoy values do), and the spider
-/// body of 4_04B is only reached by the rolling head falling onto the spider along the scene's floor colliders.
+/// Flying and spider crawling are not here: no code sets Fly (the builder gives it where the code casts to it), and
+/// the spider body of 4_04B is only reached by the rolling head falling onto the spider along the scene's floors.
 public class MoveModeTests : GameTest
 {
 	static BulbBoy Hero
@@ -62,10 +62,8 @@ public class MoveModeTests : GameTest
 	[Fact]
 	public void InsideGrandpaTheHeadRollsTowardAClick_TheSausageMakesItVomitSideways()
 	{
-		// The bodies' move types as the scene sets them (no code does): the head inside Grandpa rolls.
+		// The head inside Grandpa rolls: the builder gives the body of room A the move the room's code casts it to.
 		Boot("5_05B_PossessedGrandpa");
-		GameObject.Find("BulbBoyRollInside_A_5_05B").GetComponent<BulbBoy>().moveTypeEnum = ABulbBoy.MoveTypeEnum.Roll;
-		GameObject.Find("BulbBoyMothdog_5_05B").GetComponent<BulbBoy>().moveTypeEnum = ABulbBoy.MoveTypeEnum.Fly;
 		Assert.True(RunUntil(() => Room == "Subroom_Main" && CursorManager.showCursor && Hero.animations.skeletonAnimation.AnimationName == "wave_grandpa", 20f));
 		Do("click GrandpaInside");
 		Assert.True(RunUntil(() => Room == "Subroom_A_Inside" && CursorManager.showCursor, 40f));

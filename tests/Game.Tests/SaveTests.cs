@@ -185,11 +185,9 @@ public class SaveTests : GameTest, IDisposable
 		SaveGrandpa();
 		Do("click Drawer");
 		Assert.True(RunUntil(() => Room == "Subroom_Drawer" && CursorManager.showCursor, 10f));
-		Do("click DiaryPage1", "wait 1");
-		item_6_01B_Illustration fishing = GameSceneManager.actualSubScene.items["3_03F_Fishing"].GetComponent<item_6_01B_Illustration>();
-		// The illustration's target level is an inspector value of the missing scene.
-		fishing.goToScene = "3_03F_Fishing";
-		Do("click 3_03F_Fishing");
+		// An illustration's target level is the one its name names, by the level's code where the name is shortened.
+		Assert.Equal("2_04_PoopessPuzzle", GameSceneManager.actualSubScene.items["2_04_Poopess"].GetComponent<item_6_01B_Illustration>().goToScene);
+		Do("click DiaryPage1", "wait 1", "click 3_03F_Fishing");
 		Assert.True(RunUntil(() => Level == "3_03F_Fishing" && Room == "Subroom_Main", 10f));
 		Assert.Empty(LevelSerializer.SavedGames["3_03f_fishing"]);
 		Assert.Equal(1, PlayerPrefs.GetInt("RepeatLevel"));
