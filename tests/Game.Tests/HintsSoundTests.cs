@@ -10,19 +10,11 @@ public class HintsSoundTests : GameTest, IDisposable
 	readonly string shippedResources = Resources.root;
 	string madeResources;
 
-	public HintsSoundTests()
-	{
-		// A bubble shows its picture half-way through its show animation (a blank one lasts 0 s and shows none).
-		SkeletonTable.Define("Bubble(Clone)", "bubble_show", 0.4f);
-		SkeletonTable.Define("Bubble(Clone)", "speech_bubble_show", 0.4f);
-	}
-
 	public new void Dispose()
 	{
 		Resources.root = shippedResources;
 		if (madeResources != null) Directory.Delete(madeResources, true);
 		File.Delete("sdm");
-		SkeletonTable.Clear();
 		base.Dispose();
 	}
 

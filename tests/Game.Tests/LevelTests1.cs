@@ -4,14 +4,9 @@ using Xunit;
 
 /// The levels from the prologue to the Poopess puzzle, each started through the host: its main sub-room becomes the
 /// active one and what its own start does happens. Where a start needs what only the missing scene file or art holds
-/// (an iTween path, a skeleton's events), the test gives it.
+/// (an iTween path), the test gives it.
 public class LevelTests1 : GameTest, IDisposable
 {
-	public LevelTests1()
-	{
-		SkeletonTable.Clear();
-	}
-
 	void IDisposable.Dispose()
 	{
 		SkeletonTable.Clear();
@@ -24,6 +19,12 @@ public class LevelTests1 : GameTest, IDisposable
 		CursorManager.ResetCursorReferenceCount();
 		CursorManager.effortCursor = false;
 		Boot(level);
+	}
+
+	/// The host lays the corridor's hands within reach of the hero's start: here their kill plays without its events.
+	static void HandsKillWithoutEvents()
+	{
+		for (int i = 1; i <= 4; i++) SkeletonTable.Define("ClammyHand" + i, "kill_start", 0f);
 	}
 
 	/// A path the level's code follows, which only the missing scene file holds (its nodes are made up).
@@ -86,6 +87,7 @@ public class LevelTests1 : GameTest, IDisposable
 	[Fact]
 	public void CorridorShutsTheDoorBehindTheHeroWhoThenWalksOnAClick()
 	{
+		HandsKillWithoutEvents();
 		Start("1_02_Corridor2");
 		Assert.True(RunUntil(() => Room == "Subroom_Main", 1f));
 		Assert.True(RunUntil(() => Globals.lastSaveName == "AfterStart", 5f));
@@ -149,18 +151,19 @@ public class LevelTests1 : GameTest, IDisposable
 	public void CorridorHandInRangeButNotNearestTurnsBetweenIdleAndAwareWithoutNesting()
 	{
 		// A kill hand asks for Aware from Idle's Enter and for Idle from Aware's: each Enter starts after the other ends.
+		HandsKillWithoutEvents();
 		Start("1_02_Corridor2");
-		Do("wait 12", "click 1400 300", "wait 4");
+		Do("wait 12", "click 1400 100", "wait 4");
 		float x = Globals.bulbBoy.transform.position.x;
-		Do("click 600 300", "wait 4");
+		Do("click 600 100", "wait 4");
 		Assert.True(Globals.bulbBoy.transform.position.x < x - 5f);
 	}
 
 	[Fact]
 	public void CorridorKeyGoesToTheInventoryWhenTheHeroReachesIt()
 	{
+		HandsKillWithoutEvents();
 		Start("1_02_Corridor2");
-		SkeletonTable.Define("BulbBoy", "key_take", 0.5f, "key_add_inventory", 0.2f);
 		Assert.True(RunUntil(() => CursorManager.showCursor && Globals.lastSaveName == "AfterStart", 12f));
 		Do("click Key");
 		Assert.True(RunUntil(() => Globals.lastSaveName == "TakeKey", 8f));

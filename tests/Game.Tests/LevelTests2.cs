@@ -1,23 +1,11 @@
-using System;
 using UnityEngine;
 using Xunit;
 
 /// The levels from the sewers to the epilogue and the trailer, each started through the host: the level loads, its
 /// main sub-room becomes the active one and what its start does happens. Where a start needs what only the missing
-/// scene file holds (a body's move type, a skeleton's events), the test gives it, as the scene or the art would.
-public class LevelTests2 : GameTest, IDisposable
+/// scene file holds (a body's move type), the test gives it, as the scene would.
+public class LevelTests2 : GameTest
 {
-	public LevelTests2()
-	{
-		SkeletonTable.Clear();
-	}
-
-	void IDisposable.Dispose()
-	{
-		SkeletonTable.Clear();
-		Dispose();
-	}
-
 	static void BootToMainRoom(string level)
 	{
 		Boot(level);
@@ -100,7 +88,6 @@ public class LevelTests2 : GameTest, IDisposable
 	[Fact]
 	public void AtticIntroTalksThenTheBackgroundActorsFlightLoadsSnottyBunny()
 	{
-		SkeletonTable.Define("BackgroundActor", "fly", 3f, "fade_out", 2.5f);
 		BootToMainRoom("5_00C_AtticIntro");
 		Assert.True(RunUntil(() => Room == "Subroom_A_AtticIntro", 5f));
 		Assert.True(RunUntil(() => Level == "5_02_SnottyBunny", 10f));
@@ -135,8 +122,6 @@ public class LevelTests2 : GameTest, IDisposable
 	[Fact]
 	public void EpilogShowsTheKissThenGrandpaChokesAndHisRescueLeadsThroughTheCreditsToTheEnding()
 	{
-		SkeletonTable.Define("Grandpa", "stand_happy_start", 1f, "spawn_bone", 0.5f);
-		SkeletonTable.Define("spine_6_01_bone", "fly", 1f, "turn_on_tv", 0.5f);
 		Boot("6_01_Epilog");
 		Assert.True(RunUntil(() => Room == "Subroom_D_Final", 2f));
 		Assert.True(RunUntil(() => Room == "Subroom_Main", 12f));

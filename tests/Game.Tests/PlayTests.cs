@@ -160,6 +160,25 @@ public class PlayTests : GameTest, IDisposable
 		Assert.False(MenuScene.isVisible);
 	}
 
+	[Fact]
+	public void TeethPulledFromGrandpaLeaveTheInventoryIntoTheAquarium()
+	{
+		Boot("0_01_Dayroom1");
+		scene_0_01_Main main = GameSceneManager.mainScene.GetComponent<scene_0_01_Main>();
+		Assert.True(RunUntil(() => main.startSequenceState == (int)struct_0_01_StartSequence.State.AskGrandpa, 45f));
+		Do("click 960 300");
+		Assert.True(RunUntil(() => Globals.lastSaveName == "StartPlaying", 5f));
+		Do("click Grandpa");
+		Assert.True(RunUntil(() => CursorManager.effortCursor, 10f));
+		for (int i = 0; i < 60 && Inventory().Length == 0; i++) Do("click 960 540");
+		Assert.True(RunUntil(() => Globals.lastSaveName == "RemoveGrandpaTeeth" && CursorManager.showCursor, 10f));
+		Pin(InventoryManager.inventoryItemsList[0]);
+		Do("click Aquarium");
+		Assert.True(RunUntil(() => Globals.lastSaveName == "FinishedTeethQuest", 15f));
+		Assert.Empty(Inventory());
+		Assert.True(main.grandpaStage.IsFinished);
+	}
+
 	static string[] Inventory()
 	{
 		return InventoryManager.inventoryItemsList.ConvertAll(delegate(InventoryItemData d) { return d.name; }).ToArray();

@@ -3,19 +3,8 @@ using UnityEngine;
 using Xunit;
 
 /// Save, load and delete (job 11), game over and restart (12), the effort challenge (13), chapter replay (23).
-public class SaveTests : GameTest, IDisposable
+public class SaveTests : GameTest
 {
-	public SaveTests()
-	{
-		SkeletonTable.Clear();
-	}
-
-	void IDisposable.Dispose()
-	{
-		SkeletonTable.Clear();
-		Dispose();
-	}
-
 	static SubGameScene Main
 	{
 		get { return GameSceneManager.mainScene; }
@@ -118,7 +107,6 @@ public class SaveTests : GameTest, IDisposable
 	[Fact]
 	public void ChokingGrandpaDiesIntoGameOverAndAClickAfterASecondRestartsTheLevel()
 	{
-		SkeletonTable.Define("Grandpa", "death_start", 2f, "grandpa_death", 1f);
 		StartEpilogue();
 		// Left alone for 60 s, Grandpa dies; his death starts the game over.
 		Assert.True(RunUntil(() => Globals.bulbBoy.gameOverCoroutineInProgress, 70f));
