@@ -4,20 +4,9 @@ using Xunit;
 
 /// The levels from the prologue to the Poopess puzzle, each started through the host: its main sub-room becomes the
 /// active one and what its own start does happens. Where a start needs what only the missing scene file or art holds
-/// (an iTween path, a skeleton's events), the test gives it.
-public class LevelTests1 : GameTest, IDisposable
+/// (an iTween path), the test gives it.
+public class LevelTests1 : GameTest
 {
-	public LevelTests1()
-	{
-		SkeletonTable.Clear();
-	}
-
-	void IDisposable.Dispose()
-	{
-		SkeletonTable.Clear();
-		Dispose();
-	}
-
 	/// Starts the level as a fresh run of the player would (the cursor's hide requests outlive a Boot).
 	static void Start(string level)
 	{
@@ -167,11 +156,15 @@ public class LevelTests1 : GameTest, IDisposable
 	{
 		// A kill hand asks for Aware from Idle's Enter and for Idle from Aware's: each Enter starts after the other ends.
 		Start("1_02_Corridor2");
-		// The hands' range lines at the hands themselves (the builder lays them past the hero's start, where the nearest hand
-		// is always the one in range), so the walk back passes a hand in range but not the nearest.
+		// The hands' range lines at the hands themselves, their attack line out of reach (the builder lays them past the
+		// hero's start, where the nearest hand is always the one in range), so the walk back passes a hand in range but
+		// not the nearest.
 		foreach (npc_1_02_ClammyHand_A hand in UnityEngine.Object.FindObjectsOfType<npc_1_02_ClammyHand_A>())
-			foreach (string line in new string[] { "ShowHelper", "HideHelper", "AttackHelper", "FakeAttackBarrierX" })
+		{
+			foreach (string line in new string[] { "ShowHelper", "HideHelper", "FakeAttackBarrierX" })
 				hand.helpers[line].transform.position = hand.transform.position;
+			hand.helpers["AttackHelper"].transform.position = new Vector3(-100f, 0f, 0f);
+		}
 		Do("wait 12", "click 1400 300", "wait 4");
 		float x = Globals.bulbBoy.transform.position.x;
 		Do("click 600 300", "wait 4");
@@ -182,7 +175,6 @@ public class LevelTests1 : GameTest, IDisposable
 	public void CorridorKeyGoesToTheInventoryWhenTheHeroReachesIt()
 	{
 		Start("1_02_Corridor2");
-		SkeletonTable.Define("BulbBoy", "key_take", 0.5f, "key_add_inventory", 0.2f);
 		Assert.True(RunUntil(() => CursorManager.showCursor && Globals.lastSaveName == "AfterStart", 12f));
 		Do("click Key");
 		Assert.True(RunUntil(() => Globals.lastSaveName == "TakeKey", 8f));
