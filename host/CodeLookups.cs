@@ -24,7 +24,7 @@ namespace GameHost
 	/// dictionaries), "Helpers:K"/"Mesh:K"/"Collider:K"/"GlobalHelpers:K" (an item's or sub-room's dictionaries)
 	/// or a child name (Transform.FindChild/Find). "this=NAME" and "hero=NAME" record that the code compares
 	/// that object's name with NAME. Locals are followed within one method body, the class's own fields across its methods.
-	public static class CodeLookups
+	public static partial class CodeLookups
 	{
 		public static readonly HashSet<string> strings = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 		public static readonly List<Lookup> lookups = new List<Lookup>();
@@ -66,6 +66,7 @@ namespace GameHost
 		{
 			if (read) return;
 			read = true;
+			ReadValues();
 			// Twice: the first reading learns what the classes' own fields hold (eelpout = npcs["Eelpout"]... in Start),
 			// so the second follows them in the other methods too.
 			for (int pass = 0; pass < 2; pass++)
@@ -81,12 +82,15 @@ namespace GameHost
 					foreach (MethodBase m in t.GetConstructors(all)) ReadMethod(owner, m);
 				}
 			}
+			LeaveOutItemless();
 		}
 
 		struct Instruction
 		{
 			public OpCode op;
 			public int token;
+			/// The names a joined string stands for, in place of the instructions that join it (see Collapse).
+			public string text;
 		}
 
 		/// The local variable an ldloc/stloc instruction names, or -1.
@@ -120,7 +124,10 @@ namespace GameHost
 				{
 					case OperandType.InlineNone: break;
 					case OperandType.ShortInlineBrTarget:
-					case OperandType.ShortInlineI: i += 1; break;
+					case OperandType.ShortInlineI:
+						ins.token = (sbyte)il[i];
+						i += 1;
+						break;
 					case OperandType.ShortInlineVar:
 						ins.token = il[i];
 						i += 1;
@@ -146,7 +153,7 @@ namespace GameHost
 		{
 			MethodBody body = method.GetMethodBody();
 			if (body == null) return;
-			List<Instruction> code = Decode(body.GetILAsByteArray());
+			List<Instruction> code = Collapse(method, Decode(body.GetILAsByteArray()));
 			Module module = method.Module;
 			Type[] typeArgs = method.DeclaringType.IsGenericType ? method.DeclaringType.GetGenericArguments() : null;
 			Type[] methodArgs = method.IsGenericMethod ? method.GetGenericArguments() : null;
@@ -197,9 +204,10 @@ namespace GameHost
 					held.TryGetValue("L" + local, out cur);
 					continue;
 				}
+				if (Argument(owner, method, code, n, typeArgs, methodArgs, ref cur)) continue;
 				if (op == OpCodes.Ldstr)
 				{
-					text = module.ResolveString(code[n].token);
+					text = code[n].text ?? module.ResolveString(code[n].token);
 					strings.Add(text);
 					if (text.StartsWith("Subroom_")) roomNames.Add(new KeyValuePair<Type, string>(owner, text));
 					continue;
@@ -235,10 +243,11 @@ namespace GameHost
 					else if (cur != null && folders.TryGetValue(f.Name, out folder) && n + 2 < code.Count && code[n + 1].op == OpCodes.Ldstr)
 					{
 						MethodBase get = Resolve(module, code[n + 2].token, typeArgs, methodArgs) as MethodBase;
-						if (get == null || get.Name != "get_Item") cur = null;
+						// A joined name's probe (helpers.ContainsKey(name + i)) names it too: the loop reads on while it is there.
+						if (get == null || (get.Name != "get_Item" && (get.Name != "ContainsKey" || code[n + 1].text == null))) cur = null;
 						else
 						{
-							string key = module.ResolveString(code[n + 1].token);
+							string key = code[n + 1].text ?? module.ResolveString(code[n + 1].token);
 							strings.Add(key);
 							cur = cur + "/" + folder + ":" + key;
 							Add(owner, cur, null);
@@ -325,6 +334,15 @@ namespace GameHost
 
 		static void Add(Type owner, string path, Type component)
 		{
+			int open = path.IndexOf('{');
+			if (open >= 0)
+			{
+				// A name the code joins at run time: one lookup for each name it stands for.
+				int close = path.IndexOf('}', open);
+				foreach (string one in path.Substring(open + 1, close - open - 1).Split('|'))
+					Add(owner, path.Substring(0, open) + one + path.Substring(close + 1), component);
+				return;
+			}
 			Lookup l = new Lookup();
 			l.owner = owner;
 			l.path = path;

@@ -10,7 +10,7 @@ using UnityEngine.Audio;
 
 namespace GameHost
 {
-	public static class LevelBuilder
+	public static partial class LevelBuilder
 	{
 		/// Lookups of the last built level that no built object answers (what its scene file would have held).
 		public static readonly List<string> missing = new List<string>();
@@ -211,6 +211,7 @@ namespace GameHost
 				for (int i = 1; i < steps.Length && part != null; i++) part = part.Find(steps[i]);
 				if (part != null) Place(part.gameObject, l.component, null);
 			}
+			BuildPlaceholders(classes);
 		}
 
 		/// The hero (and the Mothdog where the level's code uses it) and the navigation map they walk on.
@@ -632,9 +633,10 @@ namespace GameHost
 					else if (folder == "GlobalHelpers" && t.Find(step.Replace(':', '/')) == null)
 					{
 						// A new sub-room helper stands on the floor, in a row: the code takes a helper at the room's
-						// origin for one never placed (BulbBoy.StartMoveSequenceCoroutine does not walk there).
+						// origin for one never placed (BulbBoy.StartMoveSequenceCoroutine does not walk there). The row starts
+						// again past x 9, so a room with many helpers keeps them all on its walkable floor.
 						t = Child(t, folder + "/" + key);
-						t.localPosition = new Vector3(-9f + (t.parent.childCount - 1) * 1.5f, -5f, 0f);
+						t.localPosition = new Vector3(-9f + (t.parent.childCount - 1) % 13 * 1.5f, -5f, 0f);
 					}
 					else t = Child(t, folder + "/" + key);
 				}

@@ -4,7 +4,7 @@ using Xunit;
 
 /// The levels from the prologue to the Poopess puzzle, each started through the host: its main sub-room becomes the
 /// active one and what its own start does happens. Where a start needs what only the missing scene file or art holds
-/// (an iTween path, a skeleton's events), the test gives it.
+/// (a skeleton's events), the test gives it.
 public class LevelTests1 : GameTest, IDisposable
 {
 	public LevelTests1()
@@ -24,16 +24,6 @@ public class LevelTests1 : GameTest, IDisposable
 		CursorManager.ResetCursorReferenceCount();
 		CursorManager.effortCursor = false;
 		Boot(level);
-	}
-
-	/// A path the level's code follows, which only the missing scene file holds (its nodes are made up).
-	static void PathOfTheScene(string name)
-	{
-		iTweenPath path = new GameObject(name).AddComponent<iTweenPath>();
-		path.pathName = name;
-		path.nodes.Add(new Vector3(-5f, 0f, 0f));
-		path.nodes.Add(new Vector3(0f, 3f, 0f));
-		path.nodes.Add(new Vector3(5f, 0f, 0f));
 	}
 
 	[Fact]
@@ -63,13 +53,12 @@ public class LevelTests1 : GameTest, IDisposable
 		Assert.True(RunUntil(() => Room == "Subroom_TV", 8f));
 	}
 
+	/// The evil travels the iTween paths the rooms' code asks for by name (EvilPath, DayroomPath), laid by the builder.
 	[Fact]
 	public void BulbRoomCutsceneTravelsTheHouseAndTheDayroomThenWakesInTheNextLevel()
 	{
 		Start("0_04_BulbRoom1");
 		Assert.True(RunUntil(() => Room == "Subroom_B_House", 1f));
-		PathOfTheScene("EvilPath");
-		PathOfTheScene("DayroomPath");
 		Assert.True(RunUntil(() => Room == "Subroom_C_Dayroom", 15f));
 		Assert.True(RunUntil(() => Room == "Subroom_D_Nightmares", 15f));
 		Assert.True(RunUntil(() => Level == "1_01_BulbRoom2", 5f));
@@ -104,6 +93,7 @@ public class LevelTests1 : GameTest, IDisposable
 		Assert.True(RunUntil(() => Globals.lastSaveName == "AfterStartSequence", 10f));
 	}
 
+	/// The Well shows the rope mesh its code keeps for the rope's state (names it holds in a dictionary).
 	[Fact]
 	public void PicnicIntroGivesWayToTheMeadowWhereTheBirdFliesToItsNest()
 	{
@@ -111,6 +101,9 @@ public class LevelTests1 : GameTest, IDisposable
 		Assert.True(RunUntil(() => Room == "Subroom_Intro", 1f));
 		Assert.True(RunUntil(() => Room == "Subroom_Main", 6f));
 		Assert.True(RunUntil(() => Globals.lastSaveName == "AfterStartSequence", 15f));
+		Transform well = GameObject.Find("Well").transform.Find("Mesh");
+		Assert.True(well.Find("studnia_lina_gora").gameObject.activeSelf);
+		Assert.False(well.Find("studnia_lina_dol").gameObject.activeSelf);
 	}
 
 	[Fact]

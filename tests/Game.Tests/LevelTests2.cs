@@ -53,14 +53,15 @@ public class LevelTests2 : GameTest, IDisposable
 		Assert.True(Globals.bubblesManager.IsBubbleInProgress("image_3_03F_thought_worm"));
 	}
 
-	/// The revival stops at the sparks: their ShockHelper1..8 (names made at run time) only the scene holds.
+	/// The sparks stand on ShockHelper1..8, names the code joins from a random index.
 	[Fact]
-	public void SewersLabyrinthEelpoutComesToShockTheDeadHero()
+	public void SewersLabyrinthEelpoutShocksTheDeadHeroBackToLife()
 	{
 		BootToMainRoom("3_01_SewersLabyrinth");
 		Assert.True(Globals.bulbBoy.dead);
 		Assert.True(RunUntil(() => Globals.bulbBoy.animations.skeletonAnimation.AnimationName == "electrocute_loop", 8f));
 		Assert.Equal("electrocute_loop", GameObject.Find("Eelpout").GetComponent<AnimationsFramework>().skeletonAnimation.AnimationName);
+		Assert.True(RunUntil(() => Globals.lastSaveName == "AfterStart" && !Globals.bulbBoy.dead, 10f));
 	}
 
 	[Fact]
@@ -94,6 +95,8 @@ public class LevelTests2 : GameTest, IDisposable
 		BootToMainRoom("4_04B_Skullberry");
 		Assert.True(RunUntil(() => Globals.lastSaveName == "AfterStartSequence", 5f));
 		Assert.Equal("tangled_idle", GameObject.Find("Mothdog").GetComponent<AnimationsFramework>().skeletonAnimation.AnimationName);
+		// The faucet idles in its pipe: its code takes its two sphere colliders by index.
+		Assert.Equal("idle", GameObject.Find("Faucet").GetComponent<AnimationsFramework>().skeletonAnimation.AnimationName);
 	}
 
 	/// The background actor's "fly" ends the level through its "fade_out" event (skeleton data).
@@ -115,6 +118,8 @@ public class LevelTests2 : GameTest, IDisposable
 		Assert.True(RunUntil(() => Room == "Subroom_Main", 2f));
 		Assert.True(RunUntil(() => ((MoveRollComponent)Globals.bulbBoy.moveSystem).rollSpeed == 400f, 12f));
 		Assert.Equal("fly_happy", Globals.mothdog.animations.skeletonAnimation.AnimationName);
+		// The Mothdog's fear manager finds the lights' EscapeToLightHelper through the objects it passes to its LightObject.
+		Assert.DoesNotContain(log, delegate(string line) { return line.StartsWith("Exception"); });
 	}
 
 	[Fact]

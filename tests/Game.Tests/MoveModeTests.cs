@@ -29,13 +29,8 @@ public class MoveModeTests : GameTest
 	[Fact]
 	public void TheDeadFishTurnsTheHeroIntoASwimmingFishThatKeepsItsSizeAndFacesItsWay()
 	{
-		// The revival stops at the sparks (their ShockHelper1..8 only the scene holds), so the save that ends the intro is
-		// made here; the level's load path then revives the hero, as for a player who saved after it.
 		Boot("3_01_SewersLabyrinth");
-		Assert.True(RunUntil(() => Room == "Subroom_Main" && Hero.animations.skeletonAnimation.AnimationName == "electrocute_loop", 10f));
-		Globals.SaveGame("AfterStart");
-		Boot("3_01_SewersLabyrinth");
-		Assert.True(RunUntil(() => Room == "Subroom_Main" && CursorManager.showCursor && !Hero.dead, 5f));
+		Assert.True(RunUntil(() => Room == "Subroom_Main" && CursorManager.showCursor && !Hero.dead, 20f));
 
 		Do("click DeadFish");
 		// The pointer leaves the fish's place, where the exit comes under it as the camera follows (its hover pulls the

@@ -51,6 +51,16 @@ public class PlayTests : GameTest, IDisposable
 		get { return Globals.bulbBoy; }
 	}
 
+	/// The Table's stand helpers are GroundStandHelper0, 1, … (a loop joins them until one is missing); the knife stands
+	/// the hero on the second while it saves.
+	[Fact]
+	public void TheKnifeIsTakenFromTheTableAndSaved()
+	{
+		BootUntilCursor("1_05B_HeadlessChicken");
+		Do("click Knife");
+		Assert.True(RunUntil(() => Globals.lastSaveName == "knifeTaken" && CursorManager.showCursor, 15f));
+	}
+
 	[Fact]
 	public void PressOverAnItemHoversItAndItsReleaseClicksIt_AGroundClickAimsAtThePointer()
 	{
