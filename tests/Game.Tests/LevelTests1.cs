@@ -3,8 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// The levels from the prologue to the Poopess puzzle, each started through the host: its main sub-room becomes the
-/// active one and what its own start does happens. Where a start needs what only the missing scene file or art holds
-/// (an iTween path), the test gives it.
+/// active one and what its own start does happens.
 public class LevelTests1 : GameTest
 {
 	/// Starts the level as a fresh run of the player would (the cursor's hide requests outlive a Boot).
@@ -13,16 +12,6 @@ public class LevelTests1 : GameTest
 		CursorManager.ResetCursorReferenceCount();
 		CursorManager.effortCursor = false;
 		Boot(level);
-	}
-
-	/// A path the level's code follows, which only the missing scene file holds (its nodes are made up).
-	static void PathOfTheScene(string name)
-	{
-		iTweenPath path = new GameObject(name).AddComponent<iTweenPath>();
-		path.pathName = name;
-		path.nodes.Add(new Vector3(-5f, 0f, 0f));
-		path.nodes.Add(new Vector3(0f, 3f, 0f));
-		path.nodes.Add(new Vector3(5f, 0f, 0f));
 	}
 
 	[Fact]
@@ -52,13 +41,12 @@ public class LevelTests1 : GameTest
 		Assert.True(RunUntil(() => Room == "Subroom_TV", 8f));
 	}
 
+	/// The evil travels the iTween paths the rooms' code asks for by name (EvilPath, DayroomPath), laid by the builder.
 	[Fact]
 	public void BulbRoomCutsceneTravelsTheHouseAndTheDayroomThenWakesInTheNextLevel()
 	{
 		Start("0_04_BulbRoom1");
 		Assert.True(RunUntil(() => Room == "Subroom_B_House", 1f));
-		PathOfTheScene("EvilPath");
-		PathOfTheScene("DayroomPath");
 		Assert.True(RunUntil(() => Room == "Subroom_C_Dayroom", 15f));
 		Assert.True(RunUntil(() => Room == "Subroom_D_Nightmares", 15f));
 		Assert.True(RunUntil(() => Level == "1_01_BulbRoom2", 5f));
@@ -110,6 +98,7 @@ public class LevelTests1 : GameTest
 		Assert.True(RunUntil(() => Globals.lastSaveName == "AfterStartSequence", 10f));
 	}
 
+	/// The Well shows the rope mesh its code keeps for the rope's state (names it holds in a dictionary).
 	[Fact]
 	public void PicnicIntroGivesWayToTheMeadowWhereTheBirdFliesToItsNest()
 	{
@@ -117,6 +106,9 @@ public class LevelTests1 : GameTest
 		Assert.True(RunUntil(() => Room == "Subroom_Intro", 1f));
 		Assert.True(RunUntil(() => Room == "Subroom_Main", 6f));
 		Assert.True(RunUntil(() => Globals.lastSaveName == "AfterStartSequence", 15f));
+		Transform well = GameObject.Find("Well").transform.Find("Mesh");
+		Assert.True(well.Find("studnia_lina_gora").gameObject.activeSelf);
+		Assert.False(well.Find("studnia_lina_dol").gameObject.activeSelf);
 	}
 
 	[Fact]
