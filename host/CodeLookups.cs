@@ -83,16 +83,22 @@ namespace GameHost
 				roomNames.Clear();
 				moveCasts.Clear();
 				heroLines.Clear();
-				foreach (Type t in typeof(InitManagers).Assembly.GetTypes())
-				{
-					Type owner = t;
-					while (owner.DeclaringType != null) owner = owner.DeclaringType;
-					BindingFlags all = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-					foreach (MethodBase m in t.GetMethods(all)) ReadMethod(owner, m);
-					foreach (MethodBase m in t.GetConstructors(all)) ReadMethod(owner, m);
-				}
+				EachMethod(ReadMethod);
 			}
 			LeaveOutItemless();
+		}
+
+		/// Reads every method and constructor of the Game assembly with its outermost class.
+		static void EachMethod(Action<Type, MethodBase> read)
+		{
+			foreach (Type t in typeof(InitManagers).Assembly.GetTypes())
+			{
+				Type owner = t;
+				while (owner.DeclaringType != null) owner = owner.DeclaringType;
+				BindingFlags all = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+				foreach (MethodBase m in t.GetMethods(all)) read(owner, m);
+				foreach (MethodBase m in t.GetConstructors(all)) read(owner, m);
+			}
 		}
 
 		struct Instruction

@@ -66,14 +66,7 @@ namespace GameHost
 			{
 				grew = false;
 				paths.Clear();
-				foreach (Type t in typeof(InitManagers).Assembly.GetTypes())
-				{
-					Type owner = t;
-					while (owner.DeclaringType != null) owner = owner.DeclaringType;
-					BindingFlags all = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-					foreach (MethodBase m in t.GetMethods(all)) Interpret(owner, m);
-					foreach (MethodBase m in t.GetConstructors(all)) Interpret(owner, m);
-				}
+				EachMethod(Interpret);
 			}
 		}
 
