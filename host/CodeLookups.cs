@@ -38,6 +38,9 @@ namespace GameHost
 		/// An item's helpers whose x the code compares the hero's x with (the lines of its range), as path "<Key" when
 		/// the check is the hero's x below the line's, ">Key" when above.
 		public static readonly List<Lookup> heroLines = new List<Lookup>();
+		/// What a class measures its own object's distance to (Vector3.Distance(..., transform.position) < 4.5f): the hero
+		/// or a helper, as path, with the distance.
+		public static readonly List<KeyValuePair<Lookup, float>> reaches = new List<KeyValuePair<Lookup, float>>();
 		static readonly Dictionary<string, string> folders = new Dictionary<string, string>();
 		/// What a class's own field holds, from the first method that stores an object expression in it.
 		static readonly Dictionary<FieldInfo, string> classFields = new Dictionary<FieldInfo, string>();
@@ -83,6 +86,7 @@ namespace GameHost
 				roomNames.Clear();
 				moveCasts.Clear();
 				heroLines.Clear();
+				reaches.Clear();
 				EachMethod(ReadMethod);
 			}
 			LeaveOutItemless();
@@ -180,6 +184,8 @@ namespace GameHost
 			string text = null;
 			// The item class of the array just loaded (hands in hands[i]), kept over the index.
 			Type element = null;
+			// The objects whose positions the method has read, in order.
+			List<string> positions = new List<string>();
 			// What a local variable or field holds, as long as this method body goes (locals of coroutines are fields).
 			Dictionary<string, string> held = new Dictionary<string, string>();
 			for (int n = 0; n < code.Count; n++)
@@ -274,6 +280,9 @@ namespace GameHost
 						}
 					}
 					else if ((op == OpCodes.Ldsfld || cur == "this") && f.DeclaringType == owner && classFields.ContainsKey(f)) cur = classFields[f];
+					// Another class's static register of its own object (mono_2_04_PoopessBone2.registeredBone = gameObject).
+					else if (op == OpCodes.Ldsfld && classFields.ContainsKey(f) && classFields[f].StartsWith("this"))
+						cur = "class:" + f.DeclaringType.Name + classFields[f].Substring(4);
 					else if (f.FieldType.IsArray && typeof(AItem).IsAssignableFrom(f.FieldType.GetElementType()))
 					{
 						cur = null;
@@ -300,6 +309,20 @@ namespace GameHost
 					if (m == null) cur = null;
 					else if (m.Name == "get_transform" || m.Name == "get_gameObject") { }
 					else if (m.Name == "get_parent" && cur != null) cur = cur + "/..";
+					else if (m.Name == "get_position" && cur != null && cur.IndexOf('=') < 0)
+					{
+						positions.Add(cur);
+						cur = null;
+					}
+					else if (m.Name == "Distance" && m.DeclaringType == typeof(Vector3) && positions.Count > 1 && n + 1 < code.Count && code[n + 1].op == OpCodes.Ldc_R4)
+					{
+						string a = positions[positions.Count - 2], b = positions[positions.Count - 1];
+						Lookup l = new Lookup();
+						l.owner = owner;
+						l.path = a == "this" ? b : b == "this" ? a : null;
+						if (l.path != null && l.path != "this") reaches.Add(new KeyValuePair<Lookup, float>(l, BitConverter.Int32BitsToSingle(code[n + 1].token)));
+						cur = null;
+					}
 					else if (m.Name == "get_name" && (cur == "this" || cur == "hero")) cur = cur + "=";
 					else if (m.Name == "op_Equality" && lastText != null && cur != null && cur.EndsWith("="))
 					{

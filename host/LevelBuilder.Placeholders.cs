@@ -1,6 +1,6 @@
 // The start: what the level builder adds for the names and counts the code implies beyond single lookups
-// (CodeValues): the iTween paths the level's classes ask for by name, and as many of a component as the code takes
-// by index from an object's list.
+// (CodeValues): the iTween paths the level's classes ask for by name (through the helper their owner measures its
+// distance to), and as many of a component as the code takes by index from an object's list.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -20,6 +20,12 @@ namespace GameHost
 				iTweenPath path = new GameObject(named.Value).AddComponent<iTweenPath>();
 				path.pathName = named.Value;
 				for (int i = -1; i <= 1; i++) path.nodes.Add(room.transform.position + new Vector3(8f * i, 0f, 0f));
+				// The owner measures its distance to a helper (the Fly to the LampHelper): the path passes there.
+				foreach (KeyValuePair<Lookup, float> near in CodeLookups.reaches)
+				{
+					GameObject helper = near.Key.owner == named.Key && p.objects.Count > 0 && near.Key.path != "hero" ? Resolve(near.Key, p.objects[0], room) : null;
+					if (helper != null) path.nodes[1] = helper.transform.position;
+				}
 			}
 			foreach (KeyValuePair<Lookup, int> counted in CodeLookups.counts)
 				foreach (Placed p in classes)

@@ -234,7 +234,8 @@ namespace GameHost
 
 		/// A fresh start is out of every item's range: a line the code compares the hero's x with (CodeLookups.heroLines)
 		/// lies a unit past the hero on the side where the check fails (a kill hand's ShowHelper, the hero below it in x, to
-		/// his left); a helper named for running away from an item (RunAwayHelper) lies at the room's far end from it.
+		/// his left); a helper named for running away from an item (RunAwayHelper) lies at the room's far end from it; the
+		/// stand helpers of an item that acts within a distance of the hero (CodeLookups.reaches) lie past it.
 		static void LayLines(List<Placed> classes)
 		{
 			GameObject hero = GameObject.FindGameObjectWithTag("BulbBoy");
@@ -248,6 +249,22 @@ namespace GameHost
 						if (line != null) line.position = new Vector3(hero.transform.position.x + (l.path[0] == '<' ? -1f : 1f), line.position.y, line.position.z);
 					}
 			}
+			// An item that acts when the hero comes within a distance of it (the Spider's fear): where he stands to use it
+			// lies past that distance, toward the room's middle.
+			foreach (KeyValuePair<Lookup, float> near in CodeLookups.reaches)
+				foreach (Placed p in classes)
+				{
+					if (p.type != near.Key.owner || near.Key.path != "hero") continue;
+					foreach (GameObject o in p.objects)
+					{
+						float side = o.transform.position.x > RoomAbove(o).transform.position.x ? -1f : 1f;
+						Transform helpers = o.transform.Find("Helpers");
+						if (helpers == null) continue;
+						foreach (Transform stand in helpers)
+							if (stand.name.StartsWith("StandHelper"))
+								stand.position = new Vector3(o.transform.position.x + side * (near.Value + 0.5f), stand.position.y, stand.position.z);
+					}
+				}
 			foreach (Lookup l in CodeLookups.lookups)
 			{
 				Match m = Regex.Match(l.path, "^(this|room)/(Helpers|GlobalHelpers):(RunAway[^/]*)$");

@@ -74,6 +74,28 @@ public class LevelTests1 : GameTest
 		Assert.True(Globals.bulbBoy.moveSystem.moving || Globals.bulbBoy.transform.position.x != x);
 	}
 
+	/// The Spider scares off a hero within 4.5 of it: where he stands to throw it a bug lies past that distance, so the
+	/// Scolopendra swept from under the bed is fed to it.
+	[Fact]
+	public void BulbRoom2SpiderIsFedTheScolopendraFromPastItsFearDistance()
+	{
+		Start("1_01_BulbRoom2");
+		Do("wait 8", "click Broom", "wait 8", "click InventoryButton", "wait 0.5", "click InventoryItem(Clone)", "wait 0.5", "click UnderBed", "wait 15");
+		Do("click Door", "wait 12", "click InventoryButton", "wait 0.5", "click InventoryItem(Clone)", "wait 0.5", "click Spider");
+		npc_1_01_Spider spider = GameSceneManager.mainScene.npcs["Spider"].GetComponent<npc_1_01_Spider>();
+		Assert.True(RunUntil(() => spider.eatCount == 1, 15f));
+	}
+
+	/// The Fly dies within 0.7 of the LampHelper while the cables carry current: its FlyPath passes there.
+	[Fact]
+	public void BulbRoom2FlyDiesAtTheLampWhileTheHeroHoldsTheCables()
+	{
+		Start("1_01_BulbRoom2");
+		Do("wait 8", "click Cables");
+		AItem fly = GameSceneManager.mainScene.npcs["Fly"].GetComponent<npc_1_01_Fly>();
+		Assert.True(RunUntil(() => fly.animations.skeletonAnimation.AnimationName == "burned", 30f));
+	}
+
 	[Fact]
 	public void CorridorShutsTheDoorBehindTheHeroWhoThenWalksOnAClick()
 	{
@@ -126,6 +148,36 @@ public class LevelTests1 : GameTest
 		Start("2_04_PoopessPuzzle");
 		Assert.True(RunUntil(() => Room == "Subroom_Main", 1f));
 		Assert.True(RunUntil(() => Globals.lastSaveName == "AfterStartSceneSeqeuence", 10f));
+	}
+
+	/// The chicken moves only between its steps' move_start and move_stop events: the baked oven opened, it runs to it
+	/// past the hero (at the room's right end, out of its reach), eats the cake and dies; eaten, it opens the kitchen
+	/// door once the eating scene's particles have played their 1.5 s.
+	[Fact]
+	public void HeadlessChickenRunsToTheOpenedOvenDiesThereAndEatingItOpensTheDoor()
+	{
+		Start("1_05B_HeadlessChicken");
+		Assert.True(RunUntil(() => CursorManager.showCursor, 15f));
+		GameSceneManager.mainScene.items["Oven"].GetComponent<item_1_05B_Oven>().ChangeState(item_1_05B_Oven.State.Cooked);
+		Assert.True(RunUntil(() => Globals.lastSaveName == "BakedCake", 20f));
+		Do("click Oven", "wait 0.3");
+		Vector3 end = Camera.main.WorldToScreenPoint(new Vector3(13.3f, -4f, 0f));
+		Do("click " + (int)end.x + " " + (int)end.y);
+		npc_1_05B_Chicken chicken = GameSceneManager.mainScene.npcs["Chicken"].GetComponent<npc_1_05B_Chicken>();
+		Assert.True(RunUntil(() => (npc_1_05B_Chicken.State)chicken.GetState() == npc_1_05B_Chicken.State.Dead && CursorManager.showCursor, 30f));
+		Do("click Chicken");
+		item_1_05B_Door door = GameSceneManager.mainScene.items["Door"].GetComponent<item_1_05B_Door>();
+		Assert.True(RunUntil(() => (item_1_05B_Door.State)door.GetState() == item_1_05B_Door.State.ToOpen, 30f));
+	}
+
+	/// The Poopess's bones are objects that register themselves (mono_2_04_PoopessBone2.registeredBone): they carry the
+	/// SkeletonUtilityBone she takes over when she comes out to follow the hero.
+	[Fact]
+	public void PoopessComingOutOfTheToiletTakesOverHerBones()
+	{
+		Start("2_04_PoopessPuzzle");
+		Do("wait 10", "click ToiletBowl");
+		Assert.True(RunUntil(() => mono_2_04_PoopessBone2.registeredBone.GetComponent<SkeletonUtilityBone>().mode == SkeletonUtilityBone.Mode.Override, 12f));
 	}
 
 	// What the corridor's objects rest on: the hands' manager is the folder of the hands it looks up as its children,
