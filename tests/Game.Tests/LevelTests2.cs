@@ -70,6 +70,17 @@ public class LevelTests2 : GameTest
 		Assert.Equal(0.5f, Globals.bulbBoy.agent.speed);
 	}
 
+	/// Grandpa's play loop starts a play only once the last one has left his track (its name reads null).
+	[Fact]
+	public void WateringStrawberriesGrandpaMovesOnFromHisPlayLoop()
+	{
+		BootToMainRoom("4_03F_WateringStrawberries");
+		Spine.AnimationState grandpa = Object.FindObjectOfType<npc_4_03F_BulbBoy>().animations.skeletonAnimation.state;
+		string played = "";
+		grandpa.Start += (state, track) => played += state.GetCurrent(track).animation.name + " ";
+		Assert.True(RunUntil(() => played.Contains("play_loop play"), 5f));
+	}
+
 	[Fact]
 	public void SkullberryIntroBringsTheHeroOutOfThePipeAndSaves()
 	{
@@ -108,7 +119,7 @@ public class LevelTests2 : GameTest
 		Assert.Equal("BulbBoyWalking_5_05B", Globals.bulbBoy.name);
 		Assert.True(RunUntil(() => GameObject.Find("polka").transform.position.z == -1f, 15f));
 		Assert.True(CursorManager.showCursor);
-		Assert.Equal("wave_grandpa", Globals.bulbBoy.animations.skeletonAnimation.AnimationName);
+		Assert.True(Globals.bulbBoy.lightManager.enabled2DVLS);
 
 		// The heart leads to the tongue fight: the room the code asks for scene_5_05B_C_Tongue2 is the playable one.
 		GameSceneManager.StartSceneWithName("Subroom_C_Tongue", string.Empty);

@@ -59,7 +59,7 @@ public class MoveModeTests : GameTest
 	{
 		// The head inside Grandpa rolls: the builder gives the body of room A the move the room's code casts it to.
 		Boot("5_05B_PossessedGrandpa");
-		Assert.True(RunUntil(() => Room == "Subroom_Main" && CursorManager.showCursor && Hero.animations.skeletonAnimation.AnimationName == "wave_grandpa", 20f));
+		Assert.True(RunUntil(() => Room == "Subroom_Main" && CursorManager.showCursor && GameObject.Find("polka").transform.position.z == -1f, 20f));
 		Do("click GrandpaInside");
 		Assert.True(RunUntil(() => Room == "Subroom_A_Inside" && CursorManager.showCursor, 40f));
 		Assert.Equal("BulbBoyRollInside_A_5_05B", Hero.name);

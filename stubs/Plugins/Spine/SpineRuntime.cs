@@ -193,8 +193,9 @@ namespace Spine
 	/// <summary>
 	/// Tracks of animations advanced over time. Start is raised when a track's animation is set, End when it is
 	/// replaced or cleared, Event when the time passes an event's time, Complete each time a loop or the animation
-	/// reaches its duration, StartLoop when a looping animation begins its next loop. A 0-length animation completes
-	/// on its first update and, when looping, once per later update that advances time.
+	/// reaches its duration, StartLoop when a looping animation begins its next loop. A non-looping animation leaves
+	/// its track once it has completed. A 0-length animation raises its events and completes on its first update,
+	/// and does not loop again.
 	/// </summary>
 	public class AnimationState
 	{
@@ -300,22 +301,10 @@ namespace Spine
 
 			if (duration <= 0f)
 			{
-				if (!first && !(entry.loop && delta > 0f))
+				if (first && RaiseEvents(index, entry, -1f, 0f, 0f) && RaiseComplete(index, entry, 1) && !entry.loop)
 				{
-					return;
+					ClearTrack(index);
 				}
-				if (!first)
-				{
-					if (!Raise(StartLoop, index, entry))
-					{
-						return;
-					}
-				}
-				if (!RaiseEvents(index, entry, -1f, 0f, 0f))
-				{
-					return;
-				}
-				RaiseComplete(index, entry, 1);
 				return;
 			}
 
@@ -325,9 +314,9 @@ namespace Spine
 				{
 					return;
 				}
-				if (from < duration && to >= duration)
+				if (from < duration && to >= duration && RaiseComplete(index, entry, 1))
 				{
-					RaiseComplete(index, entry, 1);
+					ClearTrack(index);
 				}
 				return;
 			}
