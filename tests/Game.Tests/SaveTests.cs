@@ -78,6 +78,28 @@ public class SaveTests : GameTest
 		Assert.Equal("Blocked", Globals.lastSaveName);
 	}
 
+	/// The oven's Cooked state (entered as the oven room's cook sequence enters it) bakes and saves "BakedCake"; a new
+	/// run loads the oven back in that state, so a click opens the oven instead of baking again.
+	[Fact]
+	public void BakedCakeSaveKeepsTheOvenCookedAndItsClickOpensIt()
+	{
+		Boot("1_05B_HeadlessChicken");
+		Assert.True(RunUntil(() => Globals.bulbBoy.gameObject.activeSelf && CursorManager.showCursor, 10f));
+		Main.items["Oven"].GetComponent<item_1_05B_Oven>().ChangeState(item_1_05B_Oven.State.Cooked);
+		Assert.True(RunUntil(() => Globals.lastSaveName == "BakedCake", 10f));
+
+		Boot("1_05B_HeadlessChicken");
+		item_1_05B_Oven oven = Main.items["Oven"].GetComponent<item_1_05B_Oven>();
+		Assert.True(RunUntil(() => Main.isLoadingGame, 5f));
+		Assert.Equal(item_1_05B_Oven.State.Cooked, (item_1_05B_Oven.State)oven.GetState());
+		Do("wait 3", "click Oven");
+		Assert.True(RunUntil(() => oven.animations.skeletonAnimation.AnimationName == "open_loop", 5f));
+		Assert.Equal("Subroom_Main", Room);
+		Assert.True(CursorManager.showCursor);
+		Do("click 100 300", "wait 0.5");
+		Assert.True(Globals.bulbBoy.moveSystem.moving);
+	}
+
 	[Fact]
 	public void SavedLevelContinuesFromTheTitleAfterARestart()
 	{

@@ -16,7 +16,10 @@ namespace MonsterLove.StateMachine
 	/// </summary>
 	public class MonsterStateMachineBehaviour : MonoBehaviour
 	{
-		StateEngine engine;
+		/// <summary>
+		/// Null until Initialize or the first read of stateMachine; the save serializer keeps its state.
+		/// </summary>
+		internal StateEngine engine;
 
 		/// <summary>
 		/// The engine is there before any Initialize: item_1_02_Key, which has no states, sets an option on it.
@@ -92,6 +95,7 @@ namespace MonsterLove.StateMachine
 		IEnumerator runningEnter;
 		int changes;
 		int enterDepth;
+		int restoredChange;
 
 		static readonly Dictionary<Type, Dictionary<string, MethodInfo>> methodCache = new Dictionary<Type, Dictionary<string, MethodInfo>>();
 
@@ -135,6 +139,38 @@ namespace MonsterLove.StateMachine
 			{
 				owner.StartCoroutine(Transition(exitRoutine, enter, changes, askedInEnter));
 			}
+		}
+
+		/// <summary>
+		/// A load puts the saved state back without entering it, so that OnDeserialized reads it; false when the
+		/// machine is in that state already. EnterRestored enters it afterwards.
+		/// </summary>
+		internal bool Restore(string state)
+		{
+			Enum saved = (Enum)Enum.Parse(stateType, state);
+			if (entered && saved.Equals(currentState))
+			{
+				return false;
+			}
+			currentState = saved;
+			entered = false;
+			changes++;
+			restoredChange = changes;
+			return true;
+		}
+
+		/// <summary>
+		/// After OnDeserialized: enters the restored state, unless OnDeserialized has changed the state itself.
+		/// </summary>
+		internal void EnterRestored()
+		{
+			if (changes != restoredChange)
+			{
+				return;
+			}
+			entered = true;
+			updateMethod = Find(currentState + "_Update");
+			Enter(Find(currentState + "_Enter"));
 		}
 
 		/// Runs the old state's Exit coroutine and waits as asked, then enters the new state unless the state has

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Text.Json.Nodes;
+using MonsterLove.StateMachine;
 using UnityEngine;
 
 public static class LevelSerializer
@@ -74,17 +75,22 @@ public static class LevelSerializer
 	}
 
 	/// <summary>
-	/// Restores a save into the live objects, then sends OnDeserialized to every live GameObject.
+	/// Restores a save into the live objects, then sends OnDeserialized to every live GameObject; then the restored
+	/// states are entered, each unless its OnDeserialized has changed the state itself.
 	/// </summary>
 	public static void LoadNow(string data)
 	{
 		IsDeserializing = true;
 		try
 		{
-			LevelState.Read(data);
+			List<StateEngine> restored = LevelState.Read(data);
 			foreach (GameObject go in GameObject.AllLiveObjects())
 			{
 				go.SendMessage("OnDeserialized", SendMessageOptions.DontRequireReceiver);
+			}
+			foreach (StateEngine machine in restored)
+			{
+				machine.EnterRestored();
 			}
 		}
 		finally

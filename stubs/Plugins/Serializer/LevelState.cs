@@ -6,12 +6,14 @@ using System.Globalization;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Text.Json.Nodes;
+using MonsterLove.StateMachine;
 using UnityEngine;
 
 /// <summary>
 /// What a save holds: for every live GameObject (by hierarchy path, "[n]" after the name for the n-th same-named
-/// sibling) its active flag, local position/rotation/scale, each component's enabled flag and each component's
-/// [SerializeThis] members; and the [SerializeThis] static members of the components' classes.
+/// sibling) its active flag, local position/rotation/scale, each component's enabled flag, each component's
+/// [SerializeThis] members and each state machine's state; and the [SerializeThis] static members of the components'
+/// classes.
 /// Values: primitives, strings, enums, Vector2/3, Quaternion, Color, lists, arrays and dictionaries of those,
 /// GameObjects and components (by path), assets (by name, matched on load against what the member held),
 /// and plain classes/structs (public fields unless the class is [DoNotSerializePublic], plus [SerializeThis] members).
@@ -66,6 +68,11 @@ internal static class LevelState
 					co["enabled"] = (bool)enabled.GetValue(c, null);
 				}
 				co["members"] = WriteMembers(c, Marked(type, markedInstance, AllInstance), paths, go.name + "." + type.Name);
+				MonsterStateMachineBehaviour machine = c as MonsterStateMachineBehaviour;
+				if (machine != null && machine.engine != null && machine.engine.stateType != null)
+				{
+					co["state"] = machine.engine.currentState.ToString();
+				}
 				components.Add(co);
 
 				for (Type t = type; t != null && t != typeof(Component); t = t.BaseType)
@@ -251,7 +258,10 @@ internal static class LevelState
 
 	// ------------------------------------------------------------------ reading
 
-	internal static void Read(string data)
+	/// <summary>
+	/// Restores the save into the live objects; returns the state machines put back in a saved state, not yet entered.
+	/// </summary>
+	internal static List<StateEngine> Read(string data)
 	{
 		JsonObject root = JsonNode.Parse(data).AsObject();
 		Paths paths = new Paths(GameObject.AllLiveObjects());
@@ -268,6 +278,7 @@ internal static class LevelState
 		}
 
 		Dictionary<string, Type> types = new Dictionary<string, Type>();
+		List<StateEngine> restored = new List<StateEngine>();
 		foreach (JsonNode o in objects)
 		{
 			GameObject go = paths.Find((string)o["path"]);
@@ -297,6 +308,12 @@ internal static class LevelState
 					enabled.SetValue(c, (bool)co["enabled"], null);
 				}
 				ReadMembers(c, Marked(type, markedInstance, AllInstance), co["members"].AsObject(), paths, go.name + "." + type.Name);
+				MonsterStateMachineBehaviour machine = c as MonsterStateMachineBehaviour;
+				if (machine != null && machine.engine != null && machine.engine.stateType != null && co["state"] != null
+					&& machine.engine.Restore((string)co["state"]))
+				{
+					restored.Add(machine.engine);
+				}
 			}
 		}
 
@@ -308,6 +325,7 @@ internal static class LevelState
 				ReadMembers(null, Marked(type, markedStatic, AllStatic), pair.Value.AsObject(), paths, type.Name);
 			}
 		}
+		return restored;
 	}
 
 	static void ReadMembers(object target, List<MemberInfo> members, JsonObject saved, Paths paths, string where)
