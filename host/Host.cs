@@ -94,7 +94,7 @@ namespace GameHost
 			return GameSceneManager.actualSubScene != null ? GameSceneManager.actualSubScene.name : "-";
 		}
 
-		/// Runs one input line: "click X Y" (screen pixels, origin bottom-left), "click <object name>", "key <KeyCode>",
+		/// Runs one input line: "click X Y" (screen pixels, origin bottom-left), "click <object name>", "key <KeyCode> ..." (held together),
 		/// "wait <seconds>", "press <button label>", "add <component>" (puts a component of the game into the level, as a
 		/// scene would: the debug panels DeleteSaveGamesMenu, PauseMenu, Logger), "labels" (logs the texts the screen's
 		/// labels show) or "quit". Returns false for quit, or once the game has quit.
@@ -110,15 +110,18 @@ namespace GameHost
 					Click(arg);
 					break;
 				case "key":
-					KeyCode key;
-					if (!Enum.TryParse(arg, true, out key))
+					string[] names = arg.Split(' ');
+					KeyCode[] keys = new KeyCode[names.Length];
+					bool known = true;
+					for (int i = 0; i < names.Length; i++) known &= Enum.TryParse(names[i], true, out keys[i]);
+					if (!known)
 					{
 						Debug.LogWarning("Unknown input: " + line);
 						break;
 					}
-					Input.SetKey(key, true);
+					foreach (KeyCode key in keys) Input.SetKey(key, true);
 					Frame();
-					Input.SetKey(key, false);
+					foreach (KeyCode key in keys) Input.SetKey(key, false);
 					Frame();
 					break;
 				case "wait":

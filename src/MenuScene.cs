@@ -112,6 +112,7 @@ public class MenuScene : SubGameScene {
         // repositioned after every size change.
         InitManagers.cameraMain.orthographicSize = orthoRemember;
         inventoryG.localPosition = Globals.Vector3WithY(inventoryG.localPosition, InitManagers.cameraMain.orthographicSize);
+        InventoryManager.inventoryShowing.Show();
         isVisible = false;
     }
     

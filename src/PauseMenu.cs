@@ -78,6 +78,14 @@ public class PauseMenu : MonoBehaviour {
         if (Globals.IsDemo()) {
             return;
         }
+		// P opens the panel and stops the scaled clock; P again closes it, as Resume Game does.
+		if (Input.GetKeyDown(KeyCode.P))
+		{
+			paused = !paused;
+			mode = Mode.Main;
+			Time.timeScale = paused ? 0 : 1;
+			if (pausedGUI) pausedGUI.enabled = paused;
+		}
 	}
 
 	void OnGUI()
@@ -87,8 +95,7 @@ public class PauseMenu : MonoBehaviour {
             return;
         }
 
-        // Nothing in this class sets paused to true, so the panel draws only once another path
-        // does.
+        // The panel draws only while paused, which P toggles in Update.
         if (!paused)
         {
             return;

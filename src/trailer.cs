@@ -12,6 +12,8 @@ public class trailer : MonoBehaviour
 	// Update is called once per frame
 	void Update ()
 	{
+		InputManager.UpdateMousePositions();
+		InputManager.UpdateClicks();
 		// Click to restart
 		if (InputManager.clickDown)
 		{			

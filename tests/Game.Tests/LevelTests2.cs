@@ -150,4 +150,12 @@ public class LevelTests2 : GameTest
 		Do("wait 2");
 		Assert.False(CursorManager.showCursor);
 	}
+
+	[Fact]
+	public void TrailerClickLoadsTheTitle()
+	{
+		BootToMainRoom("trailer");
+		Do("wait 2", "click 960 540");
+		Assert.Equal("Titlescreen", Level);
+	}
 }

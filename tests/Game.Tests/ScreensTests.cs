@@ -189,6 +189,20 @@ public class ScreensTests : GameTest
 		Assert.True(Globals.bulbBoy.transform.position.x > x + 1f);
 	}
 
+	/// The menu hides the item bar; its return lets the bar stay out on a release at the top, where the oil can is
+	/// pinned and then used on the knight.
+	[Fact]
+	public void AfterTheMenuTheBarStaysOutOnAReleaseAtTheTopAndAPinnedItemIsUsed()
+	{
+		FreshCursor();
+		Boot("1_02_Corridor2");
+		Do("wait 10", "click Locker", "wait 5", "click OilCan", "wait 8", "click MenuButton", "wait 2", "click ButtonResume", "wait 3");
+		Do("click InventoryButton", "click 1400 1010");
+		Assert.Equal(1f, InventoryManager.inventoryShowing.GetProgress());
+		Do("click 960 1010", "click HeadlessKnight", "wait 8");
+		Assert.DoesNotContain(InventoryManager.inventoryItemsList, delegate(InventoryItemData item) { return item.name == "OilCan"; });
+	}
+
 	// Jobs 21 and 24: the debug panels and the log overlay (no code places them; a scene would) ------------
 
 	[Fact]
@@ -207,13 +221,16 @@ public class ScreensTests : GameTest
 	}
 
 	[Fact]
-	public void PauseMenuIsNeverDrawnSoItsButtonsDoNothing()
+	public void PauseMenuOpensOnPStopsTimeAndItsButtonsWork()
 	{
 		Boot("Titlescreen");
 		AddSave("1_01_bulbroom2");
-		Do("add PauseMenu");
-		Do("wait 0.1", "press Delete All Saved Games and Settings");
-		Assert.NotEmpty(LevelSerializer.SavedGames);
+		Do("add PauseMenu", "wait 0.1", "key P");
+		Assert.Equal(0f, Time.timeScale);
+		Do("press Delete All Saved Games and Settings");
+		Assert.False(LevelSerializer.SavedGames.ContainsKey("1_01_bulbroom2"));
+		Do("press Resume Game");
+		Assert.Equal(1f, Time.timeScale);
 	}
 
 	[Fact]
