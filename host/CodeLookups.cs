@@ -41,6 +41,8 @@ namespace GameHost
 		/// What a class measures its own object's distance to (Vector3.Distance(..., transform.position) < 4.5f): the hero
 		/// or a helper, as path, with the distance.
 		public static readonly List<KeyValuePair<Lookup, float>> reaches = new List<KeyValuePair<Lookup, float>>();
+		/// The fields the code stores in ("Class.field").
+		public static readonly HashSet<string> storedFields = new HashSet<string>();
 		static readonly Dictionary<string, string> folders = new Dictionary<string, string>();
 		/// What a class's own field holds, from the first method that stores an object expression in it.
 		static readonly Dictionary<FieldInfo, string> classFields = new Dictionary<FieldInfo, string>();
@@ -206,6 +208,8 @@ namespace GameHost
 				if (local >= 0 || op == OpCodes.Stfld)
 				{
 					string slot = local >= 0 ? "L" + local : "F" + code[n].token;
+					FieldInfo to = local < 0 ? Resolve(module, code[n].token, typeArgs, methodArgs) as FieldInfo : null;
+					if (to != null) storedFields.Add(to.DeclaringType.Name + "." + to.Name);
 					if (local < 0 && cur != null && cur.IndexOf('=') < 0)
 					{
 						FieldInfo stored = Resolve(module, code[n].token, typeArgs, methodArgs) as FieldInfo;

@@ -28,6 +28,8 @@ namespace GameHost
 
 		/// Frames a click holds the button down.
 		const int clickFrames = 3;
+		/// Frames a drag takes to move the pointer.
+		const int dragFrames = 10;
 
 		/// Called with the status line whenever the level or the active sub-room changes from one frame to the next.
 		public static Action<string> onChange;
@@ -94,7 +96,8 @@ namespace GameHost
 			return GameSceneManager.actualSubScene != null ? GameSceneManager.actualSubScene.name : "-";
 		}
 
-		/// Runs one input line: "click X Y" (screen pixels, origin bottom-left), "click <object name>", "key <KeyCode> ..." (held together),
+		/// Runs one input line: "click X Y" (screen pixels, origin bottom-left), "click <object name>", "drag <X Y or object name> <X> <Y>" (pressed there,
+		/// moved to X Y, released), "key <KeyCode> ..." (held together),
 		/// "wait <seconds>", "press <button label>", "add <component>" (puts a component of the game into the level, as a
 		/// scene would: the debug panels DeleteSaveGamesMenu, PauseMenu, Logger), "labels" (logs the texts the screen's
 		/// labels show) or "quit". Returns false for quit, or once the game has quit.
@@ -108,6 +111,9 @@ namespace GameHost
 					break;
 				case "click":
 					Click(arg);
+					break;
+				case "drag":
+					Drag(arg);
 					break;
 				case "key":
 					string[] names = arg.Split(' ');
@@ -131,6 +137,8 @@ namespace GameHost
 				case "press":
 					GUI.QueueButtonPress(arg);
 					Frame();
+					// A press no button took in that frame's OnGUI pass is dropped, as a click where no button is.
+					if (GUI.DropPresses()) Debug.LogWarning("Unknown input: " + line);
 					break;
 				case "add":
 					Type type = typeof(InitManagers).Assembly.GetType(arg);
@@ -156,32 +164,62 @@ namespace GameHost
 		/// A click at a screen point, or at the screen point of a named object's collider seen through Camera.main.
 		static void Click(string target)
 		{
-			string[] xy = target.Split(' ');
-			float x, y;
 			Vector3 point;
-			if (xy.Length == 2 && float.TryParse(xy[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x)
-				&& float.TryParse(xy[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y))
-				point = new Vector3(x, y, 0f);
-			else
-			{
-				GameObject go = Named(target);
-				if (go == null)
-				{
-					Debug.LogWarning("Nothing named '" + target + "' to click");
-					return;
-				}
-				Collider c = go.GetComponentInChildren<Collider>();
-				Collider2D c2 = go.GetComponentInChildren<Collider2D>();
-				Vector3 world = c != null ? c.bounds.center : c2 != null ? c2.transform.position : go.transform.position;
-				point = Camera.main.WorldToScreenPoint(world);
-				point.z = 0f;
-			}
+			if (!Point(target, out point)) return;
 			Input.SetMousePosition(point);
 			Input.SetMouseButton(0, true);
 			for (int i = 0; i < clickFrames; i++) Frame();
 			Input.SetMouseButton(0, false);
 			Frame();
 			Frame();
+		}
+
+		/// A press where a click would be (the last two words are the screen point it moves to), the pointer moved there
+		/// over dragFrames frames with the button held, then a release.
+		static void Drag(string line)
+		{
+			string[] words = line.Split(' ');
+			Vector3 from, to;
+			if (words.Length < 3 || !Point(string.Join(" ", words, 0, words.Length - 2), out from)
+				|| !Point(words[words.Length - 2] + " " + words[words.Length - 1], out to)) return;
+			Input.SetMousePosition(from);
+			Input.SetMouseButton(0, true);
+			for (int i = 0; i < clickFrames; i++) Frame();
+			for (int i = 1; i <= dragFrames; i++)
+			{
+				Input.SetMousePosition(Vector3.Lerp(from, to, (float)i / dragFrames));
+				Frame();
+			}
+			Input.SetMouseButton(0, false);
+			Frame();
+			Frame();
+		}
+
+		/// The screen point "X Y" names, or that of a named object's collider seen through Camera.main; false (with a
+		/// warning) when nothing has that name.
+		static bool Point(string target, out Vector3 point)
+		{
+			string[] xy = target.Split(' ');
+			float x, y;
+			if (xy.Length == 2 && float.TryParse(xy[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x)
+				&& float.TryParse(xy[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y))
+			{
+				point = new Vector3(x, y, 0f);
+				return true;
+			}
+			GameObject go = Named(target);
+			point = Vector3.zero;
+			if (go == null)
+			{
+				Debug.LogWarning("Nothing named '" + target + "' to click");
+				return false;
+			}
+			Collider c = go.GetComponentInChildren<Collider>();
+			Collider2D c2 = go.GetComponentInChildren<Collider2D>();
+			Vector3 world = c != null ? c.bounds.center : c2 != null ? c2.transform.position : go.transform.position;
+			point = Camera.main.WorldToScreenPoint(world);
+			point.z = 0f;
+			return true;
 		}
 
 		/// The active object of that name, one in the active sub-room first (several rooms have a Drawer).

@@ -100,6 +100,14 @@ namespace UnityEngine
 			labels.Clear();
 		}
 
+		/// Drops the presses no button took; true when there were any.
+		public static bool DropPresses()
+		{
+			bool any = queuedPresses.Count > 0;
+			queuedPresses.Clear();
+			return any;
+		}
+
 		internal static bool TakePress(string label)
 		{
 			return queuedPresses.Remove(label);

@@ -107,29 +107,19 @@ public class ScreensTests : GameTest
 	{
 		FreshCursor();
 		Boot("gammascreen");
-		// What the scene file holds for the slider: its track (the inspector link sliderArea, 10 units wide, behind
-		// the stub), the stub's sprite and collider, and its range 0..2.
-		GameObject slider = GameObject.Find("Slider");
-		MainMenu_SliderStub stub = slider.GetComponent<MainMenu_SliderStub>();
-		GameObject track = new GameObject("SliderArea");
-		track.transform.position = slider.transform.position + new Vector3(0f, 0f, 1f);
-		track.AddComponent<BoxCollider>().size = new Vector3(10f, 1f, 1f);
-		stub.sliderArea = track.AddComponent<MainMenu_SliderArea>();
-		slider.GetComponent<SpriteRenderer>().sprite = new Sprite();
-		slider.AddComponent<BoxCollider>().size = new Vector3(2f, 2f, 1f);
-		stub.maxValue = 2f;
-		Do("wait 1");
-
-		// Press on the stub 0.8 left of its middle: it follows the pointer to 4.2 of the 10 units, value 0.84.
-		Vector3 p = Camera.main.WorldToScreenPoint(slider.transform.position - new Vector3(0.8f, 0f, 0f));
-		Do("click " + p.x.ToString("R", CultureInfo.InvariantCulture) + " " + p.y.ToString("R", CultureInfo.InvariantCulture));
+		// The builder's track: a drag to its left end sets gamma 0 (minValue), the camera's brightness -50.
+		Do("wait 1", "drag Slider 10 540");
 		CC_BrightnessContrastGamma bcg = Camera.main.GetComponent<CC_BrightnessContrastGamma>();
-		Assert.Equal(0.84f, bcg.gamma, 3);
-		Assert.Equal(-8f, bcg.brightness, 2);
+		Assert.Equal(0f, bcg.gamma, 3);
+		Assert.Equal(-50f, bcg.brightness, 2);
 
+		// To its right end: maxValue 3, which OK (not passed over by the drag) stores before it goes to the title.
+		Do("drag Slider 1900 540", "wait 0.5");
+		Assert.Equal(3f, bcg.gamma, 3);
+		Assert.False(PlayerPrefs.HasKey("AlreadySetGamma"));
 		Do("click ButtonOK");
-		Assert.Equal(0.84f, PlayerPrefs.GetFloat("GameSettingsGamma"), 3);
-		Assert.Equal(0.84f, PlayerPrefs.GetFloat("GameSettingsBrightness"), 3);
+		Assert.Equal(3f, PlayerPrefs.GetFloat("GameSettingsGamma"), 3);
+		Assert.Equal(3f, PlayerPrefs.GetFloat("GameSettingsBrightness"), 3);
 		Assert.Equal(1, PlayerPrefs.GetInt("AlreadySetGamma"));
 		Assert.True(RunUntil(delegate { return Level == "Titlescreen"; }, 5f));
 	}
@@ -225,7 +215,9 @@ public class ScreensTests : GameTest
 	{
 		Boot("Titlescreen");
 		AddSave("1_01_bulbroom2");
-		Do("add PauseMenu", "wait 0.1", "key P");
+		// A press while no button is drawn is dropped, not kept for the panel that opens later.
+		Do("add PauseMenu", "wait 0.1", "press Resume Game", "key P");
+		Assert.Contains("Warning: Unknown input: press Resume Game", log);
 		Assert.Equal(0f, Time.timeScale);
 		Do("press Delete All Saved Games and Settings");
 		Assert.False(LevelSerializer.SavedGames.ContainsKey("1_01_bulbroom2"));
