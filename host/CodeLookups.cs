@@ -41,6 +41,9 @@ namespace GameHost
 		/// What a class measures its own object's distance to (Vector3.Distance(..., transform.position) < 4.5f): the hero
 		/// or a helper, as path, with the distance.
 		public static readonly List<KeyValuePair<Lookup, float>> reaches = new List<KeyValuePair<Lookup, float>>();
+		/// A helper of a class's own whose distance the code measures to another item (the Rope's BasketCenterHelper to
+		/// ball.getPosition()), as path, with that item's path.
+		public static readonly List<KeyValuePair<Lookup, string>> meets = new List<KeyValuePair<Lookup, string>>();
 		static readonly Dictionary<string, string> folders = new Dictionary<string, string>();
 		/// What a class's own field holds, from the first method that stores an object expression in it.
 		static readonly Dictionary<FieldInfo, string> classFields = new Dictionary<FieldInfo, string>();
@@ -87,6 +90,7 @@ namespace GameHost
 				moveCasts.Clear();
 				heroLines.Clear();
 				reaches.Clear();
+				meets.Clear();
 				EachMethod(ReadMethod);
 			}
 			LeaveOutItemless();
@@ -309,7 +313,7 @@ namespace GameHost
 					if (m == null) cur = null;
 					else if (m.Name == "get_transform" || m.Name == "get_gameObject") { }
 					else if (m.Name == "get_parent" && cur != null) cur = cur + "/..";
-					else if (m.Name == "get_position" && cur != null && cur.IndexOf('=') < 0)
+					else if ((m.Name == "get_position" || m.Name == "getPosition") && cur != null && cur.IndexOf('=') < 0)
 					{
 						positions.Add(cur);
 						cur = null;
@@ -321,6 +325,17 @@ namespace GameHost
 						l.owner = owner;
 						l.path = a == "this" ? b : b == "this" ? a : null;
 						if (l.path != null && l.path != "this") reaches.Add(new KeyValuePair<Lookup, float>(l, BitConverter.Int32BitsToSingle(code[n + 1].token)));
+						cur = null;
+					}
+					else if (m.Name == "Distance" && (m.DeclaringType == typeof(Vector3) || m.DeclaringType == typeof(Vector2)) && positions.Count > 1)
+					{
+						// One of its helpers to another item (the Rope's BasketCenterHelper to ball.getPosition()).
+						string a = positions[positions.Count - 2], b = positions[positions.Count - 1];
+						Lookup l = new Lookup();
+						l.owner = owner;
+						l.path = a.StartsWith("this/Helpers:") ? a : b.StartsWith("this/Helpers:") ? b : null;
+						string other = l.path == a ? b : a;
+						if (l.path != null && (other.Contains("/Items:") || other.Contains("/NPCs:"))) meets.Add(new KeyValuePair<Lookup, string>(l, other));
 						cur = null;
 					}
 					else if (m.Name == "get_name" && (cur == "this" || cur == "hero")) cur = cur + "=";

@@ -235,7 +235,8 @@ namespace GameHost
 		/// A fresh start is out of every item's range: a line the code compares the hero's x with (CodeLookups.heroLines)
 		/// lies a unit past the hero on the side where the check fails (a kill hand's ShowHelper, the hero below it in x, to
 		/// his left); a helper named for running away from an item (RunAwayHelper) lies at the room's far end from it; the
-		/// stand helpers of an item that acts within a distance of the hero (CodeLookups.reaches) lie past it.
+		/// stand helpers of an item that acts within a distance of the hero (CodeLookups.reaches) lie past it; a helper the
+		/// code measures another item's distance to (CodeLookups.meets) lies where that item starts.
 		static void LayLines(List<Placed> classes)
 		{
 			GameObject hero = GameObject.FindGameObjectWithTag("BulbBoy");
@@ -276,6 +277,19 @@ namespace GameHost
 				float far = middle + (from.transform.position.x > middle ? -1f : 1f) * (viewWidth / 2f - 1.5f);
 				if (away != null) away.position = new Vector3(far, away.position.y, away.position.z);
 			}
+			// The Rope catches the Ball near its BasketCenterHelper, and the Ball bounces around where it starts.
+			foreach (KeyValuePair<Lookup, string> meet in CodeLookups.meets)
+				foreach (Placed p in classes)
+				{
+					if (p.type != meet.Key.owner) continue;
+					Lookup to = new Lookup();
+					to.path = meet.Value;
+					foreach (GameObject o in p.objects)
+					{
+						GameObject helper = Resolve(meet.Key, o, RoomAbove(o)), other = Resolve(to, o, RoomAbove(o));
+						if (helper != null && other != null) helper.transform.position = new Vector3(other.transform.position.x, other.transform.position.y, helper.transform.position.z);
+					}
+				}
 		}
 
 		/// An object named after a level (items["3_03F_Fishing"], or by its code: "2_04_Poopess") whose class passes a

@@ -133,6 +133,26 @@ public class LevelTests1 : GameTest
 		Assert.False(well.Find("studnia_lina_dol").gameObject.activeSelf);
 	}
 
+	/// The basket catches the bouncing ball only near the Rope's BasketCenterHelper, laid where the Ball starts (it
+	/// bounces around there): a crank catches it, and it comes up to the meadow, the well done with.
+	[Fact]
+	public void PicnicWellBasketCatchesTheBouncingBallAndBringsItUp()
+	{
+		Start("1_04F_Picnic");
+		Assert.True(RunUntil(() => Globals.lastSaveName == "AfterStartSequence", 25f));
+		// As the ball's throw into the well and the basket's use on it leave the well.
+		scene_1_04F_Well well = GameSceneManager.GetSceneWithName("Subroom_Well").GetComponent<scene_1_04F_Well>();
+		well.startWithBall = true;
+		well.startWithBasket = true;
+		Do("click Well");
+		Assert.True(RunUntil(() => Room == "Subroom_Well", 10f));
+		for (int i = 0; i < 100 && Room == "Subroom_Well"; i++) Do("click Handle", "wait 2.5");
+		Assert.Equal("Subroom_Main", Room);
+		Assert.False(GameSceneManager.mainScene.items["Well"].GetComponent<item_1_04F_Well>().IsItemEnabled());
+		InventoryItemData ball = GameSceneManager.mainScene.items["Ball"].GetComponent<item_1_04F_Ball>().inventoryItemData;
+		Assert.True(RunUntil(() => InventoryManager.inventoryItemsList.Contains(ball), 5f));
+	}
+
 	[Fact]
 	public void HeadlessChickenKitchenBringsTheHeroUpThroughTheFloor()
 	{
