@@ -212,13 +212,9 @@ namespace GameHost
 				if (local >= 0 || op == OpCodes.Stfld)
 				{
 					string slot = local >= 0 ? "L" + local : "F" + code[n].token;
-					FieldInfo to = local < 0 ? Resolve(module, code[n].token, typeArgs, methodArgs) as FieldInfo : null;
-					if (to != null) storedFields.Add(to.DeclaringType.Name + "." + to.Name);
-					if (local < 0 && cur != null && cur.IndexOf('=') < 0)
-					{
-						FieldInfo stored = Resolve(module, code[n].token, typeArgs, methodArgs) as FieldInfo;
-						if (stored != null && stored.DeclaringType == owner && !classFields.ContainsKey(stored)) classFields[stored] = cur;
-					}
+					FieldInfo stored = local < 0 ? Resolve(module, code[n].token, typeArgs, methodArgs) as FieldInfo : null;
+					if (stored != null) storedFields.Add(stored.DeclaringType.Name + "." + stored.Name);
+					if (stored != null && cur != null && cur.IndexOf('=') < 0 && stored.DeclaringType == owner && !classFields.ContainsKey(stored)) classFields[stored] = cur;
 					if (cur != null && cur.IndexOf('=') < 0) held[slot] = cur;
 					else held.Remove(slot);
 					cur = null;
@@ -322,24 +318,24 @@ namespace GameHost
 						positions.Add(cur);
 						cur = null;
 					}
-					else if (m.Name == "Distance" && m.DeclaringType == typeof(Vector3) && positions.Count > 1 && n + 1 < code.Count && code[n + 1].op == OpCodes.Ldc_R4)
-					{
-						string a = positions[positions.Count - 2], b = positions[positions.Count - 1];
-						Lookup l = new Lookup();
-						l.owner = owner;
-						l.path = a == "this" ? b : b == "this" ? a : null;
-						if (l.path != null && l.path != "this") reaches.Add(new KeyValuePair<Lookup, float>(l, BitConverter.Int32BitsToSingle(code[n + 1].token)));
-						cur = null;
-					}
 					else if (m.Name == "Distance" && (m.DeclaringType == typeof(Vector3) || m.DeclaringType == typeof(Vector2)) && positions.Count > 1)
 					{
-						// One of its helpers to another item (the Rope's BasketCenterHelper to ball.getPosition()).
 						string a = positions[positions.Count - 2], b = positions[positions.Count - 1];
 						Lookup l = new Lookup();
 						l.owner = owner;
-						l.path = a.StartsWith("this/Helpers:") ? a : b.StartsWith("this/Helpers:") ? b : null;
-						string other = l.path == a ? b : a;
-						if (l.path != null && (other.Contains("/Items:") || other.Contains("/NPCs:"))) meets.Add(new KeyValuePair<Lookup, string>(l, other));
+						if (m.DeclaringType == typeof(Vector3) && n + 1 < code.Count && code[n + 1].op == OpCodes.Ldc_R4)
+						{
+							// Its own object to something, against a constant distance.
+							l.path = a == "this" ? b : b == "this" ? a : null;
+							if (l.path != null && l.path != "this") reaches.Add(new KeyValuePair<Lookup, float>(l, BitConverter.Int32BitsToSingle(code[n + 1].token)));
+						}
+						else
+						{
+							// One of its helpers to another item (the Rope's BasketCenterHelper to ball.getPosition()).
+							l.path = a.StartsWith("this/Helpers:") ? a : b.StartsWith("this/Helpers:") ? b : null;
+							string other = l.path == a ? b : a;
+							if (l.path != null && (other.Contains("/Items:") || other.Contains("/NPCs:"))) meets.Add(new KeyValuePair<Lookup, string>(l, other));
+						}
 						cur = null;
 					}
 					else if (m.Name == "get_name" && (cur == "this" || cur == "hero")) cur = cur + "=";
