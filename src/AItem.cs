@@ -105,7 +105,7 @@ public abstract class AItem : MonsterLove.StateMachine.MonsterStateMachineBehavi
         {
 			scene = subroomMain;
         }
-        else
+        else if (transform.parent.parent != null)
         {
 			scene = transform.parent.parent.gameObject.GetComponent<SubGameScene>();
         }
@@ -242,12 +242,12 @@ public abstract class AItem : MonsterLove.StateMachine.MonsterStateMachineBehavi
         {
             if ((InputManager.analogStick.x != 0.0f) || (InputManager.analogStick.y != 0.0f))
             {
-                Globals.bulbBoy.StopMove(true);
+                bb.StopMove(true);
                 yield break;
             }
             yield return null;
         }
-        while (Globals.bulbBoy.moveSystem.moving);
+        while (bb.moveSystem.moving);
     }
 
     public void AddToInventory()
