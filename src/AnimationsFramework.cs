@@ -128,7 +128,7 @@ public class AnimationsFramework : MonoBehaviour
             Debug.Log(gameObject.name);
         }
 
-        if (skeletonAnimation)
+        else if (skeletonAnimation)
         {
             skeletonAnimation.skeleton.SetToSetupPose();
         }
