@@ -218,7 +218,7 @@ public class BulbBoy : ABulbBoy {
 			Vector3 standPos = it.GetStandPosition();
 			if (standPos != Vector3.zero)
 			{
-				StartCoroutine(StartMoveSequenceCoroutine(standPos,it));
+				StartCoroutine(StartMoveSequenceCoroutine(standPos,it,animationEnabled,eventOnStartMove,arrivedCallback));
 			}
 		}
 	}
