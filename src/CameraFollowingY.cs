@@ -76,6 +76,11 @@ public class CameraFollowingY : MonoBehaviour {
 
     public void UpdateCameraFollowing()
     {
+        if (progressFollowingOffsetY < 1f)
+        {
+            progressFollowingOffsetY = Mathf.Min(1f, progressFollowingOffsetY + followingSpeedY);
+            followingOffsetY = Mathf.Lerp(startFollowingOffsetY, targetFollowingOffsetY, progressFollowingOffsetY);
+        }
         if (!blockFollowing)
         {
             float pY = NarrowPositionY(Globals.bulbBoy.GetHeadHelper().transform.position.y);

@@ -35,6 +35,11 @@ namespace UnityEngine
 			return (float)Math.Atan2(y, x);
 		}
 
+		public static float Min(float a, float b)
+		{
+			return a < b ? a : b;
+		}
+
 		public static float Clamp(float value, float min, float max)
 		{
 			if (value < min)
