@@ -41,6 +41,7 @@ public class CameraThrilling : MonoBehaviour
     /// </summary>
     public void StartThrill(ThrillType t, float amplitude, float time)
     {
+        StopThrill();
         coroutine = StartCoroutine(ChaoticSineSequenceCoroutine(amplitude, time));
     }
     
