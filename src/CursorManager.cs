@@ -244,7 +244,7 @@ public class CursorManager : MonoBehaviour
         {
             if (autoPinned)
             {
-                if (Globals.bulbBoy.moveSystem.targetItem == null || pinnedItem.item != (Globals.bulbBoy.moveSystem.targetItem && Globals.bulbBoy.moveSystem.targetItem.commonTargetItem))
+                if (Globals.bulbBoy.moveSystem.targetItem == null || Globals.bulbBoy.moveSystem.targetItem != pinnedItem.item.commonTargetItem)
                 {
                     autoPinned = false;
                     SetPinnedItem(null);
