@@ -44,6 +44,7 @@ public class DreamHintManager : MonoBehaviour {
 		dreams.Clear();
 		dreams2.Clear();
 		showedOnce = false;
+		dreamEnabled = true;
 		// Sprites are loaded per scene from Bubbles/<level>/_Dreams, so each level keeps its own
 		// hint set; the load order sets the hint order.
 		var objs = Resources.LoadAll<Sprite>("Bubbles/"+Application.loadedLevelName+"/_Dreams");
@@ -445,6 +446,10 @@ public class DreamHintManager : MonoBehaviour {
 	/// </summary>
 	public void StartDream()
 	{
+		if(!dreamEnabled)
+		{
+			return;
+		}
 		if(standardBulbBoyBody)
 		{
 			SetBodyToStandardBulbBoy(resetRotation, string.Empty);
