@@ -56,9 +56,7 @@ public class FadeManager : MonoBehaviour
 
     public static void SetFadeColor(Color c)
     {
-        dstCcolor.r = 0;
-        dstCcolor.g = 0;
-        dstCcolor.b = 0;
+        dstCcolor = c;
     }
 
     public static void SetFadeInTime(float t)
@@ -219,10 +217,12 @@ public class FadeManager : MonoBehaviour
             if ((fadeProgress <= 0.0f && direction == -1) || (fadeProgress >= 1.0f && direction == 1))
             {
                 direction = 0;
+                GameObject target = messageTarget;
+                messageTarget = null;
 
-                if (messageTarget && message != string.Empty)
+                if (target && message != string.Empty)
                 {
-                    messageTarget.SendMessage(message, nextScene);
+                    target.SendMessage(message, nextScene);
 
                 }
             }
