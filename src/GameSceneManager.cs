@@ -112,6 +112,7 @@ public class GameSceneManager : MonoBehaviour {
 	public static void StartExitToLevel(string e) {
 		if(e == string.Empty) {
 			Application.LoadLevel(0);
+			return;
 		}
 
 		var repeatLevel = PlayerPrefs.GetInt("RepeatLevel");
