@@ -196,6 +196,7 @@ public class MoveRollComponent : AMoveComponent
             {
                 moveRotation *= -1;
             }
+            float rollSign = Mathf.Sign(moveRotation);
 
             // Waits one physics step so the rotation set in UpdateMove has moved the body before
             // the checks run.
@@ -233,7 +234,7 @@ public class MoveRollComponent : AMoveComponent
 
             // Casts 1.1 units ahead in the rolling direction on layer mask 512; a hit under 1 unit
             // away stops the roll unless it is the named larva ground or layer 9.
-            RaycastHit2D hit = Physics2D.Raycast(rigidbody2D.position, -Vector2.right * Mathf.Sign(moveRotation), 1.10f, 512);
+            RaycastHit2D hit = Physics2D.Raycast(rigidbody2D.position, -Vector2.right * rollSign, 1.10f, 512);
             if (hit.collider != null && Vector2.Distance(hit.point, rigidbody2D.position) < 1.0f)
             {
                 if (hit.collider.name != "GroundColliderForLarvae" && hit.collider.gameObject.layer != 9)
