@@ -119,8 +119,12 @@ public class MoveSwimComponent : AMoveComponent
             else
             {
                 moving = false;
-                // Clearing the remembered item means its highlight is not reset to 1 on the next
-                // change.
+                // The remembered item's highlight is reset to 1 before it is cleared, so it is
+                // never left dimmed.
+                if (nearestItemAnalogActual != null)
+                {
+                    nearestItemAnalogActual.SetMeshColorMultiplier(1f);
+                }
                 nearestItemAnalogActual = null;
             }
         }
