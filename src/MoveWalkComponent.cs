@@ -148,6 +148,10 @@ public class MoveWalkComponent : AMoveComponent
             else
             {
                 moving = false;
+                if (nearestItemAnalogActual != null)
+                {
+                    nearestItemAnalogActual.SetMeshColorMultiplier(1f);
+                }
                 nearestItemAnalogActual = null;
 
                 // Resets to the start pose every frame the stick is at rest, not only when
