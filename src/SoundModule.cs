@@ -36,6 +36,7 @@ public class SS_Clip
     [XmlAttribute("helper")] public string helper = string.Empty;
 
     private AnimationsFramework af = null;
+    private string fullFile = null;
 
     public SS_Clip() { }
 
@@ -63,6 +64,7 @@ public class SS_Clip
         this.audioSource = copy.audioSource;
         this.parent = copy.parent;
         this.af = copy.af;
+        this.fullFile = copy.fullFile;
     }
 
     private IEnumerator LoadSequenceCoroutine()
@@ -91,9 +93,13 @@ public class SS_Clip
         AudioClip ac = null;
 
         // Removes the last four characters (an extension such as ".wav"), because Resources.Load
-        // takes paths without extensions. This runs once per load, so loading the same clip twice
-        // shortens the name again.
-        file = file.Substring(0, file.Length - 4);
+        // takes paths without extensions. The full name is kept, so loading the same clip twice
+        // gives the same result.
+        if (fullFile == null)
+        {
+            fullFile = file;
+        }
+        file = fullFile.Substring(0, fullFile.Length - 4);
 
         string fileLocation = "Sounds/" + Application.loadedLevelName + "/" + file;
 
@@ -355,7 +361,7 @@ public class SoundsXML
         }
 
         // Matches by name. When a second live object has the same name, it gets its own SS_Object
-        // with copies of the first object's clips, paired by animation index.
+        // with copies of the first object's clips, paired by animation name.
         foreach (SS_Object o in s.ss_objects)
         {
             if (o.name == af.gameObject.name)
@@ -377,14 +383,20 @@ public class SoundsXML
                         newObject.ss_animations = GetSoundAnimationsList(af, null);
                         if (newObject.ss_animations != null)
                         {
-                            for (int i = 0; i < newObject.ss_animations.Count && i < o.ss_animations.Count; i++)
+                            foreach (SS_Animation na in newObject.ss_animations)
                             {
-                                // Reads o's clips at index j without a bound, so the original must
-                                // have at least as many clips per animation as the new list, which
-                                // has one each.
-                                for (int j = 0; j < newObject.ss_animations[i].ss_clips.Count; j++)
+                                // Copies every clip of the original animation with the same name.
+                                foreach (SS_Animation oa in o.ss_animations)
                                 {
-                                    newObject.ss_animations[i].ss_clips[j] = new SS_Clip(o.ss_animations[i].ss_clips[j]);
+                                    if (oa.name == na.name)
+                                    {
+                                        na.ss_clips = new List<SS_Clip>();
+                                        foreach (SS_Clip oc in oa.ss_clips)
+                                        {
+                                            na.ss_clips.Add(new SS_Clip(oc));
+                                        }
+                                        break;
+                                    }
                                 }
                             }
 
