@@ -337,8 +337,9 @@ public abstract class SubGameScene : MonoBehaviour
 				}
 			}
 			
-		// This runs outside the null check above, so dontTouchSpriteRenderer must exist here.
-		CursorManager.dontTouchSpriteRenderer.transform.localPosition = CursorManager.dontTouchPosition;
+		// This runs outside the block above, so dontTouchSpriteRenderer is checked again here.
+		if(CursorManager.dontTouchSpriteRenderer)
+			CursorManager.dontTouchSpriteRenderer.transform.localPosition = CursorManager.dontTouchPosition;
 
 		if(UserInterfaceManager.playerUsingPad)
 		{
