@@ -373,7 +373,7 @@ public class UserInterfaceManager : MonoBehaviour
 									if (GameSceneManager.actualSubScene == GameSceneManager.mainScene || GameSceneManager.actualSubScene.name == "Subroom_A_Inside") 
 									{
 										aitem.OnHighlight();
-										aitem.bulbBoyToInteract.StartMoveSystem(aitem, true, true);
+										if (aitem.bulbBoyToInteract != null) aitem.bulbBoyToInteract.StartMoveSystem(aitem, true, true);
 									}
 								}
 								if (doOnClick && aitem.onClick != null && noPinned)
