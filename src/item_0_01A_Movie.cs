@@ -89,6 +89,7 @@ public class item_0_01A_Movie : AItem
         if ((animations != null) && (animations.skeletonAnimation != null))
         {
 			StopAllCoroutines ();
+            Globals.soundSystem.StopManual ("tv_noise");
             Globals.StartCoroutineWithCursorManagement(this, StopMovieSequenceCoroutine());
         }
     }
