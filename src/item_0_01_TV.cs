@@ -199,6 +199,12 @@ public class item_0_01_TV : AItem
             {
                 yield return null;
             } while (!finishedPrevious);
+            // A start still waiting when the game began ends here.
+            if (playGame)
+            {
+                yield break;
+            }
+            finishedPrevious = false;
             animations.SetStartPose();
             animations.StartAnimation("glow_mix", true, 2, true);
             if (withNoise)
