@@ -176,6 +176,7 @@ public class item_1_02_HeadlessKnight : AItem
         if(bulbBoyTwisted)
         {
             yield return StartCoroutine(CatchHeadFallingFromKnight());
+            Globals.bulbBoy.moveSystem.updateAnalogEnabled = true;
         }
         yield return StartCoroutine(BulbBoyGoToHelper(standHelper));
 
@@ -212,6 +213,7 @@ public class item_1_02_HeadlessKnight : AItem
         if(bulbBoyTwisted)
         {
             yield return StartCoroutine(CatchHeadFallingFromKnight());
+            Globals.bulbBoy.moveSystem.updateAnalogEnabled = true;
         }
         yield return StartCoroutine(BulbBoyGoToHelper(standHelper));
 
