@@ -229,10 +229,11 @@ public class item_1_05B_C_Bag : AItem, ICollectable
 
 	/// <summary>
 	/// Replays the final animation of the saved state at 100x speed so the pose snaps into place,
-	/// then sets the time scale to 0.5 rather than 1.
+	/// then sets the time scale back to what it was.
 	/// </summary>
 	private IEnumerator RestoreSequenceCoroutine()
 	{
+		float timeScaleBefore = bagAnimationsFramework.GetTimeScale();
 		bagAnimationsFramework.SetTimeScale(100.0f);
 
 		if ((State)GetState() == State.ShowedHead) {
@@ -249,7 +250,7 @@ public class item_1_05B_C_Bag : AItem, ICollectable
 			bagAnimationsFramework.StartAnimation("take_larvae", false, 0, true);
 		}
 		yield return new WaitForSeconds(bagAnimationsFramework.DurationToAnimationEnd());
-		bagAnimationsFramework.SetTimeScale(0.5f);
+		bagAnimationsFramework.SetTimeScale(timeScaleBefore);
 		
 		yield break;
 	}
