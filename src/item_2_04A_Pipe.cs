@@ -149,6 +149,7 @@ public class item_2_04A_Pipe : AItem
 	{
 		animations.StartAnimation("turn1", false, 0, true);
 		state = 0;
+		Enable();
 	}
 	
 	
