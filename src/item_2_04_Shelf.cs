@@ -172,8 +172,8 @@ public class item_2_04_Shelf : AItem
 			if (state == 4) 
 			{
 				anim = $"{state}break_idle";
-				// Restore puts the loop on track 3, while a live break uses track 2.
-				animations.StartAnimation(anim, true, 3);
+				// Restore puts the loop on track 2, as a live break does.
+				animations.StartAnimation(anim, true, 2);
 			}
 			SlowDownAnimation();
 		}
