@@ -753,6 +753,7 @@ public class item_3_01_Larva : AItem
 		
 		followInProgress = true;
 		
+		finalChaseOn = true;
 		if (animations.skeletonAnimation.AnimationName != "chase2") {
 			StartCoroutine (ChaseAnimationsSequenceCoroutine ());
 			yield return new WaitForSeconds (UnityEngine.Random.Range (0.0f, 1.0f));
