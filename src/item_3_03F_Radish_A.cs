@@ -217,10 +217,11 @@ public class item_3_03F_Radish_A : AItem {
         }
 
         spawnInProgress = true;
-        // A restored radish that was already dry only gets shown. The lock stays set on this path.
+        // A restored radish that was already dry only gets shown. The lock is released on this path.
         if (isDry == true) {
             animations.SetStartPose();
             Show();
+            spawnInProgress = false;
             yield break;
         }
 
