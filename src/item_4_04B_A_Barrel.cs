@@ -203,10 +203,8 @@ public class item_4_04B_A_Barrel : AItem
         {
             bbAnimations.SetStartPose();
             // A huge time scale makes the attach animation jump almost straight to its end pose;
-            // the scale is then set back to 0.5 for normal playback.
-            bbAnimations.SetTimeScale(1000);
-            bbAnimations.StartAnimation("tap_attach", false, 0);
-            bbAnimations.SetTimeScale(0.5f);
+            // after one frame the scale is set back to 0.5 for normal playback.
+            StartCoroutine(JumpTapAttachToEndCoroutine());
         }
 
         // Loading does not keep the can's icon or target, so the can is removed and re-added to
@@ -221,5 +219,13 @@ public class item_4_04B_A_Barrel : AItem
             wateringCan.AddToInventory();
             wateringCan.commonTargetItem = GameSceneManager.mainScene.npcs["Skullberry"].GetComponent<AItem>();
         }
+    }
+
+    IEnumerator JumpTapAttachToEndCoroutine()
+    {
+        bbAnimations.SetTimeScale(1000);
+        bbAnimations.StartAnimation("tap_attach", false, 0);
+        yield return null;
+        bbAnimations.SetTimeScale(0.5f);
     }
 }
