@@ -24,12 +24,13 @@ public class item_5_02_Lamp : AItem
 	private void OnLogic() {
 		mothsAround = false;
 		foreach (npc_5_02_Moths.Moth moth in mothsObject.moths) {
-			// Only the first moth near the bulb counts; after the hint is forgotten mothsAround
-			// stays false, so hit animations never run again.
-			if (!lampHintForgetten && Globals.Vector3DistanceXY(moth.gameObject.transform.position, bulbHelper.transform.position) < 0.5f) {
-				Globals.bulbBoy.dreamHints.ForgetDream("image_5_02B_hint02_moths_to_bulb");
+			// Any moth near the bulb counts; the hint is forgotten only the first time.
+			if (Globals.Vector3DistanceXY(moth.gameObject.transform.position, bulbHelper.transform.position) < 0.5f) {
+				if (!lampHintForgetten) {
+					Globals.bulbBoy.dreamHints.ForgetDream("image_5_02B_hint02_moths_to_bulb");
+					lampHintForgetten = true;
+				}
 				mothsAround = true;
-				lampHintForgetten = true;
 				break;
 			}
 		}
