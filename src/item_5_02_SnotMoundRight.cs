@@ -88,7 +88,7 @@ public class item_5_02_SnotMoundRight : AItem
 	private IEnumerator DelayedGlobalLightedByHeadSequenceCoroutine() {
 		delayedLightedByHeadInProgress = true;
 		yield return new WaitForSeconds(0.8f);
-		globalLightedByHead = true;
+		globalLightedByHead = lightedByHead;
 		delayedLightedByHeadInProgress = false;
 	}
 
