@@ -158,7 +158,7 @@ public class item_5_05B_A_IntestineSmall : AItem {
     {
         while(true)
         {
-            if((State)GetState() != State.Connected && (State)GetState() != State.ConnectedRemoveMothsGas)
+            if((State)GetState() == State.Disconnected)
             {
                 gasManager.StartGasParticle();
             }
