@@ -18,8 +18,8 @@ public class mono_3_01_LarvaeStopper : MonoBehaviour
 
     private void Awake()
     {
-        // Only For304B larvae need the earthworm; the other non-magic larvae use it in Stop too,
-        // so they need earthworm set.
+        // Only the level of the For304B larvae has the earthworm; Stop takes a missing one as far
+        // away.
         if(this.GetComponent<item_3_01_Larva>().larvaType == item_3_01_Larva.Type.For304B)
         {
             earthworm = GameSceneManager.mainScene.npcs["Earthworm"];
@@ -67,9 +67,9 @@ public class mono_3_01_LarvaeStopper : MonoBehaviour
 		else 
 		{
 			// Other larvae stop when the hero is beyond radius from the helper and the earthworm
-			// is farther than distanceEarthworm.
+			// is farther than distanceEarthworm, or missing.
 			if(!inCoroutine && helper != null && Globals.Vector3DistanceXY(helper.transform.position, Globals.bulbBoy.transform.position) > radius &&
-				Globals.Vector3DistanceXY(this.transform.position, earthworm.transform.position) > distanceEarthworm)
+				(earthworm == null || Globals.Vector3DistanceXY(this.transform.position, earthworm.transform.position) > distanceEarthworm))
 			{
 				StartCoroutine(StopSequenceCoroutine(larva));
 			}
