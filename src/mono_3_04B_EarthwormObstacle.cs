@@ -80,7 +80,7 @@ public class mono_3_04B_EarthwormObstacle : MonoBehaviour
 		if (Physics2D.Raycast (s, new Vector2 (1f, 0f), 2f, 1 << 24).collider == collider &&
 		    Globals.bulbBoy.moveSystem.direction == 1 &&
 		    !earthworm.attackLarvaeInProgress && !earthworm.burpInProgress &&
-			!earthworm.dead)
+			!earthworm.dead && !pushInProgress)
 		{
 			StartCoroutine (PushBulbBoySequenceCoroutine());			
 		}
