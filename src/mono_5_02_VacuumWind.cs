@@ -198,6 +198,7 @@ public class mono_5_02_VacuumWind : MonoBehaviour
 			Globals.soundSystem.SetAudioListenerToFollowBulbBoy();
 			
 			// Saved last, after every flag and swap, so the save holds the joined state.
+			inWind = false;
 			Globals.SaveGame("GetBody");
 		}
 		inWind = false;
