@@ -41,6 +41,7 @@ public class mono_5_05B_C_SpitParticle : MonoBehaviour
 		// Random size and playback speed so consecutive spits look different.
 		float scale = UnityEngine.Random.Range(0.9f, 1.1f);
 		float speed = UnityEngine.Random.Range(0.4f, 0.6f);
+		base.transform.position = pos;
 		this.animations.transform.position = pos;
 		this.animations.transform.localScale = new Vector3(scale, scale, scale);
 		this.animations.SetTimeScale(speed);
