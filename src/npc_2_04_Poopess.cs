@@ -269,7 +269,7 @@ public class npc_2_04_Poopess : AItem
           destinationOffset2Rotation = startIdle2Rotation;
           destinationOffset5Rotation = startIdle5Rotation;
           // Reaches 1 after 0.5 s, so the bones ease back to neutral over half a second.
-          stopProgress += Time.deltaTime / 0.5f;
+          stopProgress = Mathf.Min(1f, stopProgress + Time.deltaTime / 0.5f);
           offset2Rotation.z = iTween.easeOutCubic(offset2Rotation.z, destinationOffset2Rotation.z, stopProgress);
           offset5Rotation.z = iTween.easeOutCubic(offset5Rotation.z, destinationOffset5Rotation.z, stopProgress);
         }
