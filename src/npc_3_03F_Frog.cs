@@ -243,7 +243,7 @@ public class npc_3_03F_Frog : AItem
         ChangeState(State.Idle);
         radishFlyToReachHelper = false;
         // Keeps this state coroutine alive until the eaten radish is back in Flying.
-        if (IsFull() == false && radishCount > 0)
+        if (IsFull() == false && radishCount > 0 && radishToEat != null)
         {
             do
             {
