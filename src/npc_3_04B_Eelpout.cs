@@ -362,6 +362,8 @@ public class npc_3_04B_Eelpout : AItem {
         
         if (anim_death)
         {
+            electroQuit = true;
+            electrocuteInProgress = false;
             yield break;
         }
 
