@@ -261,6 +261,9 @@ public class npc_4_04B_Skullberry : AItem {
 		animations.SetStartPose ();
 		animations.StartAnimation ("vomit_start");
 		yield return new WaitForSeconds(animations.DurationToAnimationEnd (0));
+		if (deadInProgress) {
+			yield break;
+		}
 		// No projectile is launched in another sub-scene or while the player plays the watering
 		// can animation.
 		if (GameSceneManager.mainScene == GameSceneManager.actualSubScene && Globals.bulbBoy.animations.skeletonAnimation.AnimationName != "watering_can_use") {
