@@ -14,8 +14,9 @@ public class npc_4_04B_Spider : AItem {
 		Globals.bulbBoy.animations.StartAnimation ("fear_of_spider",
 		                                           true);
 		CursorManager.showCursor = false;
-		// The run starts from the last walk position. walkProgress is not reset here, so it
-		// carries over from any interrupted walk.
+		// The run starts from the last walk position. walkProgress is reset here, so an
+		// interrupted walk does not carry over.
+		walkProgress = 0f;
 		startPosition = position;
 		position = transform.position;
 		if (Globals.bulbBoy.transform.position.x > position.x) {
