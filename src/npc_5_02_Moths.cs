@@ -305,11 +305,10 @@ public class npc_5_02_Moths : AItem
 			}
 		}
 
-		if (end)
+		if (end && !inTrap)
 		{
 			inTrap = true;
-			// OnLogic can start this again on later calls once end is true, so more than one
-			// delayed save may be queued.
+			// inTrap is set here, so only one delayed save is queued.
 			StartCoroutine(SaveGameAfterDelay());
 		}
 	}
@@ -488,6 +487,10 @@ public class npc_5_02_Moths : AItem
 
 		float time = 0.0f;
 		float flyTime = Globals.Vector3DistanceXY(start, target) * 0.3f;
+		foreach (Moth m in moths)
+		{
+			StartCoroutine(m.TrappedAnimationSequenceCoroutine());
+		}
 		do
 		{
 			time += Time.deltaTime;
@@ -496,9 +499,6 @@ public class npc_5_02_Moths : AItem
 
 			foreach (Moth m in moths)
 			{
-				// Called on every frame for each moth, so several trapped loops can run on the
-				// same moth together.
-				StartCoroutine(m.TrappedAnimationSequenceCoroutine());
 				m.globalTarget = target;
 			}
 
