@@ -25,7 +25,7 @@ public class npc_5_02_SnottyBunny : AItem
 
     void OnLogic()
     {
-        if (!eatMoths && !followingMothdog)
+        if (!eatMoths && !followingMothdog && !returningFromFollow)
         {
             // The mothdog coming within 7 units to the left side starts a chase that attacks at
             // once.
@@ -75,7 +75,7 @@ public class npc_5_02_SnottyBunny : AItem
                 {
                     if (Globals.bulbBoy.transform.position.x > snottySmellsBBHelper.transform.position.x)
                     {
-                        eatBBinProgress = true;
+                        eatBBinProgress = false;
                         snottyPreparedToAttackBB = false;
 
                         animations.StartAnimation("hole_aware_reverse", false, 0, true);
