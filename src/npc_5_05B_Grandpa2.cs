@@ -603,6 +603,7 @@ public class npc_5_05B_Grandpa2 : AItem {
 		
 		float timeInOneSuck = 0.0f;
 		float timeWithoutSuck = 0.0f;
+		bool cursorHidden = false;
 		
 		
 		do {
@@ -640,7 +641,8 @@ public class npc_5_05B_Grandpa2 : AItem {
 				
 			}
 			
-			if (Globals.Vector3DistanceXY(Globals.bulbBoy.transform.position, mouthHelper.transform.position) < 6.0f) {
+			if (!cursorHidden && Globals.Vector3DistanceXY(Globals.bulbBoy.transform.position, mouthHelper.transform.position) < 6.0f) {
+				cursorHidden = true;
 				CursorManager.showCursor = false;
 			}
 			
@@ -678,6 +680,10 @@ public class npc_5_05B_Grandpa2 : AItem {
 		} while (time < durationTime || Globals.Vector3DistanceXY(Globals.bulbBoy.transform.position, mouthHelper.transform.position) < 6.0f);
 		
 		Globals.bulbBoy.agent.speed = defaultSpeed;
+
+		if (cursorHidden) {
+			CursorManager.showCursor = true;
+		}
 
 		greatSuckInProgress = false;
 		greatSuckInProgress2 = false;
