@@ -43,6 +43,8 @@ public class npc_6_01_Grandpa : AItem {
 	private IEnumerator SuccessfulSequenceCoroutine() {
 		CursorManager.showCursor = false;
 		
+		chokeInProgress = false;
+		
 		animationsFollower.enabled = false;
 		
 		Globals.bulbBoy.animations.SetStartPose();
