@@ -117,7 +117,10 @@ public class scene_0_01_Main : SubGameScene
 		this.soundsTVHelper = tvHelper;
 
         // The walking light material is kept so the sitting one can be swapped back later.
-        bbLightWalkMaterial = Globals.bulbBoy.lightManager.lightSprite.Material;
+        if (Globals.bulbBoy.lightManager.lightSprite.Material != bbLightSitMaterial)
+        {
+            bbLightWalkMaterial = Globals.bulbBoy.lightManager.lightSprite.Material;
+        }
 
         if (firstTime)
         {
