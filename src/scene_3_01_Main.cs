@@ -72,7 +72,7 @@ public class scene_3_01_Main : SubGameScene {
 		
 		do {
 			
-			waitTime -= Time.deltaTime;
+			float passStart = Time.time;
 			
 			Vector3 shockRotation = new Vector3(0, 0, Random.Range(0.0f, 360.0f));
 
@@ -91,6 +91,7 @@ public class scene_3_01_Main : SubGameScene {
 				Globals.SetCameraRed(hsv);
 			}
 			yield return null;
+			waitTime -= Time.time - passStart;
 		} while (waitTime > 0.0f);
 		
 		
