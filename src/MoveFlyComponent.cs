@@ -127,6 +127,10 @@ public class MoveFlyComponent : AMoveComponent
             else
             {
                 moving = false;
+                if (nearestItemAnalogActual != null)
+                {
+                    nearestItemAnalogActual.SetMeshColorMultiplier(1f);
+                }
                 nearestItemAnalogActual = null;
             }
         }

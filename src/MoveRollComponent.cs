@@ -91,6 +91,10 @@ public class MoveRollComponent : AMoveComponent
         else
         {
             moving = false;
+            if (nearestItemAnalogActual != null)
+            {
+                nearestItemAnalogActual.SetMeshColorMultiplier(1f);
+            }
             nearestItemAnalogActual = null;
         }
 

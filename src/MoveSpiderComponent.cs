@@ -129,6 +129,10 @@ public class MoveSpiderComponent : AMoveComponent
             else
             {
                 moving = false;
+                if (nearestItemAnalogActual != null)
+                {
+                    nearestItemAnalogActual.SetMeshColorMultiplier(1f);
+                }
                 nearestItemAnalogActual = null;
             }
         }
