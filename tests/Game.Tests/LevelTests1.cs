@@ -37,6 +37,8 @@ public class LevelTests1 : GameTest
 		Assert.Equal((int)struct_0_01_StartSequence.State.AskGrandpa, main.startSequenceState);
 		Do("click 960 300");
 		Assert.True(RunUntil(() => Globals.lastSaveName == "StartPlaying", 5f));
+		// Down from his chair, the hero walks with his own light, not the sitting one.
+		Assert.NotSame(main.bbLightSitMaterial, Globals.bulbBoy.lightManager.lightSprite.Material);
 		Do("click TV_Set");
 		Assert.True(RunUntil(() => Room == "Subroom_TV", 8f));
 	}

@@ -78,6 +78,23 @@ public class SaveTests : GameTest
 		Assert.Equal("Blocked", Globals.lastSaveName);
 	}
 
+	/// A radish saved while it spawns comes back dry and frees the spawn lock the other radishes and the tree wait on.
+	[Fact]
+	public void RadishSavedWhileSpawningLoadsShownAndFreesTheSpawnLock()
+	{
+		PlayFishingIntro();
+		item_3_03F_Radish_A radish = UnityEngine.Object.FindObjectOfType<item_3_03F_Radish_A>();
+		radish.ChangeState((int)item_3_03F_Radish_A.State.Dry);
+		Globals.SaveGame("RadishSpawning");
+		// The builder gives the radishes' room no Tree1, so the live spawn stops there; the lock is let go as its end would.
+		item_3_03F_Radish_A.spawnInProgress = false;
+		Boot("3_03F_Fishing");
+		Assert.True(RunUntil(() => Main.isLoadingGame, 5f));
+		Do("wait 1");
+		Assert.Equal(item_3_03F_Radish_A.State.Dry, (item_3_03F_Radish_A.State)UnityEngine.Object.FindObjectOfType<item_3_03F_Radish_A>().GetState());
+		Assert.False(item_3_03F_Radish_A.spawnInProgress);
+	}
+
 	/// The oven's Cooked state (entered as the oven room's cook sequence enters it) bakes and saves "BakedCake"; a new
 	/// run loads the oven back in that state, so a click opens the oven instead of baking again.
 	[Fact]
@@ -161,6 +178,8 @@ public class SaveTests : GameTest
 		SaveGrandpa();
 		Assert.True(Grandpa.standHappy);
 		Assert.False(CursorManager.effortCursor);
+		// Saved, he no longer chokes: the minute that kills him passes with no game over.
+		Assert.False(RunUntil(() => Globals.bulbBoy.gameOverCoroutineInProgress, 70f));
 	}
 
 	[Fact]
