@@ -86,8 +86,8 @@ public class scene_0_04_C_Dayroom : SubGameScene {
     public override void BeginToFadeIn()
     {
         base.BeginToFadeIn();
-        // firstTime is false on the first visit, coming from the bulb room, and true once the
-        // scene returns after the house.
+        // firstTime holds until the first fade-in completes, so the first visit, coming from the
+        // house, plays the approach that leads to the nightmares; the first intro only on a later one.
         if(!firstTime)
         {
             StartCoroutine(Play1IntroSequenceCoroutine());

@@ -40,7 +40,7 @@ public class tree_1_04F_Branch : MonoBehaviour {
 
 	void SetOffsetFlappy() {
 		offsetFlappy.y = actLoad;
-		// A load of 1 moves the branch 1 down the y axis value and 0.1 sideways.
+		// A load of -1 (a bird's) moves the branch 1 down and 0.1 to the left.
 		offsetFlappy.x = 0.1f * actLoad;
 	}
 
