@@ -54,7 +54,7 @@ public abstract class ABulbBoy : MonoBehaviour {
 	public bool gameOverCoroutineInProgress = false;
 	public bool onTargetOnlyWhenNear = false;
 	
-#region FESTERINGEAGERSKEETERTURNIP
+#region Effort
 	public bool effort = false;
 	public float effortValue = 0.0f;
 	public float clickStrength = 0.0f;

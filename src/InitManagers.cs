@@ -28,7 +28,6 @@ public class InitManagers : MonoBehaviour
 	{
 		get
 		{
-			List<string> nameList = InventoryManager.inventoryItemsList.Select(x => x.name).ToList();
 			return InventoryManager.inventoryItemsList.Select(x => x.name).ToList();
 		}
 		set
@@ -40,11 +39,11 @@ public class InitManagers : MonoBehaviour
 			foreach (string itemName in value)
 			{
 					{
-					List<InventoryItemData> itemms = InventoryManager.AllInventoryItemsList.Where( item => item.name == itemName ).ToList();
-						InventoryItemData out1 = itemms.FirstOrDefault();
-						if (out1 != null)
+					List<InventoryItemData> matches = InventoryManager.AllInventoryItemsList.Where( item => item.name == itemName ).ToList();
+						InventoryItemData found = matches.FirstOrDefault();
+						if (found != null)
 						{
-						InventoryManager.inventoryItemsList.Add(out1);
+						InventoryManager.inventoryItemsList.Add(found);
 						}
 			}
 			}

@@ -20,10 +20,8 @@ public class SmokeIntroManager : MonoBehaviour
         if (time < 0)
         {
             time = 4;
-            GameObject _leaf = Instantiate(smokePrefab) as GameObject;
-            _leaf.transform.parent = transform;
-
-            SmokeIntro lf = _leaf.GetComponent<SmokeIntro>();
+            GameObject smoke = Instantiate(smokePrefab) as GameObject;
+            smoke.transform.parent = transform;
         }
     }
 }
