@@ -50,10 +50,10 @@ public class DreamHintManager : MonoBehaviour {
 		var objs = Resources.LoadAll<Sprite>("Bubbles/"+Application.loadedLevelName+"/_Dreams");
 		foreach( var o in objs)
 		{
-			dreamsOrder.Add(((UnityEngine.Object)o).name);
+			dreamsOrder.Add(o.name);
 			// Dictionary.Add throws on a duplicate key, so two sprites with the same name in one
 			// folder stop Awake here; the Distinct below only trims the order list.
-			dreams.Add(((UnityEngine.Object)o).name, (Sprite)o);
+			dreams.Add(o.name, o);
 		}
 		dreamsOrder = dreamsOrder.Distinct().ToList();
 		// The _DreamsA set is only used while inside the 5_05B Inside or Ear sub-scenes;
@@ -61,8 +61,8 @@ public class DreamHintManager : MonoBehaviour {
 		objs = Resources.LoadAll<Sprite>("Bubbles/"+Application.loadedLevelName+"/_DreamsA");
 		foreach( var o in objs)
 		{
-			dreamsOrder2.Add(((UnityEngine.Object)o).name);
-			dreams2.Add(((UnityEngine.Object)o).name, (Sprite)o);
+			dreamsOrder2.Add(o.name);
+			dreams2.Add(o.name, o);
 		}
 		dreamsOrder2 = dreamsOrder2.Distinct().ToList();
 

@@ -23,14 +23,14 @@ public class GameSceneManager : MonoBehaviour {
 		
 		// The menu subscene is spawned from a prefab and placed far off at x = -500, away from the
 		// level rooms.
-		GameObject menuG = ((GameObject)Instantiate(Resources.Load("Prefabs/Subroom_Menu"))) as GameObject;
+		GameObject menuG = (GameObject)Instantiate(Resources.Load("Prefabs/Subroom_Menu"));
 		menuScene = menuG.GetComponent<MenuScene>();
 		menuG.transform.position = new Vector3(-500,0,0);
 		
 		scenes = new List<SubGameScene>();
 		GameObject[] gsGOList = GameObject.FindGameObjectsWithTag("GameScene");
 		foreach (var subsceneGameObject in gsGOList) {
-			SubGameScene subScene = subsceneGameObject.GetComponent<SubGameScene>() as SubGameScene;
+			SubGameScene subScene = subsceneGameObject.GetComponent<SubGameScene>();
 			if(subScene == null) {
 				//error
 				Debug.LogError("==== GameSceneManager ERROR: "+subsceneGameObject.name+"(SubGameScene) = null; Item tagged but have no script?");

@@ -56,8 +56,8 @@ public class MainMenu_SliderStub : MainMenu_Button
 			initialized=true;
 			// The stub's half-width is inset on both ends so the whole sprite stays inside the
 			// track.
-			minPositionX=((BoxCollider)sliderArea.GetComponent<BoxCollider>()).bounds.min.x+this.GetComponent<SpriteRenderer>().sprite.bounds.extents.x;
-			maxPositionX=((BoxCollider)sliderArea.GetComponent<BoxCollider>()).bounds.max.x-this.GetComponent<SpriteRenderer>().sprite.bounds.extents.x;
+			minPositionX=sliderArea.GetComponent<BoxCollider>().bounds.min.x+this.GetComponent<SpriteRenderer>().sprite.bounds.extents.x;
+			maxPositionX=sliderArea.GetComponent<BoxCollider>().bounds.max.x-this.GetComponent<SpriteRenderer>().sprite.bounds.extents.x;
 			// maxValue equal to minValue makes this zero and the setter divides by it.
 			sliderRangeValue = maxValue - minValue;
 			sliderRange = maxPositionX - minPositionX;
@@ -74,8 +74,8 @@ public class MainMenu_SliderStub : MainMenu_Button
     void OnMouseDrag()
     {
 		// Recomputed on every drag so a moved or resized track is followed.
-		minPositionX=((BoxCollider)sliderArea.GetComponent<BoxCollider>()).bounds.min.x+this.GetComponent<SpriteRenderer>().sprite.bounds.extents.x;
-		maxPositionX=((BoxCollider)sliderArea.GetComponent<BoxCollider>()).bounds.max.x-this.GetComponent<SpriteRenderer>().sprite.bounds.extents.x;
+		minPositionX=sliderArea.GetComponent<BoxCollider>().bounds.min.x+this.GetComponent<SpriteRenderer>().sprite.bounds.extents.x;
+		maxPositionX=sliderArea.GetComponent<BoxCollider>().bounds.max.x-this.GetComponent<SpriteRenderer>().sprite.bounds.extents.x;
 		
 		Vector3 curScreenPoint = new Vector3(Input.mousePosition.x, Input.mousePosition.y, screenPoint.z);
         Vector3 curPosition = Camera.main.ScreenToWorldPoint(curScreenPoint) + offset;

@@ -41,7 +41,7 @@ public class MenuScene : SubGameScene {
 
         // The active subscene's camera follow is suspended so it does not pull the camera away
         // from the menu position.
-        CameraMovement cm = GameSceneManager.actualSubScene.GetComponent<CameraMovement>() as CameraMovement;
+        CameraMovement cm = GameSceneManager.actualSubScene.GetComponent<CameraMovement>();
         if(cm != null) {
             cm.shouldUpdateing = false;
         }
@@ -95,7 +95,7 @@ public class MenuScene : SubGameScene {
         if(shouldTurnCameraToRedOnExit) Globals.SetCameraRed(hsv);
 
         Time.timeScale = 1;
-        CameraMovement cm = GameSceneManager.actualSubScene.GetComponent<CameraMovement>() as CameraMovement;
+        CameraMovement cm = GameSceneManager.actualSubScene.GetComponent<CameraMovement>();
         if(cm != null) {
             cm.shouldUpdateing = true;
         }

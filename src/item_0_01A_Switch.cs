@@ -14,7 +14,7 @@ public class item_0_01A_Switch : AItem
 	{
         if(!isBroken)
         {
-            item_0_01A_Plug plug = scene.items["Plug"].GetComponent<item_0_01A_Plug>() as item_0_01A_Plug;
+            item_0_01A_Plug plug = scene.items["Plug"].GetComponent<item_0_01A_Plug>();
             // Without power the press only plays an animation and the switch stays intact.
             if(!plug.isIn)
             {

@@ -53,7 +53,7 @@ public class item_1_05B_B_Matches : AItem, ICollectable {
 
 	void FlameEvent() {
 		// Matches leave the inventory only if the flame actually turns on.
-		if (GameSceneManager.GetSceneWithName("Subroom_D_Oven").GetComponent<SubGameScene>().items["GasPipe"].GetComponent<item_1_05B_D_GasPipe>().FlameTurnOn())
+		if (GameSceneManager.GetSceneWithName("Subroom_D_Oven").items["GasPipe"].GetComponent<item_1_05B_D_GasPipe>().FlameTurnOn())
 		{
 			RemoveFromInventory();
 		}

@@ -50,7 +50,7 @@ public class item_1_05B_Knife : AItem, ICollectable {
 		else if(targetItem is item_1_05B_C_Bag)
 		{
 			SubGameScene subGameScene = GameSceneManager.GetSceneWithName("Subroom_C_Fridge");
-			Globals.StartCoroutineWithCursorManagement(this, subGameScene.GetComponent<SubGameScene>().items["Bag"].GetComponent<item_1_05B_C_Bag>().UseKnifeSequenceCoroutine(this));
+			Globals.StartCoroutineWithCursorManagement(this, subGameScene.items["Bag"].GetComponent<item_1_05B_C_Bag>().UseKnifeSequenceCoroutine(this));
 			return true;
 		}
 		return false;

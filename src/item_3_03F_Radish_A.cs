@@ -66,7 +66,7 @@ public class item_3_03F_Radish_A : AItem {
     //--------------------------
     public static item_3_03F_Radish_A GetRadish() {
         foreach (item_3_03F_Radish_A item in radishList) {
-            if ((int)(item_3_03F_Radish_A.State)item.GetState() == (int)item_3_03F_Radish_A.State.NotUsed && item.isDry == false) {
+            if ((item_3_03F_Radish_A.State)item.GetState() == item_3_03F_Radish_A.State.NotUsed && item.isDry == false) {
                 return item;
             }
         }
@@ -294,13 +294,13 @@ public class item_3_03F_Radish_A : AItem {
     void OnLogic() {
         // Steering runs only while free-flying and not in a tween, where progress of -1 means
         // idle.
-        if ((int)(State)GetState() == (int)State.Flying && moveTo.progress == -1) {
+        if ((State)GetState() == State.Flying && moveTo.progress == -1) {
             Vector3 bulbBoyPosition = Globals.bulbBoy.transform.position;
 
             item_3_03F_Radish_A other = null;
             foreach (item_3_03F_Radish_A item in radishList) {
                 if (item != this && item.moveTo.progress == -1) {
-                    if ((int)(State)item.GetState() == (int)State.Flying && Globals.Vector3DistanceXY(item.transform.position, transform.position) < 0.8f) {
+                    if ((State)item.GetState() == State.Flying && Globals.Vector3DistanceXY(item.transform.position, transform.position) < 0.8f) {
                         other = item;
                         break;
                     }
@@ -418,7 +418,7 @@ public class item_3_03F_Radish_A : AItem {
             // nothing happens.
             do {
                 yield return null;
-            } while ((int)(npc_3_03F_Frog.State)frog.GetState() != (int)npc_3_03F_Frog.State.Idle);
+            } while ((npc_3_03F_Frog.State)frog.GetState() != npc_3_03F_Frog.State.Idle);
             frog.ChangeState((int)npc_3_03F_Frog.State.EatRadish);
         }
     }

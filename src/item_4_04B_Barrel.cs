@@ -63,7 +63,7 @@ public class item_4_04B_Barrel : AItem
     {
         // Hanging: a touch shakes the net. On the ground: a touch opens the close-up. Other states
         // ignore clicks.
-        if ((int)(State)GetState() == (int)State.HangOnTheNet)
+        if ((State)GetState() == State.HangOnTheNet)
         {
             Globals.StartCoroutineWithCursorManagement(this, TargetInTheWebSequenceCoroutine());
         }
@@ -108,7 +108,7 @@ public class item_4_04B_Barrel : AItem
 		yield return new WaitForSeconds(animations.DurationToAnimationEnd(1));
 		// The state may change during the hit animation, so the idle loop starts only if the
 		// barrel is still hanging.
-		if ((int)(State)GetState() == (int)State.HangOnTheNet)
+		if ((State)GetState() == State.HangOnTheNet)
 		{
 			animations.StartAnimation("net_idle", true, 1);
 		}

@@ -33,7 +33,7 @@ public class item_4_04B_Faucet : AItem, ICollectable
     {
 
         // Each use while walking moves the state forward one step: InPipe, then CanBeTaken, then Taken.
-        if ((int)Globals.bulbBoy.moveTypeEnum == (int)ABulbBoy.MoveTypeEnum.Walk)
+        if (Globals.bulbBoy.moveTypeEnum == ABulbBoy.MoveTypeEnum.Walk)
         {
             switch ((State)GetState())
             {
@@ -190,7 +190,7 @@ public class item_4_04B_Faucet : AItem, ICollectable
         }
 
         // The spider body, walking or on the glass, uses the spider stand point; rolling uses its own.
-        if ((int)Globals.bulbBoy.moveTypeEnum == (int)ABulbBoy.MoveTypeEnum.Walk ||
+        if (Globals.bulbBoy.moveTypeEnum == ABulbBoy.MoveTypeEnum.Walk ||
             Globals.bulbBoy.moveTypeEnum == ABulbBoy.MoveTypeEnum.Spider)
         {
             return helpers["StandHelperSpider"];

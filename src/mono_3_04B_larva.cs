@@ -164,7 +164,7 @@ public class mono_3_04B_larva : MonoBehaviour
                 yield return null;
             while (this.prepareAnimInprogress || this.followingInProgress);
 
-        ((Behaviour) base.GetComponent<PolyNavAgent>()).enabled = false;
+        GetComponent<PolyNavAgent>().enabled = false;
         this.animations.StartAnimation("prepare_reverse", false, 0);
         yield return new WaitForSeconds(this.animations.DurationToAnimationEnd(0));
         this.animations.StartAnimation("idle", true, 0);

@@ -17,7 +17,7 @@ public class mono_4_04B_ItemZForSpiderCustom : MonoBehaviour
 	private void SetZfromY(Transform t)
 	{
 		Vector3 pos = t.localPosition;
-		pos.z = (float)(t.localPosition.y + offsetY);
+		pos.z = t.localPosition.y + offsetY;
 		if (pos.z < -9.0)
 		{
 			pos.z = -9f;
