@@ -118,8 +118,7 @@ public abstract class ABulbBoy : MonoBehaviour {
 		{
 			Globals.ambientObject.SetActive(false);
 		}
-		CC_HueSaturationValue hsv = Globals.GetCameraHSV();
-		Globals.SetCameraRed(hsv);
+		Globals.SetCameraRed();
 		if(GameSceneManager.actualSubScene is scene_5_05B_A_Inside)
 		{
 			Globals.bulbBoy.lightManager.StartScale(14.0f, 4.0f);

@@ -23,8 +23,7 @@ public class CommonTestItem : AItem, ICollectable
     public override void AwakeItem() { }
     public override void RegisterItem()
     {
-        InventoryItemData.DelegateOnUse del = new InventoryItemData.DelegateOnUse(OnUse);
-        inventoryItemData.onUse = del;
+        inventoryItemData.onUse = OnUse;
 
         onTarget += new DelegateOnTarget(OnTargetCollect);
     }

@@ -87,7 +87,7 @@ public class LeafFly : MonoBehaviour
 
         // The offset is scaled by deltaTime and not accumulated, so the wobble is tiny and depends
         // on frame rate.
-        offsetY = amplitudeY * Mathf.Sin(3.1415927f * time * frequencyY) * Time.deltaTime;
+        offsetY = amplitudeY * Mathf.Sin(Mathf.PI * time * frequencyY) * Time.deltaTime;
 
         position.x += speed.x * Time.deltaTime;
         // Leaves that have left the right edge are removed, which keeps the leaf count bounded.
