@@ -196,9 +196,9 @@ public class npc_1_02_ClammyHandFirst : AItem
         {
             if (scene.globalHelpers.ContainsKey("LeftDoorHelper"))
             {
-                Vector2 helperPosition = (Vector2)Globals.bulbBoy.transform.position;
-                Vector2 bulbBoyPosition = (Vector2)scene.globalHelpers["LeftDoorHelper"].transform.position;
-                return new Vector2(bulbBoyPosition.x, bulbBoyPosition.y);
+                Vector2 bulbBoyPosition = Globals.bulbBoy.transform.position;
+                Vector2 helperPosition = scene.globalHelpers["LeftDoorHelper"].transform.position;
+                return new Vector2(helperPosition.x, helperPosition.y);
             }
             else
             {
@@ -213,9 +213,9 @@ public class npc_1_02_ClammyHandFirst : AItem
         {
             if (scene.globalHelpers.ContainsKey("RightDoorHelper"))
             {
-                Vector2 helperPosition = (Vector2)Globals.bulbBoy.transform.position;
-                Vector2 bulbBoyPosition = (Vector2)scene.globalHelpers["RightDoorHelper"].transform.position;
-                return new Vector2(bulbBoyPosition.x, bulbBoyPosition.y);
+                Vector2 bulbBoyPosition = Globals.bulbBoy.transform.position;
+                Vector2 helperPosition = scene.globalHelpers["RightDoorHelper"].transform.position;
+                return new Vector2(helperPosition.x, helperPosition.y);
             }
             else
             {

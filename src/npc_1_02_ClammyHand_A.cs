@@ -201,10 +201,10 @@ public class npc_1_02_ClammyHand_A : AItem
 		HideAndDisable();
 
 		// The collider is switched off last, so a wounded hand can no longer be clicked.
-		CapsuleCollider trousersCollider = gameObject.transform.FindChild("Collider").GetComponent<CapsuleCollider>(); 
-		if(trousersCollider != null)
+		CapsuleCollider handCollider = gameObject.transform.FindChild("Collider").GetComponent<CapsuleCollider>(); 
+		if(handCollider != null)
 		{
-			trousersCollider.enabled = false;
+			handCollider.enabled = false;
 		}
 	}
 	

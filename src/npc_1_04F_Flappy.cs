@@ -589,11 +589,11 @@ public class npc_1_04F_Flappy : AItem, ILogic
 
 	private void FlipX(int dir)
 	{
-		Vector3 scaleX = transform.localScale;
+		Vector3 scale = transform.localScale;
 		// Only the sign of the x scale changes, so the magnitude is kept: dir 1 faces right, -1
 		// faces left.
-		scaleX.x = dir * Mathf.Abs(scaleX.x);
-		transform.localScale = scaleX;
+		scale.x = dir * Mathf.Abs(scale.x);
+		transform.localScale = scale;
 	}
 	#endregion
 	#region Utilities

@@ -177,12 +177,12 @@ public class npc_5_05B_Grandpa2 : AItem {
 			
 			// The integer Random.Range excludes its upper bound: helpers 1 to 8, types 1 to 3, and
 			// 12 to 35 particles per burst.
-			Vector3 pos7 = scene.globalHelpers["MeatParticlesHelper" + UnityEngine.Random.Range(1, 9)].transform.position;
+			Vector3 meatHelperPosition = scene.globalHelpers["MeatParticlesHelper" + UnityEngine.Random.Range(1, 9)].transform.position;
 			int type = UnityEngine.Random.Range(1, 4);
 			float amount = UnityEngine.Random.Range(12, 36);
 			
 			for (int j = 0; j < amount; j++) {
-				scene.GetComponent<scene_5_05B_Main>().meatParticlesManager.StartParticle(pos7, type);
+				scene.GetComponent<scene_5_05B_Main>().meatParticlesManager.StartParticle(meatHelperPosition, type);
 			}
 
 			yield return new WaitForSeconds(UnityEngine.Random.Range(0.3f, 0.4f));

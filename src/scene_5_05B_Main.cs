@@ -68,17 +68,17 @@ public class scene_5_05B_Main : SubGameScene
         if (SoundSystem.music2 == null)
         {
             AudioSource[] audioSourcesOnMusicObject = Globals.musicObject.GetComponents<AudioSource>();
-            AudioSource existBoyMailAudioSource = null;
+            AudioSource existingMusic2Source = null;
             for (int index = 0; index < audioSourcesOnMusicObject.Length; index++)
 			{
                 if (audioSourcesOnMusicObject[index] != null && audioSourcesOnMusicObject[index].clip != null && audioSourcesOnMusicObject[index].clip.name == "Fart you Grandma!")
 				{
-                    existBoyMailAudioSource = audioSourcesOnMusicObject[index];
+                    existingMusic2Source = audioSourcesOnMusicObject[index];
                     break;
 				}
 			}
 
-            if (existBoyMailAudioSource == null && SoundSystem.music2 == null)
+            if (existingMusic2Source == null && SoundSystem.music2 == null)
             {
                 SoundSystem.music2 = Globals.musicObject.AddComponent<AudioSource>();
                 SoundSystem.music2.playOnAwake = false;
@@ -89,9 +89,9 @@ public class scene_5_05B_Main : SubGameScene
                 // that name.
                 SoundSystem.music2.outputAudioMixerGroup = Globals.soundSystem.audioMixer.FindMatchingGroups("Music")[0];
             }
-            else if (existBoyMailAudioSource != null && SoundSystem.music2 == null)
+            else if (existingMusic2Source != null && SoundSystem.music2 == null)
             {
-                SoundSystem.music2 = existBoyMailAudioSource;
+                SoundSystem.music2 = existingMusic2Source;
                 SoundSystem.music2.playOnAwake = false;
                 SoundSystem.music2.loop = true;
                 SoundSystem.music2.ignoreListenerPause = true;
