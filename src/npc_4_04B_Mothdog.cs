@@ -54,7 +54,7 @@ public class npc_4_04B_Mothdog : AItem
 			// Rate 4.5 makes the flight along MothdogFreePath last about a quarter of a second at
 			// full speed.
 			Globals.IncrementProgress(ref progress, 4.5f);
-			iTween.PutOnPath(transform, iTweenPath.GetPath("MothdogFreePath"), (float)iTween.easeInOutSine(0f, 1f, progress));
+			iTween.PutOnPath(transform, iTweenPath.GetPath("MothdogFreePath"), iTween.easeInOutSine(0f, 1f, progress));
 			posOld = transform.position;
 			yield return null;
 			// The next level is started once, at 70% of the path, so the exit overlaps the end of

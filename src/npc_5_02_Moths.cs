@@ -109,7 +109,7 @@ public class npc_5_02_Moths : AItem
 		{		
 			Globals.bubblesManager.StopBubble("image_5_02_thought_moths");
 
-			npc_5_02_Moths moths = (npc_5_02_Moths)GameSceneManager.mainScene.npcs["Moths"].GetComponent<npc_5_02_Moths>();
+			npc_5_02_Moths moths = GameSceneManager.mainScene.npcs["Moths"].GetComponent<npc_5_02_Moths>();
 			// The state is read once here. Later state changes only reach a moth through a new
 			// call of this coroutine.
 			state = (State)moths.GetState();
@@ -376,7 +376,7 @@ public class npc_5_02_Moths : AItem
 					if (item_5_02_Lamp.lighting)
 					{
 						minTimeout = minimumWaitTime;
-						ChangeState((System.Enum)State.LightBulbAttracted);
+						ChangeState(State.LightBulbAttracted);
 					}
 					break;
 
@@ -385,7 +385,7 @@ public class npc_5_02_Moths : AItem
 					if (item_5_02_SnotMoundRight.globalLightedByHead)
 					{
 						minTimeout = minimumWaitTime;
-						ChangeState((System.Enum)State.SnottyTrap);
+						ChangeState(State.SnottyTrap);
 						timerInProgress = false;
 						yield break;
 					}
@@ -399,7 +399,7 @@ public class npc_5_02_Moths : AItem
 				windowTimeOut -= Time.deltaTime;
 				if (windowTimeOut < 0.0f)
 				{
-					ChangeState((System.Enum)State.Return);
+					ChangeState(State.Return);
 					timerInProgress = false;
 					yield break;
 				}
@@ -566,7 +566,7 @@ public class npc_5_02_Moths : AItem
 		Globals.mothdog.animations.StartAnimation("bark");
 		yield return new WaitForSeconds(0.5f);
 		// The state changes half a second into the bark, before the bark animation has finished.
-		ChangeState((System.Enum)State.LightWindowAttracted);
+		ChangeState(State.LightWindowAttracted);
 		yield return new WaitForSeconds(Globals.mothdog.animations.DurationToAnimationEnd());
 		Globals.mothdog.animations.SetStartPose();
 		Globals.mothdog.animations.StartAnimation("fly_happy", true);
@@ -598,7 +598,7 @@ public class npc_5_02_Moths : AItem
 			}
 		}
 
-		ChangeState((System.Enum)State.Idle);
+		ChangeState(State.Idle);
 		onLogic += new DelegateOnLogic(OnLogic);
 		onTarget += new DelegateOnTarget(OnTarget);
 		onSceneStartAfterFade += new DelegateOnSceneStartAfterFade(OnSceneStartAfterFade);
@@ -638,7 +638,7 @@ public class npc_5_02_Moths : AItem
 
 		if (inTrap)
 		{
-			ChangeState((System.Enum)State.SnottyTrap);
+			ChangeState(State.SnottyTrap);
 
 			foreach (Moth m in moths)
 			{
