@@ -26,7 +26,7 @@ public class mono_3_00C_BulbHead : MonoBehaviour
         delay -= Time.deltaTime;
         if (delay > 0.0)
             return;
-        // Counts progress down toward -1 (exact IncrementProgress semantics unknown).
+        // Progress goes from 0 to 1 over 16 seconds.
         Globals.IncrementProgress(ref progress, 16f, -1f);
         float maxValue = 0.65f;
         float riseEnd = 0.2f;

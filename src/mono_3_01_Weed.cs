@@ -118,8 +118,7 @@ public class WeedBone
 
 		if(forceProgress >= 0.0f)
 		{
-			// Presumably advances progress at a rate of 4 per second, so one push lasts about 0.25
-			// s.
+			// One push lasts 4 seconds.
 			Globals.IncrementProgress(ref forceProgress, 4, -1);
 
 			float tmpForceStrenght1D = 0.0f;

@@ -105,8 +105,7 @@ public class npc_1_01_Fly : AItem, IClickable, ICollectable {
 		lamp.animations.StartAnimation("idle", true);
 		animations.SetStartPose();
 		animations.StartAnimation("burned_fall", true);
-		// Falls 8 units below the shock point with a sine ease-in; a step size of 0.8 presumably
-		// takes about 1.25 seconds.
+		// Falls 8 units below the shock point with a sine ease-in over 0.8 seconds.
 		float height = 8;
 		float startY = transform.position.y;
 		Vector3 pos = transform.position;

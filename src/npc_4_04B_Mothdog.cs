@@ -51,8 +51,7 @@ public class npc_4_04B_Mothdog : AItem
 		bool nextSceneStarted = false;
 		do
 		{
-			// Rate 4.5 makes the flight along MothdogFreePath last about a quarter of a second at
-			// full speed.
+			// The flight along MothdogFreePath takes 4.5 seconds, eased in and out.
 			Globals.IncrementProgress(ref progress, 4.5f);
 			iTween.PutOnPath(transform, iTweenPath.GetPath("MothdogFreePath"), iTween.easeInOutSine(0f, 1f, progress));
 			posOld = transform.position;
