@@ -109,6 +109,10 @@ public class LevelTests2 : GameTest
 		Assert.Equal("fly_happy", Globals.mothdog.animations.skeletonAnimation.AnimationName);
 		// The Mothdog's fear manager finds the lights' EscapeToLightHelper through the objects it passes to its LightObject.
 		Assert.DoesNotContain(log, delegate(string line) { return line.StartsWith("Exception"); });
+		// With no moth flying (no moth meshes here), the moths count as trapped at once and save that once, early.
+		Globals.lastSaveName = null;
+		Do("wait 3");
+		Assert.Null(Globals.lastSaveName);
 	}
 
 	[Fact]
