@@ -32,6 +32,9 @@ public class LevelTests1 : GameTest
 		Assert.True(RunUntil(() => Room == "Subroom_Main", 12f));
 		scene_0_01_Main main = GameSceneManager.mainScene.GetComponent<scene_0_01_Main>();
 		Assert.True(RunUntil(() => main.startSequenceState == (int)struct_0_01_StartSequence.State.AskGrandpa, 30f));
+		// The intro turns the dream hints off until the hero gets down.
+		Do("click DreamHint");
+		Assert.False(RunUntil(() => Globals.bulbBoy.dreamHints.IsDreaming(), 2f));
 		// Only a click below y 5.85 counts: one at the top of the screen leaves the hero on his chair.
 		Do("click 960 1075", "wait 1");
 		Assert.Equal((int)struct_0_01_StartSequence.State.AskGrandpa, main.startSequenceState);
