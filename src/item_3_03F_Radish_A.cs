@@ -138,11 +138,11 @@ public class item_3_03F_Radish_A : AItem {
             yield return null;
         } while (progress < 1.0f);
 
-        ChangeState((int)State.Flying);
+        ChangeState(State.Flying);
     }
 
     void Eaten_Enter() {
-        ChangeState((int)State.NotUsed);
+        ChangeState(State.NotUsed);
     }
 
     void InWater_Enter() {
@@ -184,7 +184,7 @@ public class item_3_03F_Radish_A : AItem {
         basePosition = startPosition;
         Show();
 
-        ChangeState((int)State.Return);
+        ChangeState(State.Return);
     }
 
     IEnumerator Return_Enter() {
@@ -195,7 +195,7 @@ public class item_3_03F_Radish_A : AItem {
 
         basePosition = startPosition;
 
-        ChangeState((int)State.Flying);
+        ChangeState(State.Flying);
     }
 
     void NotUsed_Enter() {
@@ -256,7 +256,7 @@ public class item_3_03F_Radish_A : AItem {
         yield return new WaitForEndOfFrame();
 
         CursorManager.showCursor = true;
-        ChangeState((int)State.Flying);
+        ChangeState(State.Flying);
     }
 
     void Idle_Enter() {
@@ -284,7 +284,7 @@ public class item_3_03F_Radish_A : AItem {
                 if (Globals.Vector3DistanceXY(startPosition, Globals.bulbBoy.transform.position) > barkingDistance) {
                     Vector3 raydir = startPosition - transform.position;
                     if (Physics2D.Raycast(transform.position, raydir, raydir.magnitude).collider == null) {
-                        ChangeState((int)State.Return);
+                        ChangeState(State.Return);
                     }
                 }
             }
@@ -362,7 +362,7 @@ public class item_3_03F_Radish_A : AItem {
             // radishFlyToReachHelper. The assignment also updates scene.
             if ((scene = GameSceneManager.mainScene) != null && !frog.IsFull() && frog.radishFlyToReachHelper == false && Globals.Vector3DistanceXY(frog.helpers["ReachHelper"].transform.position, transform.position) < 4.0f) {
                 frog.radishFlyToReachHelper = true;
-                ChangeState((int)State.EatInProgress);
+                ChangeState(State.EatInProgress);
                 StartCoroutine(FlyToFrogSequenceCoroutine(frog.helpers["ReachHelper"].transform.position));
             }
         }
@@ -419,7 +419,7 @@ public class item_3_03F_Radish_A : AItem {
             do {
                 yield return null;
             } while ((npc_3_03F_Frog.State)frog.GetState() != npc_3_03F_Frog.State.Idle);
-            frog.ChangeState((int)npc_3_03F_Frog.State.EatRadish);
+            frog.ChangeState(npc_3_03F_Frog.State.EatRadish);
         }
     }
 
@@ -429,7 +429,7 @@ public class item_3_03F_Radish_A : AItem {
         moveTo.StartMove(target, time, false, 1, 1);
         yield return new WaitForSeconds(time);
 
-        ChangeState((int)State.RandomNewPlace);
+        ChangeState(State.RandomNewPlace);
     }
 
     IEnumerator DrownSequenceCoroutine(Vector3 target) {
@@ -438,7 +438,7 @@ public class item_3_03F_Radish_A : AItem {
         moveTo.StartMove(target, time, false, 1, 1);
         yield return new WaitForSeconds(time);
 
-        ChangeState((int)State.InWater);
+        ChangeState(State.InWater);
     }
 
     bool IsMothdogNear() {
@@ -499,7 +499,7 @@ public class item_3_03F_Radish_A : AItem {
         InitRadishList();
         RandomRadishAppearence();
 
-        ChangeState((int)State.NotUsed);
+        ChangeState(State.NotUsed);
 
         meshes["spine_3_03F_water_spash"].GetComponent<MeshRenderer>().enabled = false;
 

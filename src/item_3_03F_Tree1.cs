@@ -71,7 +71,7 @@ public class item_3_03F_Tree1 : AItem {
                 item_3_03F_Radish_A r = item_3_03F_Radish_A.GetRadish();
                 if (r != null) {
                     r.spawnIndex = i + 1;
-                    r.ChangeState((int)item_3_03F_Radish_A.State.Dry);
+                    r.ChangeState(item_3_03F_Radish_A.State.Dry);
                     yield return null;
                 }
             }

@@ -18,7 +18,7 @@ public class mono_3_03F_GroundHole : MonoBehaviour {
                         inRange = true;
 
                         if (!frog.flyAway) {
-                            frog.ChangeState((int)npc_3_03F_Frog.State.Stop);
+                            frog.ChangeState(npc_3_03F_Frog.State.Stop);
                         }
                     }
                 }

@@ -84,7 +84,7 @@ public class SaveTests : GameTest
 	{
 		PlayFishingIntro();
 		item_3_03F_Radish_A radish = UnityEngine.Object.FindObjectOfType<item_3_03F_Radish_A>();
-		radish.ChangeState((int)item_3_03F_Radish_A.State.Dry);
+		radish.ChangeState(item_3_03F_Radish_A.State.Dry);
 		Globals.SaveGame("RadishSpawning");
 		// The builder gives the radishes' room no Tree1, so the live spawn stops there; the lock is let go as its end would.
 		item_3_03F_Radish_A.spawnInProgress = false;

@@ -62,14 +62,6 @@ namespace MonsterLove.StateMachine
 			engine.ChangeState(newState);
 		}
 
-		/// <summary>
-		/// The value with that number of the enum given to Initialize.
-		/// </summary>
-		public void ChangeState(int newState)
-		{
-			engine.ChangeState((Enum)Enum.ToObject(engine.stateType, newState));
-		}
-
 		public Enum GetState()
 		{
 			return engine.currentState;
