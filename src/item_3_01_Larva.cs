@@ -300,8 +300,8 @@ public class item_3_01_Larva : AItem
 		}
 	
 		Vector2 direction = Vector3.zero;
-		// Converts degrees to radians (57.29578 = 180/π) to cast along the facing direction.
-		float angle = transform.localRotation.eulerAngles.z / 57.29578f;
+		// Converts degrees to radians to cast along the facing direction.
+		float angle = transform.localRotation.eulerAngles.z / Mathf.Rad2Deg;
 		direction.x = Mathf.Cos (angle);
 		direction.y = Mathf.Sin (angle);
 		
