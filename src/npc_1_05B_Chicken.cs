@@ -715,7 +715,7 @@ public class npc_1_05B_Chicken : AItem
 		int i = 0;
 		while (i < npc_1_05B_Chicken.bloodList.Length)
 		{
-			npc_1_05B_Chicken.bloodList[i] = (UnityEngine.Object.Instantiate<GameObject>(npc_1_05B_Chicken.bloodPrefab) as GameObject).GetComponent<mono_3_03F_Blood>();
+			npc_1_05B_Chicken.bloodList[i] = UnityEngine.Object.Instantiate<GameObject>(npc_1_05B_Chicken.bloodPrefab).GetComponent<mono_3_03F_Blood>();
 			i++;
 		}
 		this.deadChickenObstacle = GameObject.Find("DeadChickenObstacle");

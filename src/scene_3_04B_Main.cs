@@ -316,7 +316,7 @@ public class scene_3_04B_Main : SubGameScene
         {
             larva.animations.SetTimeScale(0.05f);
             larva.animations.StartAnimation("electrocute_death");
-            var rigid = larva.gameObject.AddComponent<Rigidbody2D>() as Rigidbody2D;
+            var rigid = larva.gameObject.AddComponent<Rigidbody2D>();
             
             rigid.gravityScale = Random.Range(0.01f, 0.06f);
             larva.GetComponent<mono_3_04B_larva>().enabled = false;
@@ -417,7 +417,7 @@ public class scene_3_04B_Main : SubGameScene
         {
             larva.animations.SetTimeScale(0.05f);
             larva.animations.StartAnimation("electrocute_death");
-            var rigid = larva.gameObject.AddComponent<Rigidbody2D>() as Rigidbody2D;
+            var rigid = larva.gameObject.AddComponent<Rigidbody2D>();
             rigid.gravityScale = Random.Range(0.01f, 0.06f);
             larva.GetComponent<mono_3_04B_larva>().enabled = false;
         }        
