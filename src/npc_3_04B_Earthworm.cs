@@ -400,8 +400,7 @@ public  class npc_3_04B_Earthworm : AItem
         {
             if (larvaePool.Count > 0)
             {
-                int result = larvaePool.Where(larva => !larva.dead).Count();
-                return result;
+                return larvaePool.Where(larva => !larva.dead).Count();
             }
             return 0;
         }

@@ -99,8 +99,7 @@ public class npc_4_04B_Spider : AItem {
 		const float endScalling = 0.9f;
 		
 		// Linear size scale by x: 1.3 at x = -7, 0.9 at x = 0, 0.5 at x = 7. It is not clamped.
-		float y = startScalling - (startScalling - endScalling) * (x + 7f) / 7f;
-		return y;
+		return startScalling - (startScalling - endScalling) * (x + 7f) / 7f;
 	}
 
 	/// <summary>

@@ -29,8 +29,7 @@ public class scene_0_01_Main : SubGameScene
 		get
 		{
 			// A new array is built on each access from the two stage fields.
-			MainSceneStage[] tmpStages = new[] {this.tvStage, this.grandpaStage};
-			return tmpStages;
+			return new[] {this.tvStage, this.grandpaStage};
 		}
 	}
 	
