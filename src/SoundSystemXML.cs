@@ -65,25 +65,24 @@ public class SS_Subroom {
 		AudioClip ac = null;
 
 		loading = true;
-		// Strips the extension, since Resources.Load takes paths without one. The field is
-		// overwritten, so a second load would strip four more characters.
-		musicfile = musicfile.Substring(0, musicfile.Length - 4) ;
+		// Strips the extension, since Resources.Load takes paths without one.
+		string musicname = musicfile.Substring(0, musicfile.Length - 4) ;
 
 		// Looks in the level's folder first, then falls back to Sounds/Common.
-		string f = "Sounds/" + Application.loadedLevelName + "/" + musicfile;
+		string f = "Sounds/" + Application.loadedLevelName + "/" + musicname;
 		ac = Resources.Load<AudioClip> ( f );
 		if( ac == null ){
-			f = "Sounds/Common/" + musicfile;
+			f = "Sounds/Common/" + musicname;
 			ac = Resources.Load<AudioClip> ( f );
 		}
 		if( ac == null ){
-			SDM_InformationsText.AddInformation( "File '" + musicfile + "' doesn't exist" );
+			SDM_InformationsText.AddInformation( "File '" + musicname + "' doesn't exist" );
 			// Failure path lowers the counter but leaves the "music" entry in the load list.
 			Globals.soundSystem.loadReferenceCounter--;
 			loading = false;
 			yield break;
 		}
-		ac.name = musicfile;
+		ac.name = musicname;
 
 		if( SoundSystem.music == null || SoundSystem.music.GetComponent<AudioSource>() == false  ){
 			SoundSystem.music = Globals.musicObject.AddComponent<AudioSource>();

@@ -105,6 +105,7 @@ public class HintsSoundTests : GameTest, IDisposable
 		Boot("1_01_BulbRoom2");
 		Assert.True(RunUntil(() => SoundSystem.music != null && SoundSystem.music.isPlaying && SoundSystem.music.volume == 0.7f, 8f));
 		Assert.Equal("theme", SoundSystem.music.clip.name);
+		Assert.DoesNotContain("music theme.wav", Globals.soundSystem.loadReferenceDictionary);
 		Assert.Equal(0.8f, AudioListener.volume, 3);
 		AudioSource rain = Array.Find(Globals.musicObject.GetComponents<AudioSource>(), delegate(AudioSource a) { return a.clip != null && a.clip.name == "rain"; });
 		Assert.True(rain.isPlaying);
