@@ -44,8 +44,8 @@ public class npc_1_03_Grandpa : AItem
       // On a first visit the animation starts before the state change, so LayDown plays it again
       // from the start.
       animations.StartAnimation("unconscious");
+      ChangeState(State.LayDown);
     }
-    ChangeState(State.LayDown);
   }
 
   // Sequences.

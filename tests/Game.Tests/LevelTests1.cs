@@ -125,6 +125,28 @@ public class LevelTests1 : GameTest
 		Assert.True(RunUntil(() => Globals.lastSaveName == "AfterStartSequence", 10f));
 	}
 
+	/// A room the missing scene would hold: 1_03's drawer close-up has no room class here.
+	class CloseUp : SubGameScene { public override void Logic() { } }
+
+	/// Grandpa, made weird by the aquarium, stays so when the hero comes back from the drawer's close-up.
+	[Fact]
+	public void Dayroom2GrandpaStaysWeirdAfterTheDrawerCloseUp()
+	{
+		Start("1_03_Dayroom2");
+		Assert.True(RunUntil(() => Globals.lastSaveName == "AfterStartSequence", 12f));
+		GameSceneManager.scenes.Add(new GameObject("Subroom_Drawer").AddComponent<CloseUp>());
+		Do("click Aquarium", "wait 5", "click Grandpa");
+		Assert.True(RunUntil(() => Globals.lastSaveName == "AquariumOnGrandpa", 8f));
+		Do("click Drawer");
+		Assert.True(RunUntil(() => Room == "Subroom_Drawer", 5f));
+		// As the close-up's way back would.
+		GameSceneManager.StartSceneWithName("Subroom_Main");
+		Assert.True(RunUntil(() => Room == "Subroom_Main", 5f));
+		Do("wait 2");
+		npc_1_03_Grandpa grandpa = GameSceneManager.mainScene.npcs["Grandpa"].GetComponent<npc_1_03_Grandpa>();
+		Assert.Equal(npc_1_03_Grandpa.State.Weird, (npc_1_03_Grandpa.State)grandpa.GetState());
+	}
+
 	/// The Well shows the rope mesh its code keeps for the rope's state (names it holds in a dictionary).
 	[Fact]
 	public void PicnicIntroGivesWayToTheMeadowWhereTheBirdFliesToItsNest()
@@ -193,6 +215,18 @@ public class LevelTests1 : GameTest
 		Do("click Chicken");
 		item_1_05B_Door door = GameSceneManager.mainScene.items["Door"].GetComponent<item_1_05B_Door>();
 		Assert.True(RunUntil(() => (item_1_05B_Door.State)door.GetState() == item_1_05B_Door.State.ToOpen, 30f));
+	}
+
+	/// The oven opened with the hero still at the room's left end, past the chicken from it: the chicken runs right, to it.
+	[Fact]
+	public void HeadlessChickenRunsToTheOvenOpenedOnTheHerosOtherSide()
+	{
+		Start("1_05B_HeadlessChicken");
+		Assert.True(RunUntil(() => CursorManager.showCursor, 15f));
+		npc_1_05B_Chicken chicken = GameSceneManager.mainScene.npcs["Chicken"].GetComponent<npc_1_05B_Chicken>();
+		Assert.True(Globals.bulbBoy.transform.position.x < chicken.transform.position.x);
+		GameSceneManager.mainScene.items["Oven"].GetComponent<item_1_05B_Oven>().ChangeState(item_1_05B_Oven.State.Opened);
+		Assert.True(RunUntil(() => (npc_1_05B_Chicken.State)chicken.GetState() == npc_1_05B_Chicken.State.Eat, 10f));
 	}
 
 	/// The Poopess's bones are objects that register themselves (mono_2_04_PoopessBone2.registeredBone): they carry the
