@@ -99,9 +99,9 @@ public class npc_1_05B_Chicken : AItem
 	/// </summary>
 	private IEnumerator RunToOven_Enter()
 	{
-		this.checkChickenDirection();
 		GameObject oven = this.scene.items["Oven"];
 		this.chickenTarget = oven;
+		this.checkChickenDirection();
 		this.SetSpeed(true);
 		this.StateThings();
 		// Remembering the starting side lets the loop detect a crossing even if a single frame's
