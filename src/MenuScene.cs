@@ -111,6 +111,10 @@ public class MenuScene : SubGameScene {
         // The inventory is placed at a Y equal to the orthographic size, so it must be
         // repositioned after every size change.
         InitManagers.cameraMain.orthographicSize = orthoRemember;
+        for(int  i = 0; i < InitManagers.cameraMain.transform.childCount; i++) {
+            Camera childCamera = InitManagers.cameraMain.transform.GetChild(i).GetComponent<Camera>();
+            if(childCamera != null) childCamera.orthographicSize = orthoRemember;
+        }
         inventoryG.localPosition = Globals.Vector3WithY(inventoryG.localPosition, InitManagers.cameraMain.orthographicSize);
         InventoryManager.inventoryShowing.Show();
         isVisible = false;

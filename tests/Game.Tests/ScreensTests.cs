@@ -174,6 +174,7 @@ public class ScreensTests : GameTest
 		Assert.True(RunUntil(delegate { return !MenuScene.isVisible && Time.timeScale == 1f; }, 3f));
 		Assert.Equal(-120f, hsv.hue);
 		Assert.Equal(0f, Camera.main.transform.position.x);
+		Assert.Equal(InitManagers.cameraMain.orthographicSize, hsv.GetComponent<Camera>().orthographicSize);
 		float x = Globals.bulbBoy.transform.position.x;
 		Do("click 1500 300", "wait 1");
 		Assert.True(Globals.bulbBoy.transform.position.x > x + 1f);
